@@ -1,0 +1,35 @@
+using System;
+using UnityEngine;
+
+public class SepronCompletedEvents : MonoBehaviour
+{
+	public static int GetBehaviourID()
+	{
+		return 1735864968;
+	}
+
+	private void Start()
+	{
+		bool flag = QuestManager.Instance.HasCompletedAllNormalQuests();
+		Debug.Log("FINISHED SEPRON STAGE " + flag);
+		if (!flag)
+		{
+			UnityEngine.Object.Destroy(base.gameObject);
+			return;
+		}
+		ExecuteEvent();
+		UnityEngine.Object.Destroy(base.gameObject);
+	}
+
+	public static void ExecuteEvent()
+	{
+		GameObject gameObject = GameObject.Find("MonsterSpawner(sepron 4)");
+		if (gameObject != null)
+		{
+			UnityEngine.Object.Destroy(gameObject);
+		}
+		UnityEngine.Object.Destroy(GameObject.Find("magicStonesDoor"));
+		UnityEngine.Object.Destroy(GameObject.Find("ActivateTotems(Explore)"));
+		UnityEngine.Object.Destroy(GameObject.Find("Habitats").transform.Find("3_OpenSea/MonsterSpawn(sepron2)").gameObject);
+	}
+}

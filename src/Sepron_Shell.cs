@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Sepron_Shell : Collectable {
+	
+	void Start () {
+		base.Start();
+		particlesRotation = new Vector3(-90f, 0, 0);
+		//position offset
+     	distanceEffectPosition = new Vector3(0f,-0.04564667f,0f);
+		
+     	//rotation 
+     	distanceEffectRotation = new Vector3(0f, 0f, 0f);
+	}
+}

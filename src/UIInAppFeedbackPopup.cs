@@ -1,0 +1,50 @@
+using UnityEngine;
+
+public class UIInAppFeedbackPopup : MonoBehaviour
+{
+    public UITextField InfoText;
+
+    public UITextField ConfirmText;
+
+    public UIButton ConfirmButton;
+
+    private GameObject Caller;
+
+    private string ConfirmHandler;
+
+    private string CancelHandler;
+
+    public static int GetBehaviourID()
+    {
+        return 1690734769;
+    }
+
+    private void Start()
+    {
+        this.ConfirmButton.onPressedEvent.AddTarget(base.gameObject, "OnConfirmClick");
+        this.ConfirmText.text = LocalizationsManager.GetLocaleString("ok");
+    }
+
+    public void Setup(string text, bool okButtonIsVisible)
+    {
+        this.InfoText.text = text;
+        this.ConfirmButton.gameObject.SetActive(okButtonIsVisible);
+    }
+
+    private void OnConfirmClick(UIButton pButton)
+    {
+        if (Manager<UIManager>.Get().IsPopupInStack("InAppFeedbackPopup"))
+        {
+            Manager<UIManager>.Get().RemovePopupFromStack("InAppFeedbackPopup");
+        }
+    }
+
+    private void OnBackButtonAction()
+    {
+        UIButton component = base.transform.Find("AnimatedObj/ConfirmButton").GetComponent<UIButton>();
+        if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.STATE_INACTIVE)
+        {
+            this.OnConfirmClick(component);
+        }
+    }
+}
