@@ -52,6 +52,7 @@ public class Item : MonoBehaviour
         RelicAmulet,
         AnimatedDestructible,
         RedCrystal,
+        Watermelon,
     }
 
     public enum AnimatedCollectableType

@@ -591,7 +591,7 @@ public class QuestStep : MonoBehaviour
 					msgfight = LocalizationsManager.GetLocaleString("fight") + " ";
 			}
 
-			else if (WorldGame.Instance.CurrentWorld == WorldGame.WorldType.NANAOK)
+			else if (WorldGame.Instance.CurrentWorld == WorldGame.WorldType.NANOOK)
 			{
 				if (nameVillains.Contains("Nanook"))
 				{

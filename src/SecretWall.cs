@@ -76,7 +76,7 @@ public class SecretWall : MonoBehaviour
 			
 			Vector3 kAway = WorldGame.Instance.PlayerTransform.position - this.transform.position;
 
-			float kDist = kAway.SqrMagnitude();
+			float kDist = kAway.sqrMagnitude;
 
 			Particles.SetActive(kDist < 5000.0f);
 

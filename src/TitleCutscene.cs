@@ -1,0 +1,20 @@
+using UnityEngine;
+
+// The world's title sequence behind the start page (tagged "TitleCutscene"): its Animation plays when it is shown;
+// Skip ends it at once.
+public class TitleCutscene : MonoBehaviour
+{
+	void OnEnable()
+	{
+		Animation pAnim = GetComponent<Animation>();
+		if (pAnim != null)
+		{
+			pAnim.Play();
+		}
+	}
+
+	public void Skip()
+	{
+		gameObject.SetActive(false);
+	}
+}

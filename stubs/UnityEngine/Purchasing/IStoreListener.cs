@@ -1,0 +1,11 @@
+// Stand-in for UnityEngine.Purchasing.IStoreListener (Unity IAP): what the store tells the game.
+namespace UnityEngine.Purchasing
+{
+	public interface IStoreListener
+	{
+		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+		void OnInitializeFailed(InitializationFailureReason error);
+		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+		void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
+	}
+}
