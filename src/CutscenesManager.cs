@@ -1,8 +1,9 @@
 using System.Collections;
 using UnityEngine;
 
-// Plays cutscenes (on the GameManagers object): the world HUD and input are off while one plays (given back as they were
-// when it ends by itself, unless KeepHUDHidden or a dialog is up); its events are sent in time order; it ends after its
+// Plays cutscenes (on the GameManagers object): the world HUD and input are off while one plays (when it ends by itself,
+// unless KeepHUDHidden or a dialog is up, the HUD shows again if it is the active page, which the cutscene's events may
+// have changed, and input is given back as it was); its events are sent in time order; it ends after its
 // duration or when EndCutscene is called (e.g. by the dialog that closes it).
 public class CutscenesManager : Manager<CutscenesManager>
 {
@@ -12,7 +13,6 @@ public class CutscenesManager : Manager<CutscenesManager>
 	private bool m_bInCutscene;
 	private bool m_bLocked;
 	private Coroutine m_pPlayback;
-	private bool m_bHUDWasActive;
 	private bool m_bInputWasEnabled;
 
 	public bool InCutscene()
@@ -54,7 +54,6 @@ public class CutscenesManager : Manager<CutscenesManager>
 
 		if (WorldGame.Instance != null)
 		{
-			m_bHUDWasActive = WorldGame.Instance.HUD.gameObject.activeSelf;
 			m_bInputWasEnabled = WorldGame.Instance.Cam.InputEnabled;
 			WorldGame.Instance.HUD.gameObject.SetActive(false);
 			WorldGame.Instance.Cam.InputEnabled = false;
@@ -122,7 +121,7 @@ public class CutscenesManager : Manager<CutscenesManager>
 
 		if (bRestoreHUD && WorldGame.Instance != null)
 		{
-			WorldGame.Instance.HUD.gameObject.SetActive(m_bHUDWasActive);
+			WorldGame.Instance.HUD.gameObject.SetActive(UIManager.Instance.ActivePage == WorldGame.Instance.HUD);
 			WorldGame.Instance.Cam.InputEnabled = m_bInputWasEnabled;
 		}
 	}

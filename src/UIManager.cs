@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 // Page and popup navigation and button input of the in-house UI framework.
-// Pages (UIPage) and popups (UIPopup) are objects under the UIRoot object, found by their names; the page left active
-// in the scene is shown first.
+// Pages (UIPage) and popups (UIPopup) are objects under the UIRoot object, found by their names; the first page in the
+// scene is shown first (see Start).
 // Each frame it reads the mouse: button 0 down over a button presses it, up releases it (see GetFirstButtonUnder);
 // Escape sends "OnBackButtonAction" to the front popup, else to the active page.
 public class UIManager : Manager<UIManager>
@@ -112,16 +112,32 @@ public class UIManager : Manager<UIManager>
 		return pBest;
 	}
 
-	// The page left active in the scene is the first page shown.
+	// The scene leaves its pages and popups active for the game to find them when it wakes; here the first page (unless one
+	// was shown already) is shown and the other pages and the popups not opened are hidden.
 	private void Start()
 	{
-		if (m_pActivePage == null && UIRoot.Instance != null)
+		if (UIRoot.Instance == null)
 		{
-			UIPage[] pages = UIRoot.Instance.GetComponentsInChildren<UIPage>();
-			if (pages.Length > 0)
+			return;
+		}
+		UIPage[] pages = UIRoot.Instance.GetComponentsInChildren<UIPage>();
+		if (m_pActivePage == null && pages.Length > 0)
+		{
+			m_pActivePage = pages[0];
+			pages[0].Show();
+		}
+		foreach (UIPage pPage in pages)
+		{
+			if (pPage != m_pActivePage)
 			{
-				m_pActivePage = pages[0];
-				pages[0].Show();
+				pPage.Hide();
+			}
+		}
+		foreach (UIPopup pPopup in UIRoot.Instance.GetComponentsInChildren<UIPopup>())
+		{
+			if (!m_popups.Contains(pPopup))
+			{
+				pPopup.Hide();
 			}
 		}
 	}

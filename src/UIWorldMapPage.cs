@@ -24,6 +24,7 @@ public class UIWorldMapPage : UIPage
 	void OnShow(UIPage pPage)
 	{
 		RefreshMap();
+		RefreshCompletion();
 	}
 
 	public static bool IsWorldUnlocked(int iWorld)
@@ -39,6 +40,7 @@ public class UIWorldMapPage : UIPage
 		}
 	}
 
+	// The wallet and which worlds are open (GameData refreshes it when gold or gems change).
 	public void RefreshMap()
 	{
 		GoldText.text = GameData.Gold.ToString();
@@ -52,6 +54,15 @@ public class UIWorldMapPage : UIPage
 			{
 				WorldButtons[i].State = bUnlocked ? UIButton.StateType.Idle : UIButton.StateType.Disabled;
 			}
+		}
+	}
+
+	// Each world's completion (quests, equipment): it changes only out of the map, so it is read when the map shows.
+	void RefreshCompletion()
+	{
+		for (int i = 0; i < Worlds.Length; ++i)
+		{
+			bool bUnlocked = IsWorldUnlocked(i);
 			if (i < QuestsPercentTexts.Length)
 			{
 				QuestsPercentTexts[i].text = bUnlocked ? QuestManager.Instance.GetCompletedQuestsPercent(Worlds[i]) + "%" : string.Empty;

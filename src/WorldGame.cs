@@ -273,6 +273,7 @@ public class WorldGame : MonoBehaviour
 			BeastQuest_PlayTimeCounter.Instance.OnWorldSessionBegin();
 		}
 		MasterCartographerIcon.RefreshMasterCartographerIcons();
+		Teleporter.Instance.Teleport(GameData.LastGateName, 0f, 0f, 0f);
 		float realtimeSinceStartup = Time.realtimeSinceStartup;
 	}
 	public void LockInput()
