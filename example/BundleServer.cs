@@ -12,6 +12,8 @@ namespace BeastQuest.Example
 	{
 		private readonly HttpListener m_listener = new HttpListener();
 		public int Requests;
+		// Milliseconds the answer stops halfway (a download that takes a while, its progress seen between 0 and 1).
+		public int HalfwayDelay;
 
 		public static byte[] BundleFile(string level)
 		{
@@ -45,8 +47,12 @@ namespace BeastQuest.Example
 				if (level != null && Array.IndexOf(WorldScene.Levels, level) >= 0)
 				{
 					byte[] data = BundleFile(level);
+					int half = data.Length / 2;
 					ctx.Response.ContentLength64 = data.Length;
-					ctx.Response.OutputStream.Write(data, 0, data.Length);
+					ctx.Response.OutputStream.Write(data, 0, half);
+					ctx.Response.OutputStream.Flush();
+					await Task.Delay(HalfwayDelay);
+					ctx.Response.OutputStream.Write(data, half, data.Length - half);
 				}
 				else
 				{

@@ -40,7 +40,12 @@ namespace BeastQuest.Example
 		public static readonly Vector2[] WorldButtonPos = { new Vector2(320f, 360f), new Vector2(640f, 360f), new Vector2(960f, 360f) };
 		public static readonly Vector2 MapBackButtonPos = new Vector2(80f, 660f);
 		public static readonly Vector2 QuestButtonPos = new Vector2(1200f, 560f);
+		public static readonly Vector2 QuestMenuCloseButtonPos = new Vector2(1100f, 620f);
 		public static readonly Vector2 RunButtonPos = new Vector2(1160f, 100f);
+		public static readonly Vector2 ClearDataButtonPos = new Vector2(1180f, 40f);
+		public static readonly Vector2 MoarButtonPos = new Vector2(960f, 40f);
+		public static readonly Vector2 MoarNorronorPos = new Vector2(1180f, 600f);
+		public static readonly Vector2 MoarCreditsPos = new Vector2(1180f, 280f);
 
 		public static void Register()
 		{
@@ -129,6 +134,7 @@ namespace BeastQuest.Example
 			BuildWorldMapPage(w);
 			BuildQuestMenu(w);
 			BuildIngamePage(w);
+			BuildPopups(w);
 		}
 
 		// Page "IngamePage" (the battle HUD; Character.SetHp asks whether it shows): the combat area fills it.
@@ -151,7 +157,7 @@ namespace BeastQuest.Example
 			w.StartPage = sp;
 			sp.btPlay = Button("btPlay", t, PlayButtonPos, page, "Signal_OnPlayRelease");
 			Text("tfPlay", sp.btPlay.transform);
-			sp.btClearData = Button("btClearData", t, new Vector2(1180f, 40f), page, "OnClearClick");
+			sp.btClearData = Button("btClearData", t, ClearDataButtonPos, page, "OnClearClick");
 			Text("tfClear", sp.btClearData.transform);
 			sp.btCloudRestore = Button("btCloudRestore", t, new Vector2(100f, 40f), null, null);
 			sp.alertIcon = Obj("alertIcon", t);
@@ -167,19 +173,20 @@ namespace BeastQuest.Example
 				moar.AddClip(c, clip);
 			}
 			Transform mp = sp.MoarPanel.transform;
-			sp.NorronorButton = Button("MoarNorronor", mp, new Vector2(1180f, 600f), page, "OnMoarNorronor");
+			sp.NorronorButton = Button("MoarNorronor", mp, MoarNorronorPos, page, "OnMoarNorronor");
 			sp.NewsButton = Button("MoarNews", mp, new Vector2(1180f, 520f), page, "OnMoarNews");
 			GameObject badge = Obj("numBadge", sp.NewsButton.transform);
 			Add<UIBitmapTextField>("numTextfield", badge.transform);
 			sp.AchievementsButton = Button("MoarAchi", mp, new Vector2(1180f, 440f), page, "OnMoarAchi");
 			sp.HelpButton = Button("MoarHelp", mp, new Vector2(1180f, 360f), page, "OnMoarHelp");
-			sp.CreditsButtonAndroid = Button("MoarCredits", mp, new Vector2(1180f, 280f), page, "OnMoarCredits");
+			sp.CreditsButtonAndroid = Button("MoarCredits", mp, MoarCreditsPos, page, "OnMoarCredits");
 			sp.AchievementsButtonAndroid = sp.AchievementsButton;
 			sp.NorronorButtonAndroid = sp.NorronorButton;
 			sp.MoarButtonOpened = Obj("MoarButtonOpened", t);
 			sp.MoarButtonClosed = Obj("MoarButtonClosed", t);
 			Obj("MoarMoar", Obj("MoarStuff", t).transform);
 			Obj("Badges", t);
+			Button("btMoar", t, MoarButtonPos, page, "OnMoarClick");
 		}
 
 		// Page "WorldHUD": the top status bar, the HUD buttons, the quest info and the notices.
@@ -281,7 +288,7 @@ namespace BeastQuest.Example
 			menu.CollectButton = Button("CollectButton", np, new Vector2(640f, 200f), popup, "OnCollectClick");
 			Button("NextButton", np, new Vector2(1000f, 360f), popup, "OnNextClick");
 			Button("PrevButton", np, new Vector2(280f, 360f), popup, "OnPrevClick");
-			Button("CloseButton", t, new Vector2(1100f, 620f), popup, "OnCloseClick");
+			Button("CloseButton", t, QuestMenuCloseButtonPos, popup, "OnCloseClick");
 			menu.NewQuestsLabel = Obj("NewQuestsLabel", t);
 			menu.DailyQuestPanel = Obj("DailyQuestPanel", t);
 			menu.DailyItems = new UIDailyQuestItem[3];
@@ -410,6 +417,7 @@ namespace BeastQuest.Example
 		{
 			w.Gates = Obj("Gates", null);
 			Obj("TP_BaseCamp", w.Gates.transform).transform.position = new Vector3(10f, 0f, 20f);
+			Obj("TP_Lodge", w.Gates.transform).transform.position = new Vector3(-10f, 0f, 60f);	// a second gate to come back to
 			BuildGround(w);
 		}
 	}

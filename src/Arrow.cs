@@ -71,17 +71,17 @@ public class Arrow : MonoBehaviour
 			ArrowTarget.Deflect(GetComponent<Collider>());
 			return;
 		}
-		if (base.gameObject.tag == "Grass")
+		if (kTarget.tag == "Grass")
 		{
 			Effects.AddCachedEffect(GetComponent<Rigidbody>().position, EposEffects.Instance.GrassPuff, 2f, true);
 			GameAudioManager.Instance.PlaySound("arrow_paper", 0.36f);
 		}
-		else if (base.gameObject.tag == "Wood")
+		else if (kTarget.tag == "Wood")
 		{
 			Effects.AddCachedEffect(GetComponent<Rigidbody>().position, EposEffects.Instance.WoodPuff, 2f, true);
 			GameAudioManager.Instance.PlaySound("arrow_wood", false);
 		}
-		else if (base.gameObject.tag == "Dirt")
+		else if (kTarget.tag == "Dirt")
 		{
 			Effects.AddCachedEffect(GetComponent<Rigidbody>().position, EposEffects.Instance.DirtPuff, 2f, true);
 			GameAudioManager.Instance.PlaySound("arrow_ground", false);

@@ -586,11 +586,10 @@ public class BattleData : MonoBehaviour
 
     void OnSliceEnd()
     {
-        if (currentSliceData.endSliceCutscene == null)
+        if (currentSliceData.endSliceCutscene != null)
         {
-            return;
+            CutscenesManager.Instance.SendMessage("OnPlayCutscene", currentSliceData.endSliceCutscene);
         }
-        CutscenesManager.Instance.SendMessage("OnPlayCutscene", currentSliceData.endSliceCutscene);
 
         if (currentSliceIdx == slices.Length)
         {

@@ -37,6 +37,8 @@ public class BowChallengesManager : MonoBehaviour
 		m_fStartTime = TimeManager.time;
 		IsInChallenge = true;
 		m_bGameplayActive = true;
+		// Elenna shows the shoot button only outside a challenge (Elenna.EnableBow): the challenge shows it.
+		WorldGame.Instance.BowHUD.ShootButton.gameObject.SetActive(true);
 	}
 
 	public bool IsBowChallengeGameplayActive()

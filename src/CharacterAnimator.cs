@@ -354,6 +354,23 @@ public class CharacterAnimator : MonoBehaviour
 		}
 	}
 
+	//---- the player's clip events, heard also by the battle under way ----
+	// The battle's player QTE logics (PlayerQteLogic, PlayerGoblinQteLogic...) act for Tom: they hear the ends of his clips.
+
+	void OnAttackFinished() { RelayToBattle("OnAttackFinished"); }
+	void OnHitStartFinished() { RelayToBattle("OnHitStartFinished"); }
+	void OnHitReturnFinished() { RelayToBattle("OnHitReturnFinished"); }
+	void OnSpecialOneFinished() { RelayToBattle("OnSpecialOneFinished"); }
+
+	protected void RelayToBattle(string strMessage)
+	{
+		GameManager pGame = GameManager.Instance;
+		if (pGame != null && pGame.playerGO == gameObject && pGame.currentBattleGO != null)
+		{
+			pGame.currentBattleGO.SendMessage(strMessage, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
 	//---- queries ----
 
 	public bool IsIdle() { return IsIn(AnimStates.Idle); }

@@ -425,6 +425,7 @@ public class Collectable : MonoBehaviour
 		if (gameObject != null)
 		{
 			gameObject.SetActive(true);
+			GameUtils.SavePersistentStatus(gameObject);
 		}
 		else
 		{

@@ -3,7 +3,7 @@ using UnityEngine;
 
 // The Epos platforms puzzle: each of the three switches turns its platforms a quarter turn (about y, over RotateTime);
 // solved when every platform is back at 0 degrees. StartMinigame opens its HUD page; solved, the minigame ends and
-// SolvedEvent is sent to EventTarget and to the quests (QuestMsgEvent).
+// SolvedEvent is sent to EventTarget and to the quests (QuestMsgEvent). Tapping its Lever starts it (until solved).
 public class EposMinigame_Platforms : MonoBehaviour
 {
 	public Transform[] PlatformsSwitch_1;
@@ -12,8 +12,26 @@ public class EposMinigame_Platforms : MonoBehaviour
 	public float RotateTime = 1f;
 	public GameObject EventTarget;
 	public string SolvedEvent;
+	public GameObject Lever;
+	public LayerMask Mask = -1;
 
 	private string m_strLastPage;
+	private bool m_bSolved;
+
+	void Update()
+	{
+		if (Lever == null || m_bSolved || !WorldGame.CanInteractWithWorld() || !Input.GetMouseButtonDown(0) || !WorldGame.IsValidInput())
+		{
+			return;
+		}
+
+		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+		RaycastHit hit;
+		if (Physics.Raycast(ray, out hit, 10f, Mask) && hit.collider.gameObject == Lever)
+		{
+			StartMinigame();
+		}
+	}
 
 	public void StartMinigame()
 	{
@@ -96,6 +114,7 @@ public class EposMinigame_Platforms : MonoBehaviour
 
 	public void EndMinigame(bool bSolved)
 	{
+		m_bSolved |= bSolved;
 		UIManager.Instance.GoToPage(string.IsNullOrEmpty(m_strLastPage) ? "WorldHUD" : m_strLastPage);
 		WorldGame.Instance.Cam.InputEnabled = true;
 

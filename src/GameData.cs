@@ -211,6 +211,7 @@ public class GameData
 
 	public static int ApplyCoinsMultiplier(int coinsValue)
 	{
+		if (!HasCoinsDoubler) return coinsValue;
 		if (doublerMultiplier <= 0f)
 		{
 			doublerMultiplier = 1f + BeastQuestDataLoader.Instance.GetConfigValue("Coins_Doubler_Perc");

@@ -18,9 +18,12 @@ public class GameManager : Manager<GameManager>
 		Application.Quit();
 	}
 
-	// The world's last battle won and its final reward page tapped.
+	// The world's last battle won and its final reward page tapped: the game is saved and the world starts again from its
+	// title page.
 	public void StageCompleted()
 	{
-		throw new System.NotImplementedException("combat");
+		DataManager.SaveGlobalData();
+		DataManager.SavePlayerData();
+		Application.LoadLevel(Application.loadedLevelName);
 	}
 }

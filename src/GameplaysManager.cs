@@ -92,6 +92,10 @@ public class GameplaysManager : Manager<GameplaysManager>
 	protected int m_iCombo;
 	protected float m_fNextPoisonTime = -1f;
 	protected float m_fDefeatTime = -1f;
+	// the battle's record for the level-4 achievements: blocked, hurt, its start
+	protected bool m_bHasBlocked;
+	protected bool m_bTookDamage;
+	protected float m_fBattleStartTime;
 
 	public bool IsFightGameplay()
 	{
@@ -197,6 +201,8 @@ public class GameplaysManager : Manager<GameplaysManager>
 		m_fDefeatTime = -1f;
 		CurrentPlayerStatus = PlayerStatusChanges.normal;
 		m_fNextPoisonTime = -1f;
+		m_bHasBlocked = m_bTookDamage = false;
+		m_fBattleStartTime = TimeManager.Instance.MasterSource.TotalTime;
 		RefreshPlayerValues();
 
 		GameManager.Instance.currentBattleGO = pBattleGO;
@@ -264,18 +270,21 @@ public class GameplaysManager : Manager<GameplaysManager>
 
 	void OnActivateSwordBooster()
 	{
+		AchievementsManager.Instance.AddStep("Blessed", 1);
 		m_bSwordBooster = true;
 		RefreshPlayerValues();
 	}
 
 	void OnActivateShieldBooster()
 	{
+		AchievementsManager.Instance.AddStep("Blessed", 1);
 		m_bShieldBooster = true;
 		GameManager.Instance.playerGO.SendMessage("OnResetShieldEnergy", MaxPlayerShieldBasedOnRank(), SendMessageOptions.DontRequireReceiver);
 	}
 
 	void OnActivateArmorBooster()
 	{
+		AchievementsManager.Instance.AddStep("Blessed", 1);
 		m_bArmorBooster = true;
 		GameManager.Instance.playerGO.SendMessage("OnResetHealth", MaxPlayerHealthBasedOnRank(), SendMessageOptions.DontRequireReceiver);
 	}
@@ -309,8 +318,13 @@ public class GameplaysManager : Manager<GameplaysManager>
 		StopComboCounter();
 	}
 
+	// A combo of 6 and more ends: one for "StreetFighter".
 	void StopComboCounter()
 	{
+		if (m_iCombo >= 6)
+		{
+			AchievementsManager.Instance.AddStep("StreetFighter", 1);
+		}
 		if (m_iCombo > 0)
 		{
 			UICombos pCombos = GetCombos();
@@ -333,12 +347,18 @@ public class GameplaysManager : Manager<GameplaysManager>
 
 	void OnPlayerHasBlocked(bool bPerfect)
 	{
+		m_bHasBlocked = true;
 	}
 
 	void OnAddPlayerDamage(int iDamage)
 	{
+		if (iDamage > 0)
+		{
+			m_bTookDamage = true;
+		}
 	}
 
+	// Shield damage is neither a block nor a wound for the battle's record.
 	void OnAddShieldDamage(int iDamage)
 	{
 	}
@@ -405,6 +425,7 @@ public class GameplaysManager : Manager<GameplaysManager>
 	// Drinks a potion: full health and shield, the fight goes on.
 	public void OnPlayerRevive()
 	{
+		AchievementsManager.Instance.AddStep("Revive", 1);
 		GameData.RemovePotions(1);
 		GameObject pPlayer = GameManager.Instance.playerGO;
 		pPlayer.SendMessage("OnRevive", true);
@@ -434,17 +455,23 @@ public class GameplaysManager : Manager<GameplaysManager>
 				pData.mainBeastGO.SendMessage("OnRevive", true, SendMessageOptions.DontRequireReceiver);
 			}
 		}
+		ReturnToWorld();
 		if (pSpawner != null)
 		{
 			pSpawner.SendMessage("OnPlayerSurrendered", SendMessageOptions.DontRequireReceiver);
+			pSpawner.SendMessage("OnRespawnBattle", SendMessageOptions.DontRequireReceiver);
 		}
-		ReturnToWorld();
 	}
 
 	// The last stage ended: rewards, the spawner's respawn timer, the reward page.
 	void OnBattleSuccess()
 	{
+		if (completedBattle)
+		{
+			return;
+		}
 		completedBattle = true;
+		OnChangeGameplay(GameplayTypes.None);
 		StopComboCounter();
 		CurrentPlayerStatus = PlayerStatusChanges.normal;
 		m_fNextPoisonTime = -1f;
@@ -454,6 +481,21 @@ public class GameplaysManager : Manager<GameplaysManager>
 		if (pSpawner != null)
 		{
 			pSpawner.SendMessage("OnBattleSuccess", SendMessageOptions.DontRequireReceiver);
+		}
+		if (pData.Difficulty == MonsterSpawner.SpawnDifficulty.nightmare)
+		{
+			if (!m_bTookDamage)
+			{
+				AchievementsManager.Instance.AddStep("WinCleanBattle", 1);
+			}
+			if (!m_bHasBlocked)
+			{
+				AchievementsManager.Instance.AddStep("NoShield", 1);
+			}
+			if (TimeManager.Instance.MasterSource.TotalTime - m_fBattleStartTime < 35f)
+			{
+				AchievementsManager.Instance.AddStep("WinFastBattle", 1);
+			}
 		}
 		int iXP = (int)pData.basicXP;
 		int iCoins = (int)pData.basicCoins;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The fight controls, read from the engine's Input while a fight gameplay is under way and sent to the player and the
+// The player's input. Open world: taps on world objects (UpdateWorldTap). Fights: the fight controls, read from the engine's Input while a fight gameplay is under way and sent to the player and the
 // current battle object: a mouse/touch drag is a swipe ("OnSwipeRequest" with its direction, 8 ways), a short press
 // is a tap ("TouchInput"); keys: Up arrow = sword ("OnSwordRequest"/"OnSwordRelease"), Down arrow or Space = shield
 // ("OnBlockRequest"/"OnBlockRelease"), Left/Right arrows = evade ("OnEvadeRequest"/"OnEvadeRelease" with the side).
@@ -61,9 +61,32 @@ public class PlayerInputs : MonoBehaviour
 		return SwipeDirections.Left;
 	}
 
+	// Open world: a tap on a world object within reach of the camera (and not on a button) sends the object (the collider's
+	// object and its parents) its tap message: "OnTapSecretWall" to a secret wall, "OnStoneHandTap" to a stone hand, "OnTap" to the others (critters).
+	protected void UpdateWorldTap()
+	{
+		if (!Input.GetMouseButtonDown(0) || TimeManager.Instance.MasterSource.IsPaused || Camera.main == null
+			|| !WorldGame.CanInteractWithWorld() || !WorldGame.IsValidInput())
+		{
+			return;
+		}
+		RaycastHit hit;
+		if (!Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Collectable.COLLECT_DISTANCE * 2f))
+		{
+			return;
+		}
+		GameObject go = hit.collider.gameObject;
+		string strMessage = go.GetComponentInParent<SecretWall>() != null ? "OnTapSecretWall" : go.GetComponentInParent<StoneHand>() != null ? "OnStoneHandTap" : "OnTap";
+		go.SendMessageUpwards(strMessage, SendMessageOptions.DontRequireReceiver);
+	}
+
 	void Update()
 	{
 		GameplaysManager pGameplays = GameplaysManager.Instance;
+		if (pGameplays != null && pGameplays.currentGameplayType == GameplaysManager.GameplayTypes.OpenWorld && WorldGame.Instance != null)
+		{
+			UpdateWorldTap();
+		}
 		if (pGameplays == null || !pGameplays.IsFightGameplay() || GameManager.Instance.playerGO == null)
 		{
 			m_bPressed = false;

@@ -513,7 +513,7 @@ public class QuestManager : MonoBehaviour
 
 	private void SkipQuest(int iIndex)
 	{
-		Quest pQuest = ActiveQuests[iIndex];
+		Quest pQuest = iIndex < ActiveQuests.Count ? ActiveQuests[iIndex] : null;
 
 		if (pQuest == null)
 		{

@@ -100,7 +100,7 @@ public class RestTent : MonoBehaviour
 		if (Resting) return;
 		if (!WorldGame.Instance.Cam.InputEnabled) return;
 
-		if(UIRoot.Instance.IsActive("PopupConfirm")) return;
+		if(UIRoot.Instance.IsActive("ConfirmPopup")) return;
 		if(WorldGame.Instance.AchievementMenu.gameObject.activeSelf) return;
 		if(WorldGame.Instance.MagicChestHUD.gameObject.activeSelf || UIRoot.Instance.fader.fadeGo.activeSelf) return;
 

@@ -83,6 +83,11 @@ public class UIFishingHUD : UIPage
 		m_eState = FishingStates.Reeling;
 
 		FishData pFish = pSpot.GetFish();
+		if (pFish.FishType == FishData.FishTypes.Rare)
+		{
+			// No other rare one for the next two minutes (FishingSpot.GetFish).
+			pSpot.lastRareTime = TimeManager.Instance.MasterSource.TotalTime;
+		}
 		pSpot.AddFish(pFish.gameObject);
 		pSpot.RetrieveBobber();
 		WorldGame.Instance.Player.State = WorldPlayer.States.FISHING_REWARD;

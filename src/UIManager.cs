@@ -112,13 +112,21 @@ public class UIManager : Manager<UIManager>
 		return pBest;
 	}
 
-	// The scene leaves its pages and popups active for the game to find them when it wakes; here the first page (unless one
-	// was shown already) is shown and the other pages and the popups not opened are hidden.
+	// The scene leaves its pages and popups active for the game to find them when it wakes; here the popups not opened are
+	// hidden (first, while the pages they would close over are still up: e.g. the store gives the HUD its buttons back),
+	// then the first page (unless one was shown already) is shown and the other pages are hidden.
 	private void Start()
 	{
 		if (UIRoot.Instance == null)
 		{
 			return;
+		}
+		foreach (UIPopup pPopup in UIRoot.Instance.GetComponentsInChildren<UIPopup>())
+		{
+			if (!m_popups.Contains(pPopup))
+			{
+				pPopup.Hide();
+			}
 		}
 		UIPage[] pages = UIRoot.Instance.GetComponentsInChildren<UIPage>();
 		if (m_pActivePage == null && pages.Length > 0)
@@ -131,13 +139,6 @@ public class UIManager : Manager<UIManager>
 			if (pPage != m_pActivePage)
 			{
 				pPage.Hide();
-			}
-		}
-		foreach (UIPopup pPopup in UIRoot.Instance.GetComponentsInChildren<UIPopup>())
-		{
-			if (!m_popups.Contains(pPopup))
-			{
-				pPopup.Hide();
 			}
 		}
 	}

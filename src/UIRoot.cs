@@ -102,8 +102,8 @@ public class UIRoot : Manager<UIRoot>
 		return enemyIcons[(int)eID];
 	}
 
-	// A button at the screen point of a world position: pressing it sends strSignal (with the button) to pTarget;
-	// it goes away after fLifeTime seconds or at HideAllFlyingButtons.
+	// A button at the screen point of a world position: pressing it sends strSignal (with the button) to pTarget and
+	// pops it; it goes away after fLifeTime seconds or at HideAllFlyingButtons.
 	public void SpawnFlyingButton(Vector3 kWorldPos, GameObject pTarget, string strSignal, float fLifeTime)
 	{
 		GameObject go = new GameObject("FlyingButton");
@@ -114,9 +114,16 @@ public class UIRoot : Manager<UIRoot>
 		pButton.screenPosition = new Vector2(kScreen.x, kScreen.y);
 		pButton.screenSize = flyingButtonSize;
 		pButton.onPressedEvent.AddTarget(pTarget, strSignal);
+		pButton.onPressedEvent.AddTarget(gameObject, "OnFlyingButtonPressed");
 		m_flyingButtons.RemoveAll(b => b == null);
 		m_flyingButtons.Add(go);
 		Destroy(go, fLifeTime);
+	}
+
+	private void OnFlyingButtonPressed(UIButton pButton)
+	{
+		m_flyingButtons.Remove(pButton.gameObject);
+		Destroy(pButton.gameObject);
 	}
 
 	public void HideAllFlyingButtons()

@@ -208,22 +208,22 @@ public class UIStoreSection : MonoBehaviour
             case 0:
             default:
             {
-                return true;
+                return GameData.HasCoinsDoubler;
             }
 
             case 1:
             {
-                return true;
+                return GameData.HasCoinsProtection;
             }
 
             case 2:
             {
-                return true;
+                return GameData.HasCartographer;
             }
 
             case 3:
             {
-                return true;
+                return GameData.HasCollector;
             }
         }
     }

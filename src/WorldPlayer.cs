@@ -676,8 +676,8 @@ public class WorldPlayer : Logic
 		GameplaysManager.Instance.completedBattle = false;
         
 		oldHp = GameData.CurrentHP;
-		GameData.CurrentHP = character.Hp;
-		GameData.CurrentShieldEnergy = character.ShieldEnergy;
+		GameData.CurrentHP = character.HpMax > 0 ? character.Hp : oldHp;
+		GameData.CurrentShieldEnergy = character.HpMax > 0 ? character.ShieldEnergy : GameData.CurrentShieldEnergy;
 		DataManager.SavePlayerData();
 
 		character.SetHp(GameData.CurrentHP, GameplaysManager.Instance.MaxPlayerHealthBasedOnRank());

@@ -1,0 +1,284 @@
+using System;
+using System.IO;
+using BeastQuest.Example;
+using UnityEngine;
+using Xunit;
+
+namespace BeastQuest.Tests
+{
+	// Minions and quick-time events (X1-X4) in Nanook's Goblin Chief battle (two goblin minions) and Black Wolf battle.
+	public class QteTests : IDisposable
+	{
+		static readonly string[] Tutorials = { "Swipe_Tutorial", "Potion_Tutorial", "Evade_Tutorial", "UseShield_Tutorial",
+			"Attack_Tutorial", "ChargedAttack_Tutorial" };
+
+		static BattleData Data { get { return WorldScene.MinionBattle.Data; } }
+		static GameObject Battle { get { return Data.gameObject; } }
+		static Character PlayerChar { get { return GameManager.Instance.playerGO.GetComponent<Character>(); } }
+		static GameplaysManager.GameplayTypes Gameplay { get { return GameplaysManager.Instance.currentGameplayType; } }
+
+		public void Dispose()
+		{
+			Host.ReleaseKey(KeyCode.DownArrow);
+			Host.ReleaseKey(KeyCode.W);
+		}
+
+		// A new game in Nanook from the title (the fight tutorials seen), Tom walks (W) into the Goblin Chief, the boost
+		// popup's continue: the opening cutscene calls the minions in and starts the fight.
+		static void StartMinionBattle(bool swipeTutorial = false)
+		{
+			StartBattle(false, swipeTutorial);
+		}
+
+		static void StartBattle(bool blackWolf, bool swipeTutorial = false)
+		{
+			File.Delete(Path.Combine(Application.persistentDataPath, "BeastQuest.db"));
+			File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
+			Host.Reset();
+			Game.RegisterScenes();
+			Game.LoadTitle();
+			foreach (string t in Tutorials)
+			{
+				PlayerPrefs.SetInt("TutorialWatched_" + t, swipeTutorial && t == "Swipe_Tutorial" ? 0 : 1);
+			}
+			Assert.True(Game.PlayFromTitle("Nanook", 900));
+			UnityEngine.Random.seed = 7;
+			Host.RunFrames(10);
+			BattleSetup b = blackWolf ? WorldScene.BlackWolfBattle : WorldScene.MinionBattle;
+			if (UIManager.Instance.FrontPopup != null)
+			{
+				UIManager.Instance.PopPopup();
+			}
+			WorldGame.Instance.Player.transform.position = b.Beast.transform.position + new Vector3(0f, 0f, -1.5f);
+			Host.PressKey(KeyCode.W);
+			Assert.True(RunUntil(() => GameManager.Instance.currentBattleGO == b.Data.gameObject, 90));
+			Host.ReleaseKey(KeyCode.W);
+			Host.RunFrames(2);
+			Host.Tap(WorldScene.BoostContinuePos);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 60));
+		}
+
+		static bool RunUntil(Func<bool> done, int maxFrames)
+		{
+			for (int i = 0; i < maxFrames && !done(); i++)
+			{
+				Host.Step();
+			}
+			return done();
+		}
+
+		// A drag across the screen from its centre: PlayerInputs reads it as a swipe.
+		static void Swipe(Vector2 delta)
+		{
+			Vector2 from = new Vector2(640f, 360f);
+			Host.PressMouse(from);
+			Host.Step();
+			Host.ReleaseMouse(new Vector2(from.x + delta.x, from.y + delta.y));
+			Host.Step();
+		}
+
+		// The drag that swipes the attack asked for (the arrow shows the blade's way).
+		static Vector2 SwipeFor(PlayerFightLogic.PlayerAttackTypes t)
+		{
+			switch (t)
+			{
+				case PlayerFightLogic.PlayerAttackTypes.leftToRight: return new Vector2(200f, 0f);
+				case PlayerFightLogic.PlayerAttackTypes.rightToLeft: return new Vector2(-200f, 0f);
+				case PlayerFightLogic.PlayerAttackTypes.UpDown: return new Vector2(0f, -200f);
+				case PlayerFightLogic.PlayerAttackTypes.downUp: return new Vector2(0f, 200f);
+				case PlayerFightLogic.PlayerAttackTypes.leftToUp: return new Vector2(150f, 150f);
+				case PlayerFightLogic.PlayerAttackTypes.rightToUp: return new Vector2(-150f, 150f);
+				case PlayerFightLogic.PlayerAttackTypes.leftToDown: return new Vector2(150f, -150f);
+			}
+			return new Vector2(-150f, -150f);
+		}
+
+		static float Slowdown { get { return TimeManager.Instance.MasterSource.TimeMultiplier; } }
+		static bool ArrowShown { get { Transform a = UIRoot.Instance.transform.Find("SwipeArrow"); return a != null && a.gameObject.activeSelf; } }
+
+		// The beast brought under half its health in few blows: the director starts the kill-QTE on an idle minion; its
+		// swipe window opens under slowed time. Returns the minion.
+		static GameObject StartKillQte(bool swipeTutorial = false)
+		{
+			StartMinionBattle(swipeTutorial);
+			Host.Run(1f);
+			Data.mainBeastGO.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.KillQTE, 300));
+			GameObject minion = Battle.GetComponent<MinionFightDirector>().QteMinion;
+			Assert.True(RunUntil(() => ArrowShown, 60));
+			return minion;
+		}
+
+		// X2 success: the swipe the arrow asks for, in the slowed window: the player strikes, the minion dies, time runs
+		// at its normal pace again and the fight goes on.
+		[Fact]
+		public void X2_KillQteRightSwipeKillsTheMinion()
+		{
+			GameObject minion = StartKillQte();
+			Assert.Equal(0.1f, Slowdown);
+			int hp = PlayerChar.Hp;
+			Swipe(SwipeFor(Data.CurrentQteRequest));
+			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 60));
+			Assert.False(ArrowShown);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
+			Assert.Equal(1f, Slowdown);
+			Assert.Equal(hp, PlayerChar.Hp);
+			Assert.True(RunUntil(() => !minion.activeSelf, 60));
+		}
+
+		// X2 failure: no swipe until the window closes: "too late", the player is hurt, the minion lives, time and fight
+		// go back to normal.
+		[Fact]
+		public void X2_KillQteMissedHurtsThePlayer()
+		{
+			GameObject minion = StartKillQte();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => !ArrowShown, 90));
+			Assert.Equal(hp - (int)Data.BeastNormalDamage, PlayerChar.Hp);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
+			Assert.Equal(1f, Slowdown);
+			Assert.False(minion.GetComponent<Character>().IsDead);
+			Assert.True(minion.activeSelf);
+		}
+
+		// The window is timed on the QTE clock, which the slow motion does not touch: it closes after its ~1 s (0.98 at
+		// medium) while the slowed game clock moves a tenth of that; a swipe the other way does not count.
+		[Fact]
+		public void X2_KillQteWindowRunsOnTheUnscaledClockAndAWrongSwipeFails()
+		{
+			StartKillQte();
+			float game = TimeManager.time;
+			float qte = InterpolatedTimeEffects.Instance.TimeSource.TotalTime;
+			PlayerFightLogic.PlayerAttackTypes asked = Data.CurrentQteRequest;
+			Vector2 right = SwipeFor(asked);
+			Swipe(new Vector2(-right.x, -right.y));
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => !ArrowShown, 90));
+			Assert.InRange(InterpolatedTimeEffects.Instance.TimeSource.TotalTime - qte, 0.9f, 1.05f);
+			Assert.InRange(TimeManager.time - game, 0.05f, 0.15f);
+			Assert.Equal(hp - (int)Data.BeastNormalDamage, PlayerChar.Hp);
+		}
+
+		static UIButton[] Bubbles()
+		{
+			return Array.FindAll(UIRoot.Instance.GetComponentsInChildren<UIButton>(), x => x.name == "FlyingButton");
+		}
+
+		// The Black Wolf brought under half its health: the stage's change cutscene switches to the bubbles; the first
+		// wave's three flying buttons are up.
+		static Character StartBubbles()
+		{
+			StartBattle(true);
+			Host.Run(1f);
+			WorldScene.BlackWolfBattle.Beast.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.SpamBubbles, 60));
+			Assert.True(RunUntil(() => Bubbles().Length > 0, 30));
+			return WorldScene.BlackWolfBattle.Beast.GetComponent<Character>();
+		}
+
+		// X4 bubbles: every bubble of the three waves (3, 4, 6) tapped in time: the stage ends, the battle is won, the
+		// player unhurt.
+		[Fact]
+		public void X4_BlackWolfBubblesAllTappedWinTheBattle()
+		{
+			StartBubbles();
+			int hp = PlayerChar.Hp;
+			int[] waves = { 3, 4, 6 };
+			foreach (int count in waves)
+			{
+				Assert.True(RunUntil(() => Bubbles().Length > 0, 60));
+				UIButton[] bubbles = Bubbles();
+				Assert.Equal(count, bubbles.Length);
+				foreach (UIButton bubble in bubbles)
+				{
+					Host.Tap(bubble.screenPosition);
+				}
+			}
+			Assert.True(RunUntil(() => GameplaysManager.Instance.completedBattle, 60));
+			Assert.Equal(hp, PlayerChar.Hp);
+		}
+
+		// X4 bubbles missed: the wave's time runs out with bubbles left: they go, the wolf bites (45), the wave comes again.
+		[Fact]
+		public void X4_BlackWolfBubblesMissedBiteThePlayer()
+		{
+			StartBubbles();
+			int hp = PlayerChar.Hp;
+			Host.Tap(Bubbles()[0].screenPosition);
+			Assert.True(RunUntil(() => Bubbles().Length == 0, 90));
+			Host.Run(0.4f);
+			Assert.Equal(hp - 45, PlayerChar.Hp);
+			Assert.True(RunUntil(() => Bubbles().Length == 3, 60));
+			Assert.Equal(GameplaysManager.GameplayTypes.SpamBubbles, Gameplay);
+		}
+
+		// The first kill-QTE of a new game teaches the swipe: the arrow asks right-to-down, the game stands still
+		// meanwhile; the swipe ends the tutorial and kills the minion.
+		[Fact]
+		public void X2_FirstKillQteIsTheSwipeTutorial()
+		{
+			GameObject minion = StartKillQte(true);
+			Assert.Equal(PlayerFightLogic.PlayerAttackTypes.rightToDown, Data.CurrentQteRequest);
+			Assert.Equal(0f, Slowdown);
+			Assert.True(TutorialsManager.Instance.InTutorial);
+			Swipe(new Vector2(-150f, -150f));
+			Assert.False(TutorialsManager.Instance.InTutorial);
+			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 60));
+		}
+
+		static GameObject ThrownDagger()
+		{
+			GameObject l = GameObject.Find("GoblinDaggerLeft");
+			return l != null ? l : GameObject.Find("GoblinDaggerRight");
+		}
+
+		// X3 hit: a goblin's strike throws its dagger (clip event); the player, neither blocking nor dodging, takes a
+		// normal strike's damage and the dagger is gone.
+		[Fact]
+		public void X3_ThrownDaggerHitsTheUnguardedPlayer()
+		{
+			StartMinionBattle();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => ThrownDagger() != null, 300));
+			GameObject dagger = ThrownDagger();
+			Assert.True(RunUntil(() => !dagger.activeSelf, 60));
+			Assert.Equal(hp - (int)Data.BeastNormalDamage, PlayerChar.Hp);
+		}
+
+		// X3 blocked: the shield raised (Down arrow) takes the dagger: no health lost, the shield pays, the dagger bounces
+		// away before it goes.
+		[Fact]
+		public void X3_ThrownDaggerIsBlockedByTheShield()
+		{
+			StartMinionBattle();
+			int hp = PlayerChar.Hp;
+			int shield = PlayerChar.ShieldEnergy;
+			Host.PressKey(KeyCode.DownArrow);
+			Assert.True(RunUntil(() => ThrownDagger() != null, 300));
+			GameObject dagger = ThrownDagger();
+			Assert.True(RunUntil(() => PlayerChar.ShieldEnergy < shield, 60));
+			Assert.True(dagger.activeSelf);
+			Assert.True(RunUntil(() => !dagger.activeSelf, 120));
+			Host.ReleaseKey(KeyCode.DownArrow);
+			Assert.Equal(hp, PlayerChar.Hp);
+		}
+
+		// X1: the minions come in, the director sends one to strike (the player, not defending, is hit), and at the stage's
+		// end they run off and are hidden.
+		[Fact]
+		public void X1_MinionsComeInAttackAndEscape()
+		{
+			StartMinionBattle();
+			Assert.Equal(GameplaysManager.GameplayTypes.Fight, Gameplay);
+			Assert.True(Data.minionLeft.activeSelf && Data.minionRight.activeSelf);
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => PlayerChar.Hp < hp, 300));
+			Assert.Equal(hp - (int)Data.BeastNormalDamage, PlayerChar.Hp);
+
+			Data.mainBeastGO.SendMessage("OnHealthDamage", 1000);
+			Host.Run(0.5f);
+			Assert.Equal("MinionEscape", Data.minionLeft.GetComponent<Character>().CurrentMove.name);
+			Assert.True(RunUntil(() => !Data.minionLeft.activeSelf && !Data.minionRight.activeSelf, 90));
+		}
+	}
+}
