@@ -40,30 +40,6 @@ namespace BeastQuest.Example
 			}
 		}
 
-		// A status bar like the World HUD's (level, gold, gems, experience, potions, feedbacks).
-		static UITopStatusBar StatusBar(Transform parent)
-		{
-			UITopStatusBar bar = Add<UITopStatusBar>("TopStatusBar", parent);
-			Transform bt = bar.transform;
-			bar.LevelText = Text("Level", bt);
-			bar.GoldText = Text("Gold", bt);
-			bar.GemsText = Text("Gems", bt);
-			bar.ExpBar = Add<UIExpBar>("ExpBar", bt);
-			bar.ExpBar.Fill = Obj("Fill", bar.ExpBar.transform).transform;
-			bar.ExpBar.ValueText = Text("Value", bar.ExpBar.transform);
-			bar.Potions = Add<UIPotions>("Potions", bt);
-			bar.Potions.PotionsText = Text("PotionsText", bar.Potions.transform);
-			bar.GoldFeedback = Obj("GoldFeedback", bt);
-			bar.GoldFeedbackText = Text("Text", bar.GoldFeedback.transform);
-			bar.GoldFeedback.SetActive(false);
-			bar.GoldLoss = Obj("GoldLoss", bt);
-			bar.GoldLossText = Text("Text", bar.GoldLoss.transform);
-			bar.GoldLoss.SetActive(false);
-			bar.FxAddGold = Add<ParticleSystem>("FxAddGold", bt);
-			bar.FxAddGems = Add<ParticleSystem>("FxAddGems", bt);
-			return bar;
-		}
-
 		static GameObject At(GameObject go, float x, float y, float z)
 		{
 			go.transform.position = new Vector3(x, y, z);

@@ -189,16 +189,10 @@ namespace BeastQuest.Example
 			Button("btMoar", t, MoarButtonPos, page, "OnMoarClick");
 		}
 
-		// Page "WorldHUD": the top status bar, the HUD buttons, the quest info and the notices.
-		static void BuildWorldHUD(World w)
+		// The top status bar of the World HUD and the minigame HUDs (level, gold, gems, experience, potions, feedbacks).
+		static UITopStatusBar StatusBar(Transform parent)
 		{
-			GameObject page = Obj("WorldHUD", w.UIRoot);
-			w.Pages[page.name] = page;
-			Transform t = page.transform;
-			UIWorldHUD hud = page.AddComponent<UIWorldHUD>();
-			w.HUD = hud;
-
-			UITopStatusBar bar = Add<UITopStatusBar>("TopStatusBar", t);
+			UITopStatusBar bar = Add<UITopStatusBar>("TopStatusBar", parent);
 			Transform bt = bar.transform;
 			bar.LevelText = Text("Level", bt);
 			bar.GoldText = Text("Gold", bt);
@@ -216,6 +210,19 @@ namespace BeastQuest.Example
 			bar.GoldLoss.SetActive(false);
 			bar.FxAddGold = Add<ParticleSystem>("FxAddGold", bt);
 			bar.FxAddGems = Add<ParticleSystem>("FxAddGems", bt);
+			return bar;
+		}
+
+		// Page "WorldHUD": the top status bar, the HUD buttons, the quest info and the notices.
+		static void BuildWorldHUD(World w)
+		{
+			GameObject page = Obj("WorldHUD", w.UIRoot);
+			w.Pages[page.name] = page;
+			Transform t = page.transform;
+			UIWorldHUD hud = page.AddComponent<UIWorldHUD>();
+			w.HUD = hud;
+
+			UITopStatusBar bar = StatusBar(t);
 			hud.TopStatusBar = bar;
 			Add<KGFMapSystem>("Minimap", t);
 

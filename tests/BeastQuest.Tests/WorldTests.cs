@@ -457,7 +457,6 @@ namespace BeastQuest.Tests
 		public void W9_MapPageAndCartographerIcon()
 		{
 			NewGame();
-			WorldGame.Instance.HUD.SetHUDButtonsVisibility(true);	// the store popup hides them when the scene is built
 			Host.Tap(new Vector2(1200f, 660f));
 			Assert.Equal("WorldMapPage", UIManager.Instance.ActivePageName);
 			Host.Tap(WorldScene.MapBackButtonPos);
