@@ -16,6 +16,27 @@ namespace BeastQuest.Example
 		// The minion battle and the Black Wolf's battle of the world being built (for the tests).
 		public static BattleSetup MinionBattle;
 		public static BattleSetup BlackWolfBattle;
+		public static BattleSetup ThrowBattle;
+		public static BattleSetup GoblinQteBattle;
+		public static BattleSetup SepronBattle;
+		public static BattleSetup EposBattle;
+		public static BattleSetup IceGolemBattle;
+		public static BattleSetup SpecterBattle;
+		public static BattleSetup FireballBattle;
+		public static BattleSetup HellHoundQteBattle;
+		public static BattleSetup HellHoundFireballBattle;
+		public static readonly Vector3 HellHoundFireballPos = new Vector3(-40f, 0f, 460f);
+		public static readonly Vector3 HellHoundQtePos = new Vector3(-40f, 0f, 420f);
+
+		// The kill-QTE a minion battle plays: the generic one, the goblins' or the hell hounds'.
+		enum MinionQte { Generic, Goblin, HellHound }
+		public static readonly Vector3 FireballPos = new Vector3(-40f, 0f, 380f);
+		public static readonly Vector3 SpecterPos = new Vector3(-40f, 0f, 340f);
+		public static readonly Vector3 IceGolemPos = new Vector3(-40f, 0f, 300f);
+		public static readonly Vector3 EposPos = new Vector3(-40f, 0f, 260f);
+		public static readonly Vector3 SepronPos = new Vector3(-40f, 0f, 220f);
+		public static readonly Vector3 GoblinQtePos = new Vector3(-40f, 0f, 180f);
+		public static readonly Vector3 NanookThrowPos = new Vector3(-40f, 0f, 140f);
 
 		static partial void AddQte(World w)
 		{
@@ -30,8 +51,17 @@ namespace BeastQuest.Example
 			BoxCollider c = wp.projectilesCollider.AddComponent<BoxCollider>();
 			c.center = new Vector3(0f, 1f, 0f);
 			c.size = new Vector3(1f, 2f, 1f);
-			MinionBattle = w.Level == "Nanook" ? BuildMinionBattle(w) : null;
+			MinionBattle = w.Level == "Nanook" ? BuildMinionBattle(w, "GoblinsSpawner", GoblinsBeastPos, MinionQte.Generic) : null;
+			GoblinQteBattle = w.Level == "Nanook" ? BuildMinionBattle(w, "GoblinQteSpawner", GoblinQtePos, MinionQte.Goblin) : null;
+			HellHoundQteBattle = w.Level == "Nanook" ? BuildMinionBattle(w, "HellHoundQteSpawner", HellHoundQtePos, MinionQte.HellHound) : null;
 			BlackWolfBattle = w.Level == "Nanook" ? BuildBlackWolfBattle(w) : null;
+			ThrowBattle = w.Level == "Nanook" ? BuildThrowBattle(w) : null;
+			SepronBattle = w.Level == "Nanook" ? BuildSepronBattle(w) : null;
+			EposBattle = w.Level == "Nanook" ? BuildEposBattle(w) : null;
+			IceGolemBattle = w.Level == "Nanook" ? BuildIceGolemBattle(w) : null;
+			SpecterBattle = w.Level == "Nanook" ? BuildSpecterBattle(w) : null;
+			FireballBattle = w.Level == "Nanook" ? BuildFireballBattle(w, "EposFireballSpawner", FireballPos, Character.ID.Epos) : null;
+			HellHoundFireballBattle = w.Level == "Nanook" ? BuildFireballBattle(w, "HellHoundFireballSpawner", HellHoundFireballPos, Character.ID.HellHound) : null;
 		}
 
 		static SpecialMoveData Special(string name, MoveData.MoveTypes type)
@@ -73,9 +103,11 @@ namespace BeastQuest.Example
 
 		// The battle: one stage (the beast idle), two minion places beside the beast, the
 		// director's sequence (one minion at a time), the player's kill-QTE logic and camera on the battle object.
-		static BattleSetup BuildMinionBattle(World w)
+		// kind: the generic kill-QTE (MinionQteLogic, PlayerQteLogic), the goblins' two-part one (GoblinQteLogic,
+		// PlayerGoblinQteLogic) or the hell hounds' (HellHoundQteLogic, PlayerHellHoundQteLogic).
+		static BattleSetup BuildMinionBattle(World w, string name, Vector3 position, MinionQte kind)
 		{
-			BattleSetup s = BuildBattle(w, "GoblinsSpawner", GoblinsBeastPos, Character.ID.GoblinChief, 1);
+			BattleSetup s = BuildBattle(w, name, position, Character.ID.GoblinChief, 1);
 			s.Spawner.minMinions = s.Spawner.maxMinions = 2;
 			BattleData d = s.Data;
 			GameObject battle = d.gameObject;
@@ -98,14 +130,42 @@ namespace BeastQuest.Example
 			director.minionRightEntrance = Special("MinionEntranceRight", MoveData.MoveTypes.SpecialOne);
 			director.escapeMove = Special("MinionEscape", MoveData.MoveTypes.SpecialTwo);
 			battle.AddComponent<LogicsManager>();
-			PlayerQteLogic pq = battle.AddComponent<PlayerQteLogic>();
-			pq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
-			pq.enabled = false;
-			pq.hitData = Hit("Tom_QteHit", PlayerFightLogic.HitDirections.CenterCenter, PlayerFightLogic.HitTypes.Normal, "Hit", "Hit_Return");
-			pq.leftPos = Obj("QtePlayerLeftPos", pos).transform;
-			pq.leftPos.localPosition = new Vector3(-0.8f, 0f, 0.8f);
-			pq.rightPos = Obj("QtePlayerRightPos", pos).transform;
-			pq.rightPos.localPosition = new Vector3(0.8f, 0f, 0.8f);
+			Transform left = Obj("QtePlayerLeftPos", pos).transform;
+			left.localPosition = new Vector3(-0.8f, 0f, 0.8f);
+			Transform right = Obj("QtePlayerRightPos", pos).transform;
+			right.localPosition = new Vector3(0.8f, 0f, 0.8f);
+			HitData qteHit = Hit("Tom_QteHit", PlayerFightLogic.HitDirections.CenterCenter, PlayerFightLogic.HitTypes.Normal, "Hit", "Hit_Return");
+			if (kind == MinionQte.Goblin)
+			{
+				PlayerGoblinQteLogic pg = battle.AddComponent<PlayerGoblinQteLogic>();
+				pg.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
+				pg.enabled = false;
+				pg.hitData = qteHit;
+				pg.leftPos = left;
+				pg.rightPos = right;
+				pg.playerBlockMoveData = w.Player.GetComponent<PlayerFightLogic>().playerBlockMoveData;
+			}
+			else if (kind == MinionQte.HellHound)
+			{
+				PlayerHellHoundQteLogic ph = battle.AddComponent<PlayerHellHoundQteLogic>();
+				ph.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
+				ph.enabled = false;
+				ph.hitData = qteHit;
+				ph.leftPos = left;
+				ph.rightPos = right;
+				PlayerFightLogic f = w.Player.GetComponent<PlayerFightLogic>();
+				ph.playerLeftAttackData = f.attackRightToLeftData;
+				ph.playerRightAttackData = f.attackLeftToRightData;
+			}
+			else
+			{
+				PlayerQteLogic pq = battle.AddComponent<PlayerQteLogic>();
+				pq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
+				pq.enabled = false;
+				pq.hitData = qteHit;
+				pq.leftPos = left;
+				pq.rightPos = right;
+			}
 			KillQteCamera kc = battle.AddComponent<KillQteCamera>();
 			kc.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
 			kc.enabled = false;
@@ -113,11 +173,15 @@ namespace BeastQuest.Example
 			killCam.localPosition = new Vector3(0f, 2f, -3f);
 
 			// the goblins' daggers, which Nanook's effects hold (MinionProjectilesManager takes them from there)
-			NanookEffects daggers = w.GameManagers.AddComponent<NanookEffects>();
-			daggers.leftDagger = BuildDagger("GoblinDaggerLeft");
-			daggers.rightDagger = BuildDagger("GoblinDaggerRight");
-			d.minionLeft = BuildMinion("goblin_minion_left", battle, killCam, slice.playerPosTr);
-			d.minionRight = BuildMinion("goblin_minion_right", battle, killCam, slice.playerPosTr);
+			NanookEffects daggers = w.GameManagers.GetComponent<NanookEffects>();
+			if (daggers == null)
+			{
+				daggers = w.GameManagers.AddComponent<NanookEffects>();
+				daggers.leftDagger = BuildDagger("GoblinDaggerLeft");
+				daggers.rightDagger = BuildDagger("GoblinDaggerRight");
+			}
+			d.minionLeft = BuildMinion("goblin_minion_left", battle, killCam, slice.playerPosTr, kind);
+			d.minionRight = BuildMinion("goblin_minion_right", battle, killCam, slice.playerPosTr, kind);
 			daggers.leftDaggerToHide = d.minionLeft.transform.Find("Dagger").gameObject;
 			daggers.rightDaggerToHide = d.minionRight.transform.Find("Dagger").gameObject;
 
@@ -171,8 +235,295 @@ namespace BeastQuest.Example
 			return s;
 		}
 
+		// Nanook's battle: two stages whose beast idles until under half its health, when the change cutscene switches to
+		// the throws (Throw): Nanook charges (0.5 s), throws its three snowballs 0.3 s apart, then time slows to a
+		// hundredth and a bubble shows on each ball 0.4 s apart: all three tapped in the window, Tom raises his shield
+		// and the balls hit it; missed, each hits him. In the second stage, under 40% of its health, it throws one ice
+		// ball instead: a swipe window of 1 s under slowed time, the swipe asked cuts it, missed it hits (3 x soft).
+		// The jump-forward cutscene ends the stage (the first's end brings the fight back in the second).
+		static BattleSetup BuildThrowBattle(World w)
+		{
+			BattleSetup s = BuildBattle(w, "NanookThrowSpawner", NanookThrowPos, Character.ID.Nanook, 2);
+			GameObject battle = s.Data.gameObject;
+			foreach (SliceData slice in s.Data.slices)
+			{
+				slice.beastMaxHealth = 100f;
+				IdleStage(slice);
+				slice.secondGameplay = GameplaysManager.GameplayTypes.Throw;
+				slice.changeCondition = GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc;
+				slice.changeConditionMin = slice.changeConditionMax = new[] { 50f };
+				slice.changeCutscene = BattleCutscene("ThrowStart", battle.transform, 0.1f,
+					CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.Throw.ToString()));
+			}
+			s.Data.slices[0].endSliceCutscene.Events = new[] { CutEvent(1f, battle, "OnChangeSlice", null),
+				CutEvent(1f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.Fight.ToString()) };
+			bool active = battle.activeSelf;
+			battle.SetActive(false);	// the throw logics' Awake/OnEnable read what is set below
+			PlayerFightLogic f = w.Player.GetComponent<PlayerFightLogic>();
+			battle.AddComponent<LogicsManager>();
+			NanookPlayerThrowLogic pt = battle.AddComponent<NanookPlayerThrowLogic>();
+			pt.gameplayType = GameplaysManager.GameplayTypes.Throw;
+			pt.enabled = false;
+			pt.playerBlockMoveData = f.playerBlockMoveData;
+			pt.centerCenterHitData = f.centerCenterHitData;
+			pt.blockHitData = f.blockHitData;
+			pt.heavyHitCenterData = f.heavyHitCenterData;
+			pt.playerCollider = Obj("ThrowPlayerCollider", battle.transform);
+
+			Animator a = s.Beast.GetComponent<Animator>();
+			a.AddClip("ThrowCharge", 0.5f, false, FightEv("OnSpecialOneFinished", 0.5f));
+			a.AddClip("Throw", 1.5f, false);
+			a.AddClip("ThrowReturn", 0.5f, false);
+			NanookThrowLogic nt = s.Beast.AddComponent<NanookThrowLogic>();
+			nt.gameplayType = GameplaysManager.GameplayTypes.Throw;
+			nt.enabled = false;
+			nt.hasIceBalls = true;
+			nt.throwChargeData = Special("ThrowCharge", MoveData.MoveTypes.SpecialOne);
+			nt.throwAttackData = nt.singleThrowAttackData = Special("Throw", MoveData.MoveTypes.SpecialTwo);
+			nt.throwReturnData = nt.singleThrowReturnData = Special("ThrowReturn", MoveData.MoveTypes.SpecialThree);
+			Transform hand = Obj("Hand", s.Beast.transform).transform;
+			hand.localPosition = new Vector3(0.5f, 2f, 0.5f);
+			nt.snowballs = new BeastProjectile[3];
+			for (int i = 0; i < 3; i++)
+			{
+				nt.snowballs[i] = Ball("Snowball" + (i + 1), hand, false);
+			}
+			nt.iceBall = Ball("IceBall", hand, true);
+			nt.beastPositions = new[] { s.Data.slices[0].beastPosTr, s.Data.slices[1].beastPosTr };
+			nt.jumpForwardCutscenes = new[] { BattleCutscene("JumpForward1", battle.transform, 0.1f, CutEvent(0f, battle, "OnSliceEnd", null)),
+				BattleCutscene("JumpForward2", battle.transform, 0.1f, CutEvent(0f, battle, "OnSliceEnd", null)) };
+			battle.SetActive(active);
+			return s;
+		}
+
+		// Sepron's battle: one stage whose beast idles until under half its health, when the change cutscene switches to
+		// the resist (Resist): Tom holds his shield against the beast; each tap pushes back (+0.045 on a 0..1 struggle
+		// that falls 0.12 a second, starting at 0.5); at 1 Tom throws it off and the stage is won, at 0 he takes 1.5 heavy
+		// blows and the fight comes back.
+		static BattleSetup BuildSepronBattle(World w)
+		{
+			BattleSetup s = BuildBattle(w, "SepronSpawner", SepronPos, Character.ID.Sepron, 1);
+			GameObject battle = s.Data.gameObject;
+			SliceData slice = s.Data.slices[0];
+			slice.beastMaxHealth = 100f;
+			IdleStage(slice);
+			slice.secondGameplay = GameplaysManager.GameplayTypes.Resist;
+			slice.changeCondition = GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc;
+			slice.changeConditionMin = slice.changeConditionMax = new[] { 50f };
+			slice.changeCutscene = BattleCutscene("ResistStart", battle.transform, 0.1f,
+				CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.Resist.ToString()));
+			Animator a = w.Player.GetComponent<Animator>();	// Tom's resist pose (held at the struggle's value) and throw-off
+			a.AddClip("Resist", 1f, false);
+			a.AddClip("ResistSuccess", 0.5f, false, FightEv("OnSpecialOneFinished", 0.5f));
+			bool active = battle.activeSelf;
+			battle.SetActive(false);
+			battle.AddComponent<LogicsManager>();
+			PlayerSepronResistLogic r = battle.AddComponent<PlayerSepronResistLogic>();
+			r.gameplayType = GameplaysManager.GameplayTypes.Resist;
+			r.enabled = false;
+			r.playerResistMoveData = Special("Tom_Resist", MoveData.MoveTypes.Other);
+			((SpecialMoveData)r.playerResistMoveData).animName = "Resist";
+			r.playerResistSuccessData = Special("ResistSuccess", MoveData.MoveTypes.SpecialOne);
+			r.playerHeavyHitData = w.Player.GetComponent<PlayerFightLogic>().heavyHitCenterData;
+			r.finishSuccessCutscene = new[] { BattleCutscene("ResistWon", battle.transform, 0.1f, CutEvent(0f, battle, "OnSliceEnd", null)) };
+			r.finishFailedCutscene = new[] { BattleCutscene("ResistLost", battle.transform, 0.1f,
+				CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.Fight.ToString())) };
+			ResistCamera cam = battle.AddComponent<ResistCamera>();
+			cam.gameplayType = GameplaysManager.GameplayTypes.Resist;
+			cam.enabled = false;
+			Transform beastPos = slice.beastPosTr;
+			cam.sources = new[] { Obj("ResistCamSource", beastPos).transform };
+			cam.sources[0].localPosition = new Vector3(1.5f, 2f, -5f);
+			cam.sourcesTop = new[] { Obj("ResistCamSourceTop", beastPos).transform };
+			cam.sourcesTop[0].localPosition = new Vector3(1.5f, 2.5f, -5f);
+			cam.sourcesBottom = new[] { Obj("ResistCamSourceBottom", beastPos).transform };
+			cam.sourcesBottom[0].localPosition = new Vector3(1.5f, 1.5f, -5f);
+			cam.targets = cam.targetsTop = cam.targetsBottom = new[] { Obj("ResistCamTarget", beastPos).transform };
+			cam.targets[0].localPosition = new Vector3(0f, 1f, -1.5f);
+			cam.skews = new[] { 0f };
+			battle.SetActive(active);
+			return s;
+		}
+
+		// Epos's battle: one stage whose beast idles until under half its health, when the change cutscene switches to the
+		// bubbles (SpamBubbles) under time slowed to a twentieth: one wave of three bubbles over the beast for 2 s, each
+		// tapped an arrow of Elenna's (a fake arrow from EposEffects); all three: the stage is won; missed: 40 damage and
+		// the fight comes back.
+		static BattleSetup BuildEposBattle(World w)
+		{
+			BattleSetup s = BuildBattle(w, "EposSpawner", EposPos, Character.ID.Epos, 1);
+			GameObject battle = s.Data.gameObject;
+			SliceData slice = s.Data.slices[0];
+			slice.beastMaxHealth = 100f;
+			IdleStage(slice);
+			slice.secondGameplay = GameplaysManager.GameplayTypes.SpamBubbles;
+			slice.changeCondition = GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc;
+			slice.changeConditionMin = slice.changeConditionMax = new[] { 50f };
+			slice.changeCutscene = BattleCutscene("EposBubblesStart", battle.transform, 0.1f,
+				CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.SpamBubbles.ToString()));
+			EposEffects fx = w.GameManagers.GetComponent<EposEffects>() ?? w.GameManagers.AddComponent<EposEffects>();
+			EposFakeArrow arrow = Add<EposFakeArrow>("EposFakeArrow", null);
+			arrow.gfxMdl = Obj("gfx", arrow.transform);
+			arrow.trailRenderers = new TrailRenderer[0];
+			arrow.gameObject.SetActive(false);
+			fx.FakeArrows = new[] { arrow.gameObject };
+			w.Elenna.GetComponentInChildren<Animator>().AddClip("Elenna_BowShoot", 0.5f, false);
+
+			bool active = battle.activeSelf;
+			battle.SetActive(false);
+			battle.AddComponent<LogicsManager>();
+			SpamBubblesCamera cam = battle.AddComponent<SpamBubblesCamera>();
+			cam.gameplayType = GameplaysManager.GameplayTypes.SpamBubbles;
+			cam.enabled = false;
+			PlayerEposQteLogic pe = battle.AddComponent<PlayerEposQteLogic>();
+			pe.gameplayType = GameplaysManager.GameplayTypes.SpamBubbles;
+			pe.enabled = false;
+			pe.hitData = Special("Tom_EposHit", MoveData.MoveTypes.SpecialOne);
+			((SpecialMoveData)pe.hitData).animName = "Hit";
+			pe.playerWeakAttack = w.Player.GetComponent<PlayerFightLogic>().attackUpToDownData;
+			EposQteLogic eq = s.Beast.AddComponent<EposQteLogic>();
+			eq.gameplayType = GameplaysManager.GameplayTypes.SpamBubbles;
+			eq.enabled = false;
+			eq.hitMove = Special("Epos_BubblesHit", MoveData.MoveTypes.SpecialOne);
+			((SpecialMoveData)eq.hitMove).animName = "Hit";
+			eq.attackMove = s.BeastAttack;
+			eq.finalCutsceneSuccess = BattleCutscene("EposBubblesWon", battle.transform, 0.1f, CutEvent(0f, battle, "OnSliceEnd", null));
+			eq.finalCutsceneFailed = BattleCutscene("EposBubblesLost", battle.transform, 0.1f,
+				CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.Fight.ToString()));
+			// the camera 8 m before the beast's place, looking at the bubbles over it
+			eq.killCamTr = Obj("EposBubblesCam", slice.beastPosTr).transform;
+			eq.killCamTr.localPosition = new Vector3(0f, 3.5f, -8f);
+			eq.easingType = CameraManager.EasingTypes.None;
+			eq.elennaTr = Obj("EposElennaPos", slice.playerPosTr).transform;
+			eq.arrowStartTr = Obj("EposArrowStart", slice.playerPosTr).transform;
+			eq.arrowStartTr.localPosition = new Vector3(0.5f, 1.5f, 0f);
+			battle.SetActive(active);
+			return s;
+		}
+
+		// The Ice Golem's battle: its one attack is an uppercut (clip event "OnUpperCutStart" as the strike starts); 0.7 s
+		// later, the golem drawing back, the ground bursts ("UppercutFx" 1 m before it) and the camera shakes.
+		static BattleSetup BuildIceGolemBattle(World w)
+		{
+			BattleSetup s = BuildBattle(w, "IceGolemSpawner", IceGolemPos, Character.ID.IceGolem, 1);
+			AttackMoveData uppercut = BeastAttack("IceGolem_Uppercut", Character.EvadeDirections.Left, Character.EvadeDirections.Center, PlayerFightLogic.HitTypes.Normal);
+			Animator a = s.Beast.GetComponent<Animator>();
+			a.AddClip("IceGolem_Uppercut_Charge", 0.5f, false, FightEv("OnAttackChargeReady", 0.5f));
+			a.AddClip("IceGolem_Uppercut", 0.6f, false, FightEv("OnUpperCutStart", 0f), FightEv("OnAttackFinished", 0.6f));
+			a.AddClip("IceGolem_Uppercut_Return", 0.4f, false, FightEv("OnAttackReturnFinished", 0.4f));
+			a.AddClip("IceGolem_Uppercut_Blocked", 0.5f, false, FightEv("OnBeingBlockedFinished", 0.5f));
+			s.Data.slices[0].MoveSequences = new[] { Sequence(uppercut) };
+			IceGolemLogic g = s.Beast.AddComponent<IceGolemLogic>();
+			g.uppercutFxDelay = 0.7f;
+			g.effectPrefab = Host.NewPrefab("UppercutFx");
+			g.effectLocalOffset = new Vector3(0f, 0f, 1f);
+			g.shakeType = CameraManager.ShakeTypes.Random;
+			g.shakeIntensity = 0.2f;
+			g.shakeDuration = 0.4f;
+			return s;
+		}
+
+		// The Specter's battle (a hell hound whose model is its "root" child): its one move vanishes it (clip event
+		// "OnSpectralAttack"): 0.8 s later it comes back 2 m to the left or right and claws from there, then vanishes
+		// again and comes back to its place.
+		static BattleSetup BuildSpecterBattle(World w)
+		{
+			BattleSetup s = BuildBattle(w, "SpecterSpawner", SpecterPos, Character.ID.HellHoundBoss, 1);
+			SliceData slice = s.Data.slices[0];
+			Character c = s.Beast.GetComponent<Character>();
+			c.rootTr = Obj("root", s.Beast.transform).transform;
+			Animator a = s.Beast.GetComponent<Animator>();
+			a.AddClip("Vanish", 1f, false, FightEv("OnSpectralAttack", 0f));
+			SpecialMoveData vanish = Special("Vanish", MoveData.MoveTypes.SpecialOne);
+			slice.MoveSequences = new[] { Sequence(vanish) };
+			SpecterLogic sp = s.Beast.AddComponent<SpecterLogic>();
+			sp.gameplayType = GameplaysManager.GameplayTypes.Fight;
+			sp.enabled = false;
+			sp.spectralLeftAttack = BeastAttack("Specter_LeftClaw", Character.EvadeDirections.Right, Character.EvadeDirections.Center, PlayerFightLogic.HitTypes.Normal);
+			sp.spectralrightAttack = BeastAttack("Specter_RightClaw", Character.EvadeDirections.Left, Character.EvadeDirections.Center, PlayerFightLogic.HitTypes.Normal);
+			AddBeastAttackClips(a, "Specter_LeftClaw");
+			AddBeastAttackClips(a, "Specter_RightClaw");
+			Transform pos = s.Data.positionsContainer.transform;
+			sp.spectralCenterTr = slice.beastPosTr;
+			sp.spectralLeftTr = sp.reappearFxLeftTr = sp.disappearFxLeftPos = Obj("SpectralLeft", pos).transform;
+			sp.spectralLeftTr.localPosition = new Vector3(-2f, 0f, 2f);
+			sp.spectralRightTr = sp.reapperFxRightTr = sp.disappearFxRightPos = Obj("SpectralRight", pos).transform;
+			sp.spectralRightTr.localPosition = new Vector3(2f, 0f, 2f);
+			sp.reapperFxCenterTr = slice.beastPosTr;
+			sp.vanishFX = Obj("SpecterVanishFx", s.Beast.transform);
+			sp.reapperFX = Obj("SpecterReappearFx", pos);
+			return s;
+		}
+
+		// A fireball battle (Epos's through EposFireballsManager, a hell hound's through HellHoundFireballsManager): its one
+		// attack throws a fireball at the strike's start (clip event "OnProjectileThrowRequest" with the beast's Character)
+		// at the player's centre, 8 m/s; the attack itself has no blade contact. The fireball (EposEffects' hell hound
+		// pool) hits the player's projectiles collider: a normal strike, blocked by the shield, avoided by a dodge.
+		static BattleSetup BuildFireballBattle(World w, string name, Vector3 position, Character.ID id)
+		{
+			BattleSetup s = BuildBattle(w, name, position, id, 1);
+			s.Data.usePlayerProjectilesCollider = true;
+			SliceData slice = s.Data.slices[0];
+			AttackMoveData throwMove = BeastAttack("Epos_Fireball", Character.EvadeDirections.Left, Character.EvadeDirections.Center, PlayerFightLogic.HitTypes.Normal);
+			throwMove.firstHitMinTime = throwMove.firstHitMaxTime = 2f;
+			slice.MoveSequences = new[] { Sequence(throwMove) };
+			AnimationEvent ev = FightEv("OnProjectileThrowRequest", 0f);
+			ev.objectReferenceParameter = s.Beast.GetComponent<Character>();
+			Animator a = s.Beast.GetComponent<Animator>();
+			a.AddClip("Epos_Fireball_Charge", 0.5f, false, FightEv("OnAttackChargeReady", 0.5f));
+			a.AddClip("Epos_Fireball", 0.6f, false, ev, FightEv("OnAttackFinished", 0.6f));
+			a.AddClip("Epos_Fireball_Return", 0.4f, false, FightEv("OnAttackReturnFinished", 0.4f));
+			a.AddClip("Epos_Fireball_Blocked", 0.5f, false, FightEv("OnBeingBlockedFinished", 0.5f));
+			Transform pos = s.Data.positionsContainer.transform;
+			Transform start = Obj("FireballStart", pos).transform;
+			start.localPosition = new Vector3(0f, 1.5f, 2.5f);
+			Transform target = Obj("FireballTarget", pos).transform;
+			target.localPosition = new Vector3(0f, 1f, 0f);
+			if (id == Character.ID.Epos)
+			{
+				EposFireballsManager fm = s.Beast.AddComponent<EposFireballsManager>();
+				fm.projectiles = new EposFireball[2];
+				fm.startTrCenter = fm.startTrLeft = fm.startTrRight = start;
+				fm.fireball_target_center = fm.fireball_target_left = fm.fireball_target_right = target;
+			}
+			else
+			{
+				HellHoundFireballsManager hm = s.Beast.AddComponent<HellHoundFireballsManager>();
+				hm.startTrCenter = hm.startTrLeft = hm.startTrRight = start;
+				hm.fireball_target_center = hm.fireball_target_left = hm.fireball_target_right = target;
+			}
+
+			EposEffects fx = w.GameManagers.GetComponent<EposEffects>() ?? w.GameManagers.AddComponent<EposEffects>();
+			if (fx.HellHoundFireballs.Length > 0)
+			{
+				return s;
+			}
+			EposFireball f = Add<EposFireball>("EposFireball", null);
+			f.startSpeed = 8f;
+			f.attackMoveData = BeastAttack("Epos_FireballHit", Character.EvadeDirections.LeftOrRight, Character.EvadeDirections.Center, PlayerFightLogic.HitTypes.Normal);
+			f.attackMoveData.hitDirection = PlayerFightLogic.HitDirections.CenterCenter;
+			f.gfxMdl = Obj("gfx", f.transform);
+			f.TrailFX = Add<ParticleSystem>("Trail", f.transform);
+			f.gameObject.AddComponent<Rigidbody>().useGravity = false;
+			SphereCollider c = f.gameObject.AddComponent<SphereCollider>();
+			c.radius = 0.3f;
+			c.isTrigger = true;
+			f.gameObject.SetActive(false);
+			fx.HellHoundFireballs = new[] { f.gameObject };
+			return s;
+		}
+
+		static BeastProjectile Ball(string name, Transform hand, bool ice)
+		{
+			BeastProjectile b = Add<BeastProjectile>(name, null);
+			b.isIceBall = ice;
+			b.handTr = hand;
+			b.gameObject.SetActive(false);
+			return b;
+		}
+
 		// A goblin's thrown dagger (hidden until thrown): flies at 10 m/s, hits the player as a normal centre strike
-		// (blocked by the shield, evaded by a dodge), bounces off the shield.
+		// at the centre (blocked by the shield, avoided by a dodge either way), bounces off the shield.
 		static GameObject BuildDagger(string name)
 		{
 			GameObject d = Obj(name, null);
@@ -181,6 +532,7 @@ namespace BeastQuest.Example
 			mp.bounceOnBlock = true;
 			mp.attackMoveData = MinionAttack(name + "_Throw", "");
 			mp.attackMoveData.hitDirection = PlayerFightLogic.HitDirections.CenterCenter;
+			mp.attackMoveData.firstHitZone = Character.EvadeDirections.Center;	// a dodge either way avoids it
 			mp.gfxMdl = Obj("gfx", d.transform);
 			mp.TrailFX = Add<ParticleSystem>("Trail", d.transform);
 			d.AddComponent<Rigidbody>().useGravity = false;
@@ -195,12 +547,17 @@ namespace BeastQuest.Example
 		// attack (charge 0.3 s, strike 0.5 s throwing the dagger at its start, return 0.3 s), its kill-QTE logic (a swipe
 		// window of 1 s under time slowed to a tenth, 0.5 s after the QTE starts; its strike throws nothing), entrance,
 		// escape, QTE death and hit clips.
-		static GameObject BuildMinion(string name, GameObject battle, Transform killCam, Transform playerPos)
+		// kind Goblin: GoblinQteLogic instead (its strike throws the dagger; as it leaves the hand, under time slowed to a tenth, a bubble on
+		// the dagger for 1 s: tapped, Tom blocks it; 1.3 s later a 1 s swipe window: Tom's blow throws the dagger back
+		// into the goblin, through its "minion_projectiles_collider").
+		// kind HellHound: HellHoundQteLogic (0.5 s in, under time slowed to a tenth, a bubble to tap beside the left minion
+		// or a swipe for the right one, for 1 s).
+		static GameObject BuildMinion(string name, GameObject battle, Transform killCam, Transform playerPos, MinionQte kind)
 		{
 			GameObject m = Obj(name, battle.transform);
 			Character c = m.AddComponent<Character>();
 			c.id = Character.ID.IceMarauder;
-			c.deadDelay = 1f;
+			c.deadDelay = kind == MinionQte.Generic ? 1f : 2f;	// hidden once the QTE has brought the fight back
 			m.AddComponent<CharacterAnimator>();
 			m.AddComponent<CharacterSounds>();
 			Animator a = m.AddComponent<Animator>();
@@ -228,18 +585,51 @@ namespace BeastQuest.Example
 			pm.startTr.localPosition = new Vector3(0f, 1f, 0f);
 			pm.targetTr = Obj("DaggerTarget", playerPos).transform;
 			pm.targetTr.localPosition = new Vector3(0f, 1f, 0f);
-			Obj("Dagger", m.transform);
-			MinionQteLogic mq = m.AddComponent<MinionQteLogic>();
-			mq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
-			mq.enabled = false;
-			mq.minionQteAttack = MinionAttack("MinionQteStrike", "MinionQteAttack");
-			mq.minionQteDeath = Special("MinionQteDeath", MoveData.MoveTypes.SpecialOne);
-			mq.miniGameStartDelay = 0.5f;
-			mq.miniGameDuration = 1f;
-			mq.slowTimeFactor = 0.1f;
-			mq.killCamTr = mq.killCamFinishTr = mq.killCamFailedTr = killCam;
-			mq.easingType = mq.finishEasingType = CameraManager.EasingTypes.Lerp;
-			mq.easingDuration = mq.finishEasingDuration = 0.3f;
+			m.AddComponent<MinionGfxHider>().weaponToHide = Obj("Dagger", m.transform);	// hidden while thrown
+			if (kind == MinionQte.Goblin)
+			{
+				GoblinQteLogic gq = m.AddComponent<GoblinQteLogic>();
+				gq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
+				gq.enabled = false;
+				gq.minionQteAttack = MinionAttack("GoblinQteStrike", "MinionAttack");
+				gq.minionQteDeath = Special("MinionQteDeath", MoveData.MoveTypes.SpecialOne);
+				gq.miniGameMinStartDelay = gq.miniGameMaxStartDelay = 0.3f;	// as the dagger leaves the hand
+				gq.miniGameDuration = gq.miniGameTwoDuration = 1f;
+				gq.slowTimeFactor = 0.1f;
+				gq.killCamTr = gq.killCamFinishTr = gq.killCamFailedTr = killCam;
+				gq.easingType = gq.finishEasingType = CameraManager.EasingTypes.Lerp;
+				gq.easingDuration = gq.finishEasingDuration = 0.3f;
+				GameObject hitBox = Obj("minion_projectiles_collider", m.transform);
+				hitBox.AddComponent<BoxCollider>().center = new Vector3(0f, 1.5f, 0f);
+			}
+			else if (kind == MinionQte.HellHound)
+			{
+				HellHoundQteLogic hq = m.AddComponent<HellHoundQteLogic>();
+				hq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
+				hq.enabled = false;
+				hq.minionQteAttack = MinionAttack("HellHoundQteStrike", "MinionQteAttack");
+				hq.minionQteDeath = Special("MinionQteDeath", MoveData.MoveTypes.SpecialOne);
+				hq.miniGameStartDelay = 0.5f;
+				hq.miniGameDuration = 1f;
+				hq.slowTimeFactor = 0.1f;
+				hq.killCamTr = hq.killCamFinishTr = hq.killCamFailedTr = killCam;
+				hq.easingType = hq.finishEasingType = CameraManager.EasingTypes.Lerp;
+				hq.easingDuration = hq.finishEasingDuration = 0.3f;
+			}
+			else
+			{
+				MinionQteLogic mq = m.AddComponent<MinionQteLogic>();
+				mq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
+				mq.enabled = false;
+				mq.minionQteAttack = MinionAttack("MinionQteStrike", "MinionQteAttack");
+				mq.minionQteDeath = Special("MinionQteDeath", MoveData.MoveTypes.SpecialOne);
+				mq.miniGameStartDelay = 0.5f;
+				mq.miniGameDuration = 1f;
+				mq.slowTimeFactor = 0.1f;
+				mq.killCamTr = mq.killCamFinishTr = mq.killCamFailedTr = killCam;
+				mq.easingType = mq.finishEasingType = CameraManager.EasingTypes.Lerp;
+				mq.easingDuration = mq.finishEasingDuration = 0.3f;
+			}
 			m.AddComponent<CharacterScriptedMovement>();
 			m.SetActive(false);
 			return m;

@@ -1,8 +1,9 @@
 using UnityEngine;
 
-// A snowball or ice ball that Nanook holds (OnAttachToBeast) and throws at the player (OnStartThrow): it flies to the
-// player's point plus an offset and spread; on arrival it hits the player ("OnProjectileHit") unless its collider was
-// disabled (a correct QTE) or it was cut, then it is free again.
+// A snowball or ice ball that Nanook holds (OnAttachToBeast: free to be thrown) and throws at the player (OnStartThrow):
+// it flies to the player's point plus an offset and spread on the game clock (slowed with the game); on arrival it hits
+// the player ("OnProjectileHit" to the battle, whose NanookPlayerThrowLogic acts for Tom) unless its collider was
+// disabled (a correct QTE) or it was cut, then it is hidden.
 public class BeastProjectile : MonoBehaviour
 {
 	public bool isIceBall;
@@ -20,7 +21,7 @@ public class BeastProjectile : MonoBehaviour
 
 	void OnAttachToBeast()
 	{
-		IsFree = false;
+		IsFree = true;
 		m_bHarmless = false;
 		m_fSpeed = 1f;
 		m_fThrowStart = -1f;
@@ -37,7 +38,7 @@ public class BeastProjectile : MonoBehaviour
 		transform.parent = null;
 		m_kStart = transform.position;
 		m_kEnd = pPlayer.position + pPlayer.TransformDirection(kTargetOffset + kSpread);
-		m_fThrowStart = InterpolatedTimeEffects.Instance.TimeSource.TotalTime;
+		m_fThrowStart = TimeManager.Instance.MasterSource.TotalTime;
 		IsFree = false;
 	}
 
@@ -60,7 +61,6 @@ public class BeastProjectile : MonoBehaviour
 	protected void Free()
 	{
 		m_fThrowStart = -1f;
-		IsFree = true;
 		gameObject.SetActive(false);
 	}
 
@@ -70,13 +70,13 @@ public class BeastProjectile : MonoBehaviour
 		{
 			return;
 		}
-		float t = (InterpolatedTimeEffects.Instance.TimeSource.TotalTime - m_fThrowStart) * m_fSpeed / Mathf.Max(0.01f, flightTime);
+		float t = (TimeManager.Instance.MasterSource.TotalTime - m_fThrowStart) * m_fSpeed / Mathf.Max(0.01f, flightTime);
 		transform.position = Vector3.Lerp(m_kStart, m_kEnd, Mathf.Clamp01(t));
 		if (t >= 1f)
 		{
 			if (!m_bHarmless)
 			{
-				GameManager.Instance.playerGO.SendMessage("OnProjectileHit", isIceBall, SendMessageOptions.DontRequireReceiver);
+				GameManager.Instance.currentBattleGO.SendMessage("OnProjectileHit", isIceBall, SendMessageOptions.DontRequireReceiver);
 			}
 			Free();
 		}

@@ -22,6 +22,10 @@ public class CharacterSounds : MonoBehaviour
 	public string beastGroundHitSound = "beast_ground_hit";
 	public string beastBlockSound = "beast_block";
 	public string beastChargeSound = "beast_charge";
+	public string beastThrowSwishSound = "beast_throw_swish";
+	public string projectileHitSound = "projectile_hit";
+
+	protected AudioSource m_pMoveSource;	// the moves' own clips (MoveData.CustomSoundData)
 
 	void PlaySwordSwish(bool bRandom)
 	{
@@ -98,5 +102,28 @@ public class CharacterSounds : MonoBehaviour
 	void OnNotifyChargeReady(AttackMoveData pMove)
 	{
 		GameAudioManager.Instance.PlaySound(beastChargeSound, false);
+	}
+
+	// fPan: the throw's side (Nanook throws from its right or left arm).
+	void OnPlayBeastThrowSwish(float fPan)
+	{
+		GameAudioManager.Instance.PlaySound(beastThrowSwishSound, 1f, fPan);
+	}
+
+	void OnProjectileHitSound()
+	{
+		GameAudioManager.Instance.PlaySound(projectileHitSound, false);
+	}
+
+	void OnPlayMoveCustomSound(MoveData.CustomSoundData pSound)
+	{
+		if (m_pMoveSource == null)
+		{
+			m_pMoveSource = gameObject.AddComponent<AudioSource>();
+		}
+		m_pMoveSource.Stop();
+		m_pMoveSource.clip = pSound.audioclip;
+		m_pMoveSource.volume = pSound.volume;
+		m_pMoveSource.Play();
 	}
 }

@@ -21,6 +21,7 @@ namespace BeastQuest.Tests
 		{
 			Host.ReleaseKey(KeyCode.DownArrow);
 			Host.ReleaseKey(KeyCode.W);
+			Host.ReleaseKey(KeyCode.LeftArrow);
 		}
 
 		// A new game in Nanook from the title (the fight tutorials seen), Tom walks (W) into the Goblin Chief, the boost
@@ -31,6 +32,12 @@ namespace BeastQuest.Tests
 		}
 
 		static void StartBattle(bool blackWolf, bool swipeTutorial = false)
+		{
+			StartBattle(() => blackWolf ? WorldScene.BlackWolfBattle : WorldScene.MinionBattle, swipeTutorial);
+		}
+
+		// The battle picked once the world is built.
+		static void StartBattle(Func<BattleSetup> pick, bool swipeTutorial = false)
 		{
 			File.Delete(Path.Combine(Application.persistentDataPath, "BeastQuest.db"));
 			File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
@@ -44,7 +51,7 @@ namespace BeastQuest.Tests
 			Assert.True(Game.PlayFromTitle("Nanook", 900));
 			UnityEngine.Random.seed = 7;
 			Host.RunFrames(10);
-			BattleSetup b = blackWolf ? WorldScene.BlackWolfBattle : WorldScene.MinionBattle;
+			BattleSetup b = pick();
 			if (UIManager.Instance.FrontPopup != null)
 			{
 				UIManager.Instance.PopPopup();
@@ -263,6 +270,21 @@ namespace BeastQuest.Tests
 			Assert.Equal(hp, PlayerChar.Hp);
 		}
 
+		// X3 dodged: an evade (Left arrow) as the dagger flies: it passes, no health or shield lost.
+		[Fact]
+		public void X3_ThrownDaggerIsDodged()
+		{
+			StartMinionBattle();
+			int hp = PlayerChar.Hp;
+			int shield = PlayerChar.ShieldEnergy;
+			Assert.True(RunUntil(() => ThrownDagger() != null, 300));
+			GameObject dagger = ThrownDagger();
+			Host.PressKey(KeyCode.LeftArrow);
+			Assert.True(RunUntil(() => !dagger.activeSelf, 90));
+			Assert.Equal(hp, PlayerChar.Hp);
+			Assert.Equal(shield, PlayerChar.ShieldEnergy);
+		}
+
 		// X1: the minions come in, the director sends one to strike (the player, not defending, is hit), and at the stage's
 		// end they run off and are hidden.
 		[Fact]
@@ -279,6 +301,278 @@ namespace BeastQuest.Tests
 			Host.Run(0.5f);
 			Assert.Equal("MinionEscape", Data.minionLeft.GetComponent<Character>().CurrentMove.name);
 			Assert.True(RunUntil(() => !Data.minionLeft.activeSelf && !Data.minionRight.activeSelf, 90));
+		}
+
+		// Nanook under half its health switches to the throws; the three snowballs are in the air under slowed time when
+		// their bubbles show.
+		static BeastProjectile[] StartThrows()
+		{
+			StartBattle(() => WorldScene.ThrowBattle);
+			Host.Run(1f);
+			WorldScene.ThrowBattle.Beast.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Throw, 60));
+			return WorldScene.ThrowBattle.Beast.GetComponent<NanookThrowLogic>().snowballs;
+		}
+
+		// X4 throws: the three bubbles tapped in the slowed window: Tom raises his shield, the three balls hit it, he is unhurt and the
+		// fight comes back at normal pace.
+		[Fact]
+		public void X4_NanookSnowballBubblesTappedAreBlocked()
+		{
+			StartThrows();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => Bubbles().Length == 3, 150));
+			Assert.Equal(0.01f, Slowdown);
+			foreach (UIButton bubble in Bubbles())
+			{
+				Host.Tap(bubble.screenPosition);
+			}
+			Assert.True(RunUntil(() => PlayerChar.IsBlocking(), 30));
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 150));
+			Assert.Equal(1f, Slowdown);
+			Assert.Equal(hp, PlayerChar.Hp);
+		}
+
+		// X4 throws missed: no bubble tapped: "too late", the three snowballs hit Tom (soft damage each); Nanook jumps to
+		// its second stage and the fight goes on.
+		[Fact]
+		public void X4_NanookSnowballsMissedHitThePlayer()
+		{
+			StartThrows();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => Bubbles().Length > 0, 150));
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 200));
+			Assert.Equal(hp - 3 * (int)WorldScene.ThrowBattle.Data.BeastSoftDamage, PlayerChar.Hp);
+			Assert.Equal(2, WorldScene.ThrowBattle.Data.CurrentSliceIdx);
+		}
+
+		// X4 ice ball: in the second stage under 40% health Nanook throws its ice ball: the swipe asked in the slowed window
+		// cuts it (the player's blow), Tom is unhurt and the battle is won.
+		[Fact]
+		public void X4_NanookIceBallCutBySwipe()
+		{
+			StartThrows();
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 350));
+			WorldScene.ThrowBattle.Beast.SendMessage("OnHealthDamage", 70);
+			Assert.True(RunUntil(() => ArrowShown, 150));
+			Assert.Equal(0.01f, Slowdown);
+			int hp = PlayerChar.Hp;
+			Swipe(SwipeFor(WorldScene.ThrowBattle.Data.CurrentQteRequest));
+			Assert.True(RunUntil(() => GameplaysManager.Instance.completedBattle, 150));
+			Assert.Equal(hp, PlayerChar.Hp);
+			Assert.False(WorldScene.ThrowBattle.Beast.GetComponent<NanookThrowLogic>().iceBall.gameObject.activeSelf);
+		}
+
+		// The goblins' kill-QTE: the director starts it on a minion, which throws its dagger; time slows and a bubble shows
+		// on the dagger. Returns the minion.
+		static GameObject StartGoblinQte()
+		{
+			StartBattle(() => WorldScene.GoblinQteBattle);
+			Host.Run(1f);
+			WorldScene.GoblinQteBattle.Beast.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.KillQTE, 300));
+			GameObject minion = WorldScene.GoblinQteBattle.Data.GetComponent<MinionFightDirector>().QteMinion;
+			Assert.True(RunUntil(() => Bubbles().Length == 1, 60));
+			Assert.Equal(0.1f, Slowdown);
+			return minion;
+		}
+
+		// X2 goblin: the bubble tapped (Tom blocks the dagger), then the swipe asked: Tom's blow sends the dagger back into
+		// the goblin, which dies; the fight goes on at normal pace, Tom unhurt.
+		[Fact]
+		public void X2_GoblinQteBubbleAndSwipeKillTheGoblin()
+		{
+			GameObject minion = StartGoblinQte();
+			int hp = PlayerChar.Hp;
+			Host.Tap(Bubbles()[0].screenPosition);
+			Assert.True(RunUntil(() => ArrowShown, 90));
+			Swipe(SwipeFor(WorldScene.GoblinQteBattle.Data.CurrentQteRequest));
+			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 90));
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
+			Assert.Equal(1f, Slowdown);
+			Assert.Equal(hp, PlayerChar.Hp);
+		}
+
+		// X2 goblin missed: the bubble not tapped: "too late", the dagger hits Tom, the goblin lives, the fight comes back.
+		[Fact]
+		public void X2_GoblinQteBubbleMissedHurtsThePlayer()
+		{
+			GameObject minion = StartGoblinQte();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 150));
+			Assert.True(PlayerChar.Hp < hp);
+			Assert.False(minion.GetComponent<Character>().IsDead);
+			Assert.Equal(1f, Slowdown);
+		}
+
+		// Sepron under half its health switches to the resist: Tom holds it off with his shield.
+		static void StartResist()
+		{
+			StartBattle(() => WorldScene.SepronBattle);
+			Host.Run(1f);
+			WorldScene.SepronBattle.Beast.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Resist, 60));
+		}
+
+		// X4 resist won: taps mashed (each pushes back): the struggle reaches its top, Tom throws Sepron off and the stage
+		// (the battle) is won, Tom unhurt.
+		[Fact]
+		public void X4_SepronResistTapMashWins()
+		{
+			StartResist();
+			int hp = PlayerChar.Hp;
+			for (int i = 0; i < 14; i++)
+			{
+				Host.Tap(new Vector2(640f, 360f));
+			}
+			Assert.True(RunUntil(() => GameplaysManager.Instance.completedBattle, 200));
+			Assert.Equal(hp, PlayerChar.Hp);
+		}
+
+		// X4 resist lost: no taps: the struggle falls to nothing, Tom takes 1.5 heavy blows and the fight comes back.
+		[Fact]
+		public void X4_SepronResistLostHurtsThePlayer()
+		{
+			StartResist();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 250));
+			Assert.Equal(hp - (int)(WorldScene.SepronBattle.Data.BeastHeavyDamage * 1.5f), PlayerChar.Hp);
+			Assert.False(GameplaysManager.Instance.completedBattle);
+		}
+
+		// Epos under half its health switches to its bubbles: three over the beast.
+		static void StartEposBubbles()
+		{
+			StartBattle(() => WorldScene.EposBattle);
+			Host.Run(1f);
+			WorldScene.EposBattle.Beast.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.SpamBubbles, 60));
+			Assert.True(RunUntil(() => Bubbles().Length == 3, 30));
+		}
+
+		// X4 Epos bubbles: the three tapped within the wave's time (Elenna shoots at each): the battle is won, Tom unhurt,
+		// time back to normal.
+		[Fact]
+		public void X4_EposBubblesAllTappedWinTheBattle()
+		{
+			StartEposBubbles();
+			int hp = PlayerChar.Hp;
+			foreach (UIButton bubble in Bubbles())
+			{
+				Host.Tap(bubble.screenPosition);
+			}
+			Assert.True(RunUntil(() => GameplaysManager.Instance.completedBattle, 120));
+			Assert.Equal(hp, PlayerChar.Hp);
+			Assert.True(RunUntil(() => Slowdown == 1f, 30));
+		}
+
+		// X4 Epos bubbles missed: two of three tapped when the wave's 2 s run out: 40 damage, the fight comes back.
+		[Fact]
+		public void X4_EposBubblesMissedHurtThePlayer()
+		{
+			StartEposBubbles();
+			int hp = PlayerChar.Hp;
+			Host.Tap(Bubbles()[0].screenPosition);
+			Host.Tap(Bubbles()[1].screenPosition);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 150));
+			Assert.Equal(hp - 40, PlayerChar.Hp);
+			Assert.False(GameplaysManager.Instance.completedBattle);
+		}
+
+		// X4 Ice Golem: its uppercut strikes (the player unguarded is hit) and, as it draws back, the ground bursts before it.
+		[Fact]
+		public void X4_IceGolemUppercutBurstsTheGround()
+		{
+			StartBattle(() => WorldScene.IceGolemBattle);
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => GameObject.Find("UppercutFx(Clone)") != null, 150));
+			Transform golem = WorldScene.IceGolemBattle.Beast.transform;
+			Assert.True(Vector3.Distance(golem.TransformPoint(new Vector3(0f, 0f, 1f)), GameObject.Find("UppercutFx(Clone)").transform.position) < 0.01f);
+			Assert.True(golem.GetComponent<Character>().IsAttackingReturn);
+			Assert.True(PlayerChar.Hp < hp);
+		}
+
+		// X4 Specter: it vanishes (model hidden, unhittable), comes back at the left or right and claws the unguarded
+		// player from there, then vanishes again and comes back to its place.
+		[Fact]
+		public void X4_SpecterVanishesAndStrikesFromTheSide()
+		{
+			StartBattle(() => WorldScene.SpecterBattle);
+			SpecterLogic sp = WorldScene.SpecterBattle.Beast.GetComponent<SpecterLogic>();
+			Character specter = sp.GetComponent<Character>();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => !specter.rootTr.gameObject.activeSelf, 120));
+			Assert.True(RunUntil(() => specter.rootTr.gameObject.activeSelf, 60));
+			Vector3 at = specter.transform.position;
+			Assert.True(at == sp.spectralLeftTr.position || at == sp.spectralRightTr.position);
+			Assert.True(RunUntil(() => PlayerChar.Hp < hp, 60));
+			Assert.True(RunUntil(() => specter.transform.position == sp.spectralCenterTr.position && specter.rootTr.gameObject.activeSelf, 120));
+		}
+
+		static GameObject Fireball() { return GameObject.Find("EposFireball"); }
+
+		// X3 fireball hit: Epos's throw (clip event) sends a fireball at the unguarded player: a normal strike's damage.
+		[Fact]
+		public void X3_EposFireballHitsTheUnguardedPlayer()
+		{
+			StartBattle(() => WorldScene.FireballBattle);
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => Fireball() != null, 150));
+			Assert.True(RunUntil(() => PlayerChar.Hp < hp, 30));
+			Assert.Equal(hp - (int)WorldScene.FireballBattle.Data.BeastNormalDamage, PlayerChar.Hp);
+		}
+
+		// X3 fireball dodged: an evade (Left arrow) as it flies: it passes, Tom unhurt.
+		[Fact]
+		public void X3_EposFireballIsDodged()
+		{
+			StartBattle(() => WorldScene.FireballBattle);
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => Fireball() != null, 150));
+			Host.PressKey(KeyCode.LeftArrow);
+			Assert.True(RunUntil(() => Fireball() == null, 60));
+			Assert.Equal(hp, PlayerChar.Hp);
+		}
+
+		// X2 hell hound: the kill-QTE on a hell hound minion done in the slowed window (the left one asks a bubble tapped,
+		// the right one a swipe of three kinds): Tom's blow kills it and the fight comes back, Tom unhurt.
+		[Fact]
+		public void X2_HellHoundQteDoneKillsTheMinion()
+		{
+			StartBattle(() => WorldScene.HellHoundQteBattle);
+			Host.Run(1f);
+			BattleData d = WorldScene.HellHoundQteBattle.Data;
+			d.mainBeastGO.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.KillQTE, 300));
+			MinionFightDirector director = d.GetComponent<MinionFightDirector>();
+			Assert.True(RunUntil(() => ArrowShown || Bubbles().Length > 0, 90));
+			int hp = PlayerChar.Hp;
+			if (director.IsLeftQteMinion)
+			{
+				Host.Tap(Bubbles()[0].screenPosition);
+			}
+			else
+			{
+				Swipe(SwipeFor(d.CurrentQteRequest));
+			}
+			Assert.True(RunUntil(() => director.QteMinion.GetComponent<Character>().IsDead, 90));
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
+			Assert.Equal(1f, Slowdown);
+			Assert.Equal(hp, PlayerChar.Hp);
+		}
+
+		// X3 hell hound fireball blocked: the shield raised (Down arrow) as the hound's fireball comes: it bursts on the
+		// shield, Tom unhurt.
+		[Fact]
+		public void X3_HellHoundFireballIsBlocked()
+		{
+			StartBattle(() => WorldScene.HellHoundFireballBattle);
+			int hp = PlayerChar.Hp;
+			Host.PressKey(KeyCode.DownArrow);
+			Assert.True(RunUntil(() => Fireball() != null, 150));
+			Assert.True(RunUntil(() => Fireball() == null, 60));
+			Assert.True(PlayerChar.IsBlocking());
+			Assert.Equal(hp, PlayerChar.Hp);
 		}
 	}
 }
