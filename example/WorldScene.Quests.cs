@@ -34,6 +34,24 @@ namespace BeastQuest.Example
 			{
 				AddNanookQuests(w);
 			}
+			else if (w.Level == "Epos")
+			{
+				AddEposQuests(w);
+			}
+		}
+
+		// Epos: the base camp's chests (hidden while Elenna is played) and a quest for Elenna alone after the first one
+		// (00 reach the cave, far off): when it starts she is handed to the player.
+		static void AddEposQuests(World w)
+		{
+			Obj("AduroMagicChest_BaseCamp", null);
+			Obj("ArtifactsChest_BaseCamp", null);
+			Transform qm = w.Quests.transform;
+			Quest q0 = QuestOn(qm, "00_InvestigateArea", null, 2);
+			QuestStepOn(q0.gameObject, QuestStep.StepType.REACH, "Investigate the area", 10, 0, 0).ObjectToReach = QuestTrigger("EposCave", new Vector3(0f, 1f, 400f));
+			Quest q1 = QuestOn(qm, "01_ElennaAlone", q0, 2);
+			q1.ElennaOnlyQuest = true;
+			QuestStepOn(q1.gameObject, QuestStep.StepType.REACH, "Elenna alone", 10, 0, 0).ObjectToReach = QuestTrigger("EposElennaSpot", new Vector3(0f, 1f, 440f));
 		}
 
 		// "GenericHUD" (UIGenericHUD): the notices (quest step, help, achievement, panorama...) and the character dialog box.

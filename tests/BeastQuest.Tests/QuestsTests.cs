@@ -376,28 +376,13 @@ namespace BeastQuest.Tests
 			Assert.True(Get("tom_npc").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Pla_idle_cutscene"));
 		}
 
-		// Q6: in Epos a quest for Elenna alone hands her to the player when it starts: Tom hidden, the HUD in her mode, the
-		// camera on her; the run button runs her.
+		// Q6: in Epos, with its first quest done, the quest for Elenna alone starts and hands her to the player: Tom hidden,
+		// the HUD in her mode, the camera on her; the run button runs her.
 		[Fact]
 		public void Q6_AnElennaOnlyQuestHandsElennaToThePlayer()
 		{
-			File.Delete(Path.Combine(Application.persistentDataPath, "BeastQuest.db"));
-			File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
-			Host.Reset();
-			Game.RegisterScenes();
-			Host.RegisterScene("Epos", () =>
-			{
-				World w = WorldScene.Build("Epos");
-				new GameObject("AduroMagicChest_BaseCamp");
-				new GameObject("ArtifactsChest_BaseCamp");
-				Quest q = new GameObject("00_ElennaAlone").AddComponent<Quest>();
-				q.transform.parent = w.Quests.transform;
-				q.ElennaOnlyQuest = true;
-				QuestStep s = q.gameObject.AddComponent<QuestStep>();
-				s.Type = QuestStep.StepType.REACH;
-				s.StepName = s.StepDescription = "Alone";
-				s.ObjectToInteract = "";
-			});
+			NewGame();
+			DataManager.SetGenericData("00_InvestigateArea_Completed", true);
 			UIStartPage.ChangedScene = true;
 			Host.LoadScene("Epos");
 			for (int i = 0; i < 900 && !Game.WorldReady("Epos"); i++)
