@@ -93,6 +93,18 @@ namespace BeastQuest.Example
 			slice.newSequenceDelayMin = slice.newSequenceDelayMax = slice.moveGroupDelayMin = slice.moveGroupDelayMax = 600f;
 		}
 
+		// A stage whose beast idles until under half its health, when its change cutscene switches to the special mode.
+		static void SpecialModeStage(World w, GameObject battle, SliceData slice, GameplaysManager.GameplayTypes eMode, string strCutscene)
+		{
+			slice.beastMaxHealth = 100f;
+			IdleStage(slice);
+			slice.secondGameplay = eMode;
+			slice.changeCondition = GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc;
+			slice.changeConditionMin = slice.changeConditionMax = new[] { 50f };
+			slice.changeCutscene = BattleCutscene(strCutscene, battle.transform, 0.1f,
+				CutEvent(0f, w.GameManagers, "OnSetGameplay", eMode.ToString()));
+		}
+
 		static Cutscene BattleCutscene(string name, Transform parent, float duration, params Cutscene.CutsceneEvent[] events)
 		{
 			Cutscene c = Add<Cutscene>(name, parent);
@@ -201,14 +213,7 @@ namespace BeastQuest.Example
 			BattleSetup s = BuildBattle(w, "BlackWolfSpawner", BlackWolfPos, Character.ID.BlackWolf, 1);
 			GameObject battle = s.Data.gameObject;
 			SliceData slice = s.Data.slices[0];
-			slice.beastMaxHealth = 100f;
-			IdleStage(slice);
-			slice.secondGameplay = GameplaysManager.GameplayTypes.SpamBubbles;
-			slice.changeCondition = GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc;
-			slice.changeConditionMin = new[] { 50f };
-			slice.changeConditionMax = new[] { 50f };
-			slice.changeCutscene = BattleCutscene("BubblesStart", battle.transform, 0.1f,
-				CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.SpamBubbles.ToString()));
+			SpecialModeStage(w, battle, slice, GameplaysManager.GameplayTypes.SpamBubbles, "BubblesStart");
 
 			battle.AddComponent<LogicsManager>();
 			SpamBubblesCamera cam = battle.AddComponent<SpamBubblesCamera>();
@@ -247,13 +252,7 @@ namespace BeastQuest.Example
 			GameObject battle = s.Data.gameObject;
 			foreach (SliceData slice in s.Data.slices)
 			{
-				slice.beastMaxHealth = 100f;
-				IdleStage(slice);
-				slice.secondGameplay = GameplaysManager.GameplayTypes.Throw;
-				slice.changeCondition = GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc;
-				slice.changeConditionMin = slice.changeConditionMax = new[] { 50f };
-				slice.changeCutscene = BattleCutscene("ThrowStart", battle.transform, 0.1f,
-					CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.Throw.ToString()));
+				SpecialModeStage(w, battle, slice, GameplaysManager.GameplayTypes.Throw, "ThrowStart");
 			}
 			s.Data.slices[0].endSliceCutscene.Events = new[] { CutEvent(1f, battle, "OnChangeSlice", null),
 				CutEvent(1f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.Fight.ToString()) };
@@ -305,13 +304,7 @@ namespace BeastQuest.Example
 			BattleSetup s = BuildBattle(w, "SepronSpawner", SepronPos, Character.ID.Sepron, 1);
 			GameObject battle = s.Data.gameObject;
 			SliceData slice = s.Data.slices[0];
-			slice.beastMaxHealth = 100f;
-			IdleStage(slice);
-			slice.secondGameplay = GameplaysManager.GameplayTypes.Resist;
-			slice.changeCondition = GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc;
-			slice.changeConditionMin = slice.changeConditionMax = new[] { 50f };
-			slice.changeCutscene = BattleCutscene("ResistStart", battle.transform, 0.1f,
-				CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.Resist.ToString()));
+			SpecialModeStage(w, battle, slice, GameplaysManager.GameplayTypes.Resist, "ResistStart");
 			Animator a = w.Player.GetComponent<Animator>();	// Tom's resist pose (held at the struggle's value) and throw-off
 			a.AddClip("Resist", 1f, false);
 			a.AddClip("ResistSuccess", 0.5f, false, FightEv("OnSpecialOneFinished", 0.5f));
@@ -354,13 +347,7 @@ namespace BeastQuest.Example
 			BattleSetup s = BuildBattle(w, "EposSpawner", EposPos, Character.ID.Epos, 1);
 			GameObject battle = s.Data.gameObject;
 			SliceData slice = s.Data.slices[0];
-			slice.beastMaxHealth = 100f;
-			IdleStage(slice);
-			slice.secondGameplay = GameplaysManager.GameplayTypes.SpamBubbles;
-			slice.changeCondition = GameplaysManager.GameplayChangeConditions.BeastHealthUnderPerc;
-			slice.changeConditionMin = slice.changeConditionMax = new[] { 50f };
-			slice.changeCutscene = BattleCutscene("EposBubblesStart", battle.transform, 0.1f,
-				CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.SpamBubbles.ToString()));
+			SpecialModeStage(w, battle, slice, GameplaysManager.GameplayTypes.SpamBubbles, "EposBubblesStart");
 			EposEffects fx = w.GameManagers.GetComponent<EposEffects>() ?? w.GameManagers.AddComponent<EposEffects>();
 			EposFakeArrow arrow = Add<EposFakeArrow>("EposFakeArrow", null);
 			arrow.gfxMdl = Obj("gfx", arrow.transform);
