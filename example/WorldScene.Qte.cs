@@ -29,7 +29,7 @@ namespace BeastQuest.Example
 		public static readonly Vector3 HellHoundQtePos = new Vector3(-40f, 0f, 420f);
 
 		// The kill-QTE a minion battle plays: the generic one, the goblins' or the hell hounds'.
-		enum MinionQte { Generic, Goblin, HellHound }
+		enum MinionQte { Generic, Goblin, HellHound, Eternal, Pirate, Crab, BlackWolf }
 		public static readonly Vector3 FireballPos = new Vector3(-40f, 0f, 380f);
 		public static readonly Vector3 SpecterPos = new Vector3(-40f, 0f, 340f);
 		public static readonly Vector3 IceGolemPos = new Vector3(-40f, 0f, 300f);
@@ -62,7 +62,14 @@ namespace BeastQuest.Example
 			SpecterBattle = w.Level == "Nanook" ? BuildSpecterBattle(w) : null;
 			FireballBattle = w.Level == "Nanook" ? BuildFireballBattle(w, "EposFireballSpawner", FireballPos, Character.ID.Epos) : null;
 			HellHoundFireballBattle = w.Level == "Nanook" ? BuildFireballBattle(w, "HellHoundFireballSpawner", HellHoundFireballPos, Character.ID.HellHound) : null;
+			AddEternalQte(w);
+			AddSeaQte(w);
 		}
+
+		// The other minions' kill-QTEs, each in its own file: a battle by BuildMinionBattle with its kind, whose
+		// player logic (on the battle) and minion logics (on Data.minionLeft/minionRight) that file adds.
+		static partial void AddEternalQte(World w);
+		static partial void AddSeaQte(World w);
 
 		static SpecialMoveData Special(string name, MoveData.MoveTypes type)
 		{
@@ -169,7 +176,7 @@ namespace BeastQuest.Example
 				ph.playerLeftAttackData = f.attackRightToLeftData;
 				ph.playerRightAttackData = f.attackLeftToRightData;
 			}
-			else
+			else if (kind == MinionQte.Generic)
 			{
 				PlayerQteLogic pq = battle.AddComponent<PlayerQteLogic>();
 				pq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
@@ -603,7 +610,7 @@ namespace BeastQuest.Example
 				hq.easingType = hq.finishEasingType = CameraManager.EasingTypes.Lerp;
 				hq.easingDuration = hq.finishEasingDuration = 0.3f;
 			}
-			else
+			else if (kind == MinionQte.Generic)
 			{
 				MinionQteLogic mq = m.AddComponent<MinionQteLogic>();
 				mq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;

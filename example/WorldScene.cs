@@ -82,6 +82,8 @@ namespace BeastQuest.Example
 			AddCombat(w);
 			AddQte(w);
 			AddStore(w);
+			AddSepronStory(w);
+			AddEposStory(w);
 			return w;
 		}
 
@@ -94,6 +96,8 @@ namespace BeastQuest.Example
 		static partial void AddCombat(World w);
 		static partial void AddQte(World w);
 		static partial void AddStore(World w);
+		static partial void AddSepronStory(World w);
+		static partial void AddEposStory(World w);
 
 		static void BuildManagers(World w)
 		{

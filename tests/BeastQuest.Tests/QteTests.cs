@@ -14,8 +14,8 @@ namespace BeastQuest.Tests
 
 		static BattleData Data { get { return WorldScene.MinionBattle.Data; } }
 		static GameObject Battle { get { return Data.gameObject; } }
-		static Character PlayerChar { get { return GameManager.Instance.playerGO.GetComponent<Character>(); } }
-		static GameplaysManager.GameplayTypes Gameplay { get { return GameplaysManager.Instance.currentGameplayType; } }
+		internal static Character PlayerChar { get { return GameManager.Instance.playerGO.GetComponent<Character>(); } }
+		internal static GameplaysManager.GameplayTypes Gameplay { get { return GameplaysManager.Instance.currentGameplayType; } }
 
 		public void Dispose()
 		{
@@ -37,7 +37,7 @@ namespace BeastQuest.Tests
 		}
 
 		// The battle picked once the world is built.
-		static void StartBattle(Func<BattleSetup> pick, bool swipeTutorial = false)
+		internal static void StartBattle(Func<BattleSetup> pick, bool swipeTutorial = false)
 		{
 			File.Delete(Path.Combine(Application.persistentDataPath, "BeastQuest.db"));
 			File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
@@ -65,7 +65,7 @@ namespace BeastQuest.Tests
 			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 60));
 		}
 
-		static bool RunUntil(Func<bool> done, int maxFrames)
+		internal static bool RunUntil(Func<bool> done, int maxFrames)
 		{
 			for (int i = 0; i < maxFrames && !done(); i++)
 			{
@@ -75,7 +75,7 @@ namespace BeastQuest.Tests
 		}
 
 		// A drag across the screen from its centre: PlayerInputs reads it as a swipe.
-		static void Swipe(Vector2 delta)
+		internal static void Swipe(Vector2 delta)
 		{
 			Vector2 from = new Vector2(640f, 360f);
 			Host.PressMouse(from);
@@ -85,7 +85,7 @@ namespace BeastQuest.Tests
 		}
 
 		// The drag that swipes the attack asked for (the arrow shows the blade's way).
-		static Vector2 SwipeFor(PlayerFightLogic.PlayerAttackTypes t)
+		internal static Vector2 SwipeFor(PlayerFightLogic.PlayerAttackTypes t)
 		{
 			switch (t)
 			{
@@ -100,8 +100,8 @@ namespace BeastQuest.Tests
 			return new Vector2(-150f, -150f);
 		}
 
-		static float Slowdown { get { return TimeManager.Instance.MasterSource.TimeMultiplier; } }
-		static bool ArrowShown { get { Transform a = UIRoot.Instance.transform.Find("SwipeArrow"); return a != null && a.gameObject.activeSelf; } }
+		internal static float Slowdown { get { return TimeManager.Instance.MasterSource.TimeMultiplier; } }
+		internal static bool ArrowShown { get { Transform a = UIRoot.Instance.transform.Find("SwipeArrow"); return a != null && a.gameObject.activeSelf; } }
 
 		// The beast brought under half its health in few blows: the director starts the kill-QTE on an idle minion; its
 		// swipe window opens under slowed time. Returns the minion.
