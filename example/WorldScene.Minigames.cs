@@ -194,7 +194,7 @@ namespace BeastQuest.Example
 			blast.isTrigger = true;
 			blast.radius = 3f;
 
-			EposEffects fx = w.GameManagers.GetComponent<EposEffects>() ?? w.GameManagers.AddComponent<EposEffects>();
+			EposEffects fx = EposFx(w);
 			fx.Arrow = ArrowPrefab("Arrow", Arrow.ArrowTypes.Normal, explosion);
 			fx.ExplosiveArrow = ArrowPrefab("ExplosiveArrow", Arrow.ArrowTypes.Explosive, explosion);
 			fx.ArrowEffect = Prefab("ArrowEffect", typeof(ParticleSystem));

@@ -25,6 +25,8 @@ namespace BeastQuest.Example
 		public static BattleSetup FireballBattle;
 		public static BattleSetup HellHoundQteBattle;
 		public static BattleSetup HellHoundFireballBattle;
+		public static BattleSetup BlackWolfMinionBattle;
+		public static readonly Vector3 BlackWolfMinionPos = new Vector3(-40f, 0f, 620f);
 		public static readonly Vector3 HellHoundFireballPos = new Vector3(-40f, 0f, 460f);
 		public static readonly Vector3 HellHoundQtePos = new Vector3(-40f, 0f, 420f);
 
@@ -62,6 +64,7 @@ namespace BeastQuest.Example
 			SpecterBattle = w.Level == "Nanook" ? BuildSpecterBattle(w) : null;
 			FireballBattle = w.Level == "Nanook" ? BuildFireballBattle(w, "EposFireballSpawner", FireballPos, Character.ID.Epos) : null;
 			HellHoundFireballBattle = w.Level == "Nanook" ? BuildFireballBattle(w, "HellHoundFireballSpawner", HellHoundFireballPos, Character.ID.HellHound) : null;
+			BlackWolfMinionBattle = w.Level == "Nanook" ? BuildBlackWolfMinionBattle(w) : null;
 			AddEternalQte(w);
 			AddSeaQte(w);
 		}
@@ -123,7 +126,8 @@ namespace BeastQuest.Example
 		// The battle: one stage (the beast idle), two minion places beside the beast, the
 		// director's sequence (one minion at a time), the player's kill-QTE logic and camera on the battle object.
 		// kind: the generic kill-QTE (MinionQteLogic, PlayerQteLogic), the goblins' two-part one (GoblinQteLogic,
-		// PlayerGoblinQteLogic) or the hell hounds' (HellHoundQteLogic, PlayerHellHoundQteLogic).
+		// PlayerGoblinQteLogic) or the hell hounds' (HellHoundQteLogic, PlayerHellHoundQteLogic); BlackWolf: none (the
+		// minions' logic for the Black Wolf's bubbles, MinionBlackWolfQteLogic).
 		static BattleSetup BuildMinionBattle(World w, string name, Vector3 position, MinionQte kind)
 		{
 			BattleSetup s = BuildBattle(w, name, position, Character.ID.GoblinChief, 1);
@@ -218,11 +222,28 @@ namespace BeastQuest.Example
 		static BattleSetup BuildBlackWolfBattle(World w)
 		{
 			BattleSetup s = BuildBattle(w, "BlackWolfSpawner", BlackWolfPos, Character.ID.BlackWolf, 1);
+			s.Data.gameObject.AddComponent<LogicsManager>();
+			AddBlackWolfBubbles(w, s);
+			return s;
+		}
+
+		// The Black Wolf with two minions (a minion battle whose beast is the Black Wolf): under half its health its stage
+		// switches to the bubbles as above; the minions hold through them (MinionBlackWolfQteLogic): one charging when
+		// they start goes back to idle without striking. The third wave won ends the stage and the minions run off.
+		static BattleSetup BuildBlackWolfMinionBattle(World w)
+		{
+			BattleSetup s = BuildMinionBattle(w, "BlackWolfMinionSpawner", BlackWolfMinionPos, MinionQte.BlackWolf);
+			s.Beast.GetComponent<Character>().id = Character.ID.BlackWolf;
+			AddBlackWolfBubbles(w, s);
+			return s;
+		}
+
+		// The Black Wolf's bubbles on a battle (whose LogicsManager is there) and its beast.
+		static void AddBlackWolfBubbles(World w, BattleSetup s)
+		{
 			GameObject battle = s.Data.gameObject;
 			SliceData slice = s.Data.slices[0];
 			SpecialModeStage(w, battle, slice, GameplaysManager.GameplayTypes.SpamBubbles, "BubblesStart");
-
-			battle.AddComponent<LogicsManager>();
 			SpamBubblesCamera cam = battle.AddComponent<SpamBubblesCamera>();
 			cam.gameplayType = GameplaysManager.GameplayTypes.SpamBubbles;
 			cam.enabled = false;
@@ -244,7 +265,6 @@ namespace BeastQuest.Example
 			bw.killCamTr = Obj("BubblesCam", slice.beastPosTr).transform;
 			bw.killCamTr.localPosition = new Vector3(-1.2f, 4f, -4.5f);
 			bw.easingType = CameraManager.EasingTypes.None;
-			return s;
 		}
 
 		// Nanook's battle: two stages whose beast idles until under half its health, when the change cutscene switches to
@@ -304,8 +324,8 @@ namespace BeastQuest.Example
 
 		// Sepron's battle: one stage whose beast idles until under half its health, when the change cutscene switches to
 		// the resist (Resist): Tom holds his shield against the beast; each tap pushes back (+0.045 on a 0..1 struggle
-		// that falls 0.12 a second, starting at 0.5); at 1 Tom throws it off and the stage is won, at 0 he takes 1.5 heavy
-		// blows and the fight comes back.
+		// that falls 0.12 a second, starting at 0.5), Sepron's pose and Tom's held along it; at 1 Tom throws it off and the
+		// stage is won, at 0 Sepron strikes, he takes 1.5 heavy blows and the fight comes back.
 		static BattleSetup BuildSepronBattle(World w)
 		{
 			BattleSetup s = BuildBattle(w, "SepronSpawner", SepronPos, Character.ID.Sepron, 1);
@@ -341,6 +361,14 @@ namespace BeastQuest.Example
 			cam.targets = cam.targetsTop = cam.targetsBottom = new[] { Obj("ResistCamTarget", beastPos).transform };
 			cam.targets[0].localPosition = new Vector3(0f, 1f, -1.5f);
 			cam.skews = new[] { 0f };
+			// Sepron's side: its resist pose held along the struggle; its strike when Tom gives way
+			Animator ba = s.Beast.GetComponent<Animator>();
+			ba.AddClip("Resist", 1f, false);
+			ba.AddClip("Sepron_ResistWon", 0.6f, false, FightEv("OnSpecialOneFinished", 0.6f));
+			SepronResistLogic sr = s.Beast.AddComponent<SepronResistLogic>();
+			sr.gameplayType = GameplaysManager.GameplayTypes.Resist;
+			sr.enabled = false;
+			sr.resistWonMove = Special("Sepron_ResistWon", MoveData.MoveTypes.SpecialOne);
 			battle.SetActive(active);
 			return s;
 		}
@@ -355,7 +383,7 @@ namespace BeastQuest.Example
 			GameObject battle = s.Data.gameObject;
 			SliceData slice = s.Data.slices[0];
 			SpecialModeStage(w, battle, slice, GameplaysManager.GameplayTypes.SpamBubbles, "EposBubblesStart");
-			EposEffects fx = w.GameManagers.GetComponent<EposEffects>() ?? w.GameManagers.AddComponent<EposEffects>();
+			EposEffects fx = EposFx(w);
 			EposFakeArrow arrow = Add<EposFakeArrow>("EposFakeArrow", null);
 			arrow.gfxMdl = Obj("gfx", arrow.transform);
 			arrow.trailRenderers = new TrailRenderer[0];
@@ -487,7 +515,7 @@ namespace BeastQuest.Example
 				hm.fireball_target_center = hm.fireball_target_left = hm.fireball_target_right = target;
 			}
 
-			EposEffects fx = w.GameManagers.GetComponent<EposEffects>() ?? w.GameManagers.AddComponent<EposEffects>();
+			EposEffects fx = EposFx(w);
 			if (fx.HellHoundFireballs.Length > 0)
 			{
 				return s;
@@ -505,6 +533,19 @@ namespace BeastQuest.Example
 			f.gameObject.SetActive(false);
 			fx.HellHoundFireballs = new[] { f.gameObject };
 			return s;
+		}
+
+		// Epos's effects on the managers (once): the fireballs' pool, the fake arrows, the bow's prefabs; the volcano's
+		// material, which the habitats tint as Tom enters them, a blank placeholder.
+		static EposEffects EposFx(World w)
+		{
+			EposEffects fx = w.GameManagers.GetComponent<EposEffects>();
+			if (fx == null)
+			{
+				fx = w.GameManagers.AddComponent<EposEffects>();
+				fx.VolcanoMat = new Material();
+			}
+			return fx;
 		}
 
 		static BeastProjectile Ball(string name, Transform hand, bool ice)
@@ -546,6 +587,7 @@ namespace BeastQuest.Example
 		// into the goblin, through its "minion_projectiles_collider").
 		// kind HellHound: HellHoundQteLogic (0.5 s in, under time slowed to a tenth, a bubble to tap beside the left minion
 		// or a swipe for the right one, for 1 s).
+		// kind BlackWolf: no kill-QTE logic; MinionBlackWolfQteLogic for the Black Wolf's bubbles instead.
 		static GameObject BuildMinion(string name, GameObject battle, Transform killCam, Transform playerPos, MinionQte kind)
 		{
 			GameObject m = Obj(name, battle.transform);
@@ -609,6 +651,12 @@ namespace BeastQuest.Example
 				hq.killCamTr = hq.killCamFinishTr = hq.killCamFailedTr = killCam;
 				hq.easingType = hq.finishEasingType = CameraManager.EasingTypes.Lerp;
 				hq.easingDuration = hq.finishEasingDuration = 0.3f;
+			}
+			else if (kind == MinionQte.BlackWolf)
+			{
+				MinionBlackWolfQteLogic bq = m.AddComponent<MinionBlackWolfQteLogic>();	// holds through the Black Wolf's bubbles
+				bq.gameplayType = GameplaysManager.GameplayTypes.SpamBubbles;
+				bq.enabled = false;
 			}
 			else if (kind == MinionQte.Generic)
 			{

@@ -48,10 +48,10 @@ namespace BeastQuest.Example
 			Obj("ArtifactsChest_BaseCamp", null);
 			Transform qm = w.Quests.transform;
 			Quest q0 = QuestOn(qm, "00_InvestigateArea", null, 2);
-			QuestStepOn(q0.gameObject, QuestStep.StepType.REACH, "Investigate the area", 10, 0, 0).ObjectToReach = QuestTrigger("EposCave", new Vector3(0f, 1f, 400f));
+			QuestStepOn(q0.gameObject, QuestStep.StepType.REACH, "Investigate the area", 10, 0, 0).ObjectToReach = QuestTrigger("EposCave", new Vector3(0f, 1f, 400f)).AddComponent<ReachTrigger>().gameObject;
 			Quest q1 = QuestOn(qm, "01_ElennaAlone", q0, 2);
 			q1.ElennaOnlyQuest = true;
-			QuestStepOn(q1.gameObject, QuestStep.StepType.REACH, "Elenna alone", 10, 0, 0).ObjectToReach = QuestTrigger("EposElennaSpot", new Vector3(0f, 1f, 440f));
+			QuestStepOn(q1.gameObject, QuestStep.StepType.REACH, "Elenna alone", 10, 0, 0).ObjectToReach = QuestTrigger("EposElennaSpot", new Vector3(0f, 1f, 440f)).AddComponent<ReachTrigger>().gameObject;
 		}
 
 		// "GenericHUD" (UIGenericHUD): the notices (quest step, help, achievement, panorama...) and the character dialog box.

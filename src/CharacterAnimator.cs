@@ -361,6 +361,7 @@ public class CharacterAnimator : MonoBehaviour
 	void OnHitStartFinished() { RelayToBattle("OnHitStartFinished"); }
 	void OnHitReturnFinished() { RelayToBattle("OnHitReturnFinished"); }
 	void OnSpecialOneFinished() { RelayToBattle("OnSpecialOneFinished"); }
+	void OnPirateJumpLoop() { RelayToBattle("OnPirateJumpLoop"); }
 
 	protected void RelayToBattle(string strMessage)
 	{

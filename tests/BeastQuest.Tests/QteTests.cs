@@ -233,6 +233,58 @@ namespace BeastQuest.Tests
 			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 60));
 		}
 
+		// The Black Wolf with two minions: the director sends one to strike; as it charges, the Black Wolf brought under
+		// half its health switches to the bubbles. Returns the charging minion.
+		static Character StartMinionBubbles()
+		{
+			StartBattle(() => WorldScene.BlackWolfMinionBattle);
+			BattleData d = WorldScene.BlackWolfMinionBattle.Data;
+			Character[] minions = { d.minionLeft.GetComponent<Character>(), d.minionRight.GetComponent<Character>() };
+			Assert.True(RunUntil(() => Array.Exists(minions, m => m.IsAttackingCharge), 300));
+			Character charging = Array.Find(minions, m => m.IsAttackingCharge);
+			d.mainBeastGO.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.SpamBubbles && Bubbles().Length == 3, 30));
+			return charging;
+		}
+
+		// X2 Black Wolf minion, bubbles won: the charging minion goes back to idle without striking (no dagger thrown),
+		// both hold through the three waves tapped; the stage ends, the battle is won and the minions run off, Tom unhurt.
+		[Fact]
+		public void X2_BlackWolfMinionsHoldThroughTheBubblesWon()
+		{
+			Character minion = StartMinionBubbles();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => minion.IsIdle(), 30));
+			for (int wave = 0; wave < 3; wave++)
+			{
+				Assert.True(RunUntil(() => Bubbles().Length > 0, 60));
+				foreach (UIButton bubble in Bubbles())
+				{
+					Host.Tap(bubble.screenPosition);
+				}
+				Assert.Null(ThrownDagger());
+			}
+			Assert.True(RunUntil(() => GameplaysManager.Instance.completedBattle, 60));
+			Assert.Equal(hp, PlayerChar.Hp);
+			Assert.True(RunUntil(() => !minion.gameObject.activeSelf, 90));
+		}
+
+		// X2 Black Wolf minion, bubbles missed: the wolf bites (45) and the wave comes again; the minions stand idle all
+		// the while, no dagger comes.
+		[Fact]
+		public void X2_BlackWolfMinionsHoldWhileTheBubblesAreMissed()
+		{
+			Character minion = StartMinionBubbles();
+			int hp = PlayerChar.Hp;
+			Assert.True(RunUntil(() => Bubbles().Length == 0, 90));
+			Host.Run(0.4f);
+			Assert.Equal(hp - 45, PlayerChar.Hp);
+			Assert.True(RunUntil(() => Bubbles().Length == 3, 60));
+			Assert.True(minion.IsIdle());
+			Assert.Null(ThrownDagger());
+			Assert.Equal(hp - 45, PlayerChar.Hp);
+		}
+
 		static GameObject ThrownDagger()
 		{
 			GameObject l = GameObject.Find("GoblinDaggerLeft");
@@ -414,29 +466,40 @@ namespace BeastQuest.Tests
 			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Resist, 60));
 		}
 
-		// X4 resist won: taps mashed (each pushes back): the struggle reaches its top, Tom throws Sepron off and the stage
-		// (the battle) is won, Tom unhurt.
+		static AnimatorStateInfo SepronState { get { return WorldScene.SepronBattle.Beast.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0); } }
+
+		// Sepron's resist pose: where its resist clip is held (-1 out of it).
+		static float SepronPose() { return SepronState.IsName("Resist") ? SepronState.normalizedTime : -1f; }
+
+		// X4 resist won: taps mashed (each pushes back): the struggle, and Sepron's pose along it, rise to the top, Tom
+		// throws Sepron off and the stage (the battle) is won, Tom unhurt.
 		[Fact]
 		public void X4_SepronResistTapMashWins()
 		{
 			StartResist();
 			int hp = PlayerChar.Hp;
+			float pose = SepronPose();
 			for (int i = 0; i < 14; i++)
 			{
 				Host.Tap(new Vector2(640f, 360f));
 			}
+			Assert.True(RunUntil(() => SepronPose() > pose + 0.1f, 30));
+			Assert.True(RunUntil(() => SepronPose() >= 0.99f, 150));
 			Assert.True(RunUntil(() => GameplaysManager.Instance.completedBattle, 200));
 			Assert.Equal(hp, PlayerChar.Hp);
 		}
 
-		// X4 resist lost: no taps: the struggle falls to nothing, Tom takes 1.5 heavy blows and the fight comes back.
+		// X4 resist lost: no taps: the struggle and Sepron's pose fall to nothing, Sepron strikes, Tom takes 1.5 heavy
+		// blows and the fight comes back.
 		[Fact]
 		public void X4_SepronResistLostHurtsThePlayer()
 		{
 			StartResist();
 			int hp = PlayerChar.Hp;
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 250));
+			Assert.True(RunUntil(() => SepronPose() >= 0f && SepronPose() < 0.25f, 150));
+			Assert.True(RunUntil(() => SepronState.IsName("Sepron_ResistWon"), 100));
 			Assert.Equal(hp - (int)(WorldScene.SepronBattle.Data.BeastHeavyDamage * 1.5f), PlayerChar.Hp);
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 250));
 			Assert.False(GameplaysManager.Instance.completedBattle);
 		}
 
