@@ -85,7 +85,7 @@ namespace BeastQuest.Tests
 		// The first quest's reach done: Tom walks into Raymond's trigger, his call for help skipped to its end completes the
 		// step; its cutscene takes Elenna's bow out for the quest (no exit) and shows the bow tutorial.
 		[Fact]
-		public void RaymondsCallForHelpEndsInTheBatsCutsceneWhichTakesOutElennasBow()
+		public void Q5_RaymondsCallForHelpEndsInTheBatsCutsceneWhichTakesOutElennasBow()
 		{
 			NewEpos(() => DataManager.SetGenericData("00_InvestigateArea_StepsCompleted", 1));
 			Assert.False(Get("NPCs").transform.Find("Raymond_BaseCamp").gameObject.activeSelf);
@@ -108,7 +108,7 @@ namespace BeastQuest.Tests
 		// the camp, his dialog lets it go on) which gives the world back with the camp up; the bow discovered and the base
 		// camp gate are saved: after a restart Tom is there, the camp's Raymond stays and the bats' Raymond is gone.
 		[Fact]
-		public void SavingRaymondPutsTheBowAwayShowsTheCampAndIsReadBackAfterARestart()
+		public void Q5_SavingRaymondPutsTheBowAwayShowsTheCampAndIsReadBackAfterARestart()
 		{
 			NewEpos(() => DataManager.SetGenericData("00_InvestigateArea_StepsCompleted", 2));
 			Assert.Equal(QuestStep.StepType.KILL, QuestManager.Instance.GetCurrentActiveStep().Type);
@@ -146,7 +146,7 @@ namespace BeastQuest.Tests
 		// Elenna alone without her arrows: the quest's start puts her bow away (the bow button hidden); tapping the
 		// arrows completes the step, whose dialog gives the bow back.
 		[Fact]
-		public void ElennasBowIsPutAwayUntilSheHasPickedUpHerArrows()
+		public void Q5_ElennasBowIsPutAwayUntilSheHasPickedUpHerArrows()
 		{
 			NewEpos(() => { SetCompleted("00_InvestigateArea", "01_ElennaAlone"); Elenna.BowDiscovered = true; });
 			Assert.True(Elenna.CannotShoot);
@@ -162,7 +162,7 @@ namespace BeastQuest.Tests
 		// Elenna alone runs into where Tom is: the reunion cutscene gives Tom back to the player (Elenna follows again), her
 		// explosive arrows found; Tom's gate is saved: after a restart he stands there, the explosive arrows kept.
 		[Fact]
-		public void ElennaFindingTomGivesHimBackAndHisGateIsReadBackAfterARestart()
+		public void Q5_ElennaFindingTomGivesHimBackAndHisGateIsReadBackAfterARestart()
 		{
 			NewEpos(() => SetCompleted("00_InvestigateArea", "01_ElennaAlone", "02_CollectArrows"));
 			Elenna elenna = WorldGame.Instance.ElennaNPC;
@@ -189,7 +189,7 @@ namespace BeastQuest.Tests
 		// Reporting to Raymond after the view: the dialog's end sends him away from the camp; with 05 done he stays away
 		// after a restart.
 		[Fact]
-		public void ReportingToRaymondSendsHimAwayForGood()
+		public void Q5_ReportingToRaymondSendsHimAwayForGood()
 		{
 			NewEpos(() => SetCompleted("00_InvestigateArea", "01_ElennaAlone", "02_CollectArrows", "03_ReunitedWithTom"));
 			Assert.NotNull(Get("NPCs").transform.Find("Raymond_BaseCamp"));
@@ -217,7 +217,7 @@ namespace BeastQuest.Tests
 		// Epos (the bracelet broken, the Specter's icon off, Tom taken to the lava pits camp); the first fight's end hands
 		// Elenna to the player on the battlefield (the fire portal gone), her dialog up, the HUD back after it.
 		[Fact]
-		public void TheEposFightCutscenesMoveTomElennaAndTheWorld()
+		public void Q5_TheEposFightCutscenesMoveTomElennaAndTheWorld()
 		{
 			NewEpos();
 			Transform tom = WorldGame.Instance.Player.transform;

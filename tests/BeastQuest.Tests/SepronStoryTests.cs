@@ -70,7 +70,7 @@ namespace BeastQuest.Tests
 		// (ActivateCrabsTotem). Collected, the next quest's start (OpenMagicStonesIfQuestCompleted) opens the door from the
 		// saved quest, again after a reload.
 		[Fact]
-		public void ADialogsCloseOpensTheMagicStonesAndTheNextQuestsStartKeepsThemOpen()
+		public void Q5_TheDialogsCloseOpensTheMagicStonesAndTheNextQuestsStartKeepsThemOpen()
 		{
 			NewGame();
 			Assert.Equal(Chain[0], QuestManager.Instance.ActiveQuests.Single().name);
@@ -111,7 +111,7 @@ namespace BeastQuest.Tests
 
 		// All normal quests done (saved): at the reload the sea monsters, the magic stones' door and the totems' zone are gone.
 		[Fact]
-		public void WithEveryQuestDoneTheSeaMonstersDoorAndTotemsAreGone()
+		public void Q5_WithEveryQuestDoneTheSeaMonstersDoorAndTotemsAreGone()
 		{
 			NewGame(Chain);
 			Assert.Null(Get("MonsterSpawner(sepron 4)"));
@@ -124,7 +124,7 @@ namespace BeastQuest.Tests
 		// The fixed boat quest done and 21_RecoverHealth not: at the world's start the sea monsters hide and 21_RecoverHealth
 		// starts without waiting for Sepron at sea.
 		[Fact]
-		public void HackSepronHidesTheSeaMonstersAndStartsRecoverHealth()
+		public void Q5_HackSepronHidesTheSeaMonstersAndStartsRecoverHealth()
 		{
 			NewGame(Chain.Take(3).ToArray());
 			Assert.False(Get("Habitats").transform.Find("3_OpenSea/MonsterSpawn(sepron2)").gameObject.activeSelf);
