@@ -146,6 +146,7 @@ namespace BeastQuest.Example
 			c.EscapeDelay = 0.5f;
 			c.nextActionTimeMin = 30f;
 			c.nextActionTimeMax = 60f;
+			c.runSound = c.escapeSound = c.moldSound = "";	// no sounds (the inspector's empty strings)
 
 			GameObject beetle = Obj("Beetle", null);
 			beetle.transform.position = new Vector3(118f, 0.5f, 23f);

@@ -34,13 +34,14 @@ public class Signal
 		m_targets.Clear();
 	}
 
-	// Sends each target's message (with arg, e.g. the button, when given); targets added or removed meanwhile wait for the next Send.
+	// Sends each target's message (with arg, e.g. the button, when given); targets added or removed meanwhile wait for the next Send;
+	// a hidden target (e.g. Tom while Elenna is played) gets nothing.
 	public void Send(object arg)
 	{
 		Target[] targets = m_targets.ToArray();
 		for (int i = 0; i < targets.Length; i++)
 		{
-			if (targets[i].go == null)
+			if (targets[i].go == null || !targets[i].go.activeInHierarchy)
 			{
 				continue;
 			}

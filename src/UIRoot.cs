@@ -88,10 +88,11 @@ public class UIRoot : Manager<UIRoot>
 		fader.FadeTo(0f, fDuration);
 	}
 
-	// The help/pause popups closed: the game's time runs again unless the pause popup is still up.
+	// The help/pause popups closed: the game's time runs again unless the pause popup is still up (nothing to do as the
+	// scene unloads, its managers gone).
 	public void PausePopupClosed()
 	{
-		if (!UIManager.Instance.IsPopupInStack("PausePopup") && TimeManager.Instance.MasterSource.IsPaused)
+		if (UIManager.Instance != null && TimeManager.Instance != null && !UIManager.Instance.IsPopupInStack("PausePopup") && TimeManager.Instance.MasterSource.IsPaused)
 		{
 			TimeManager.Instance.MasterSource.Resume();
 		}
