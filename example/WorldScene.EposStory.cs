@@ -37,14 +37,15 @@ namespace BeastQuest.Example
 			AddEposStoryCutscenes(w, se, story);
 		}
 
-		// The prologue: its music, the fade in from black (InitialFaderEpos lets the held event go), the music faded out.
+		// The prologue: its music, the fade in from black (InitialFaderEpos lets the held event go), the music faded out;
+		// at its end the new equipment notice.
 		static void AddEposPrologueEvents(World w, GameObject story)
 		{
 			Cutscene.CutsceneEvent[] events = w.PrologueCutscene.Events;
 			Cutscene.CutsceneEvent held = CutsceneEventAt(0.1f, story, "FadeOutMusicFast");
 			held.WaitForUnlock = true;
 			w.PrologueCutscene.Events = new[] { CutsceneEventAt(0f, story, "PlayPrologueMusic"), CutsceneEventAt(0f, story, "InitialFaderEpos"),
-				held, events[0] };
+				held, events[0], CutsceneEventAt(0.1f, story, "EposPrologueEnd") };
 			events[0].Time = 0.1f;
 		}
 

@@ -37,6 +37,10 @@ namespace BeastQuest.Tests
 			Host.LoadScene("Epos");
 			Assert.True(QteTests.RunUntil(() => Game.WorldReady("Epos"), 900));
 			Host.Run(0.5f);
+			if (UIManager.Instance.IsPopupInStack("NewEquipmentPopup"))
+			{
+				Host.Tap(WorldScene.NewEquipmentOkButtonPos);	// the prologue's new equipment notice
+			}
 			if (UIRoot.Instance.IsOpen("QuestMenu"))
 			{
 				Host.Tap(WorldScene.QuestMenuCloseButtonPos);

@@ -31,6 +31,10 @@ namespace BeastQuest.Tests
 			}
 			Assert.True(Game.WorldReady(level));
 			Host.Run(1f);
+			if (UIManager.Instance.IsPopupInStack("NewEquipmentPopup"))
+			{
+				Host.Tap(WorldScene.NewEquipmentOkButtonPos);	// Epos's prologue ends on the new equipment notice
+			}
 			if (UIRoot.Instance.IsOpen("QuestMenu"))
 			{
 				Host.Tap(Find<UIButton>("QuestMenu/CloseButton").screenPosition);

@@ -240,22 +240,21 @@ namespace BeastQuest.Tests
 			Assert.Equal(165, GameplaysManager.Instance.MaxPlayerHealthBasedOnRank());
 		}
 
-		// The new-equipment notice (opened at the end of a later world's prologue): that world's text and icon; OK closes it.
+		// The new-equipment notice at the end of a later world's prologue (Epos): that world's text and icon; OK closes it.
 		[Fact]
 		public void NewEquipmentNoticeShowsTheWorldsEquipmentAndCloses()
 		{
 			PlayNanook();
+			UIStartPage.ChangedScene = true;	// come from the map
 			Host.LoadScene("Epos");
-			Host.Step();
-			UIRoot.Instance.OpenPopup("NewEquipmentPopup");
-			Host.Step();
+			Assert.True(QteTests.RunUntil(() => Game.WorldReady("Epos") && UIManager.Instance.IsPopupInStack("NewEquipmentPopup"), 900));
 			UIEquipmentNotificationPopup notice = GameObject.Find("NewEquipmentPopup").GetComponent<UIEquipmentNotificationPopup>();
 			Assert.Equal("epos_equipment", notice.popupLevel.text);
 			Assert.True(GameObject.Find("flames_icon") != null);
 			Assert.True(GameObject.Find("summer_icon") == null);
 
 			Host.Tap(WorldScene.NewEquipmentOkButtonPos);
-			Assert.Equal("", Front());
+			Assert.Equal("QuestMenu", Front());	// the new quests' menu behind it
 		}
 
 		// P4: tap the tent → the confirm popup with the rest cost → confirm → gold paid, sleep, health restored; saved.

@@ -390,6 +390,7 @@ namespace BeastQuest.Tests
 				Host.Step();
 			}
 			Assert.True(Game.WorldReady("Epos"));
+			Host.Tap(WorldScene.NewEquipmentOkButtonPos);	// the prologue's new equipment notice
 			CloseMenu();
 			Elenna elenna = WorldGame.Instance.ElennaNPC;
 			Assert.True(elenna.IsControlledByPlayer());
