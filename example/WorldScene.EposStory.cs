@@ -132,15 +132,6 @@ namespace BeastQuest.Example
 			s5.ObjectToReach = reportTrigger;
 		}
 
-		// A dialog whose end (its closing) sends strFunction to the story object.
-		static void StoryEvent(Dialog d, GameObject story, string strFunction)
-		{
-			d.TriggerSpecificEvent = true;
-			d.Caller = story;
-			d.FunctionName = strFunction;
-			d.OnCloseDialog = true;
-		}
-
 		// The later story moments, each a cutscene of the world, and what their events find.
 		static void AddEposStoryCutscenes(World w, EposSpecificEvents se, GameObject story)
 		{
@@ -195,14 +186,6 @@ namespace BeastQuest.Example
 			BoxCollider box = Add<BoxCollider>(strName, null);
 			box.size = new Vector3(20f, 1f, 20f);
 			box.transform.position = kTop - new Vector3(0f, 0.5f, 0f);
-		}
-
-		static Cutscene StoryCutscene(World w, string strName, float fDuration, params Cutscene.CutsceneEvent[] events)
-		{
-			Cutscene c = Add<Cutscene>(strName, w.Cutscenes.transform);
-			c.Events = events;
-			c.Duration = fDuration;
-			return c;
 		}
 	}
 }

@@ -30,7 +30,8 @@ namespace BeastQuest.Example
 		public static readonly Vector3 HellHoundFireballPos = new Vector3(-40f, 0f, 460f);
 		public static readonly Vector3 HellHoundQtePos = new Vector3(-40f, 0f, 420f);
 
-		// The kill-QTE a minion battle plays: the generic one, the goblins' or the hell hounds'.
+		// The kill-QTE a minion battle plays (the generic one, the goblins', the hell hounds'; the others' logics added by
+		// their own files) or, BlackWolf, the minions' hold through the Black Wolf's bubbles.
 		enum MinionQte { Generic, Goblin, HellHound, Eternal, Pirate, Crab, BlackWolf }
 		public static readonly Vector3 FireballPos = new Vector3(-40f, 0f, 380f);
 		public static readonly Vector3 SpecterPos = new Vector3(-40f, 0f, 340f);

@@ -246,10 +246,7 @@ namespace BeastQuest.Example
 			totem.DisableAfterInteraction = true;
 
 			Dialog d3 = DialogLine(w, "dlg_elenna_02", Dialog.DialogPortraitTypes.ELENA, Dialog.DialogMoodTypes.WORRIED, "Listen... a bell!", null);
-			d3.TriggerSpecificEvent = true;
-			d3.Caller = story;
-			d3.FunctionName = "ActivateAnimBell";
-			d3.OnCloseDialog = true;
+			StoryEvent(d3, story, "ActivateAnimBell");
 			Dialog d2 = DialogLine(w, "dlg_tom_01", Dialog.DialogPortraitTypes.TOM, Dialog.DialogMoodTypes.NORMAL, "I touched the totem.", d3);
 			Dialog d1 = DialogLine(w, "dlg_elenna_01", Dialog.DialogPortraitTypes.ELENA, Dialog.DialogMoodTypes.HAPPY, "Tom! Over here!", d2);
 			GameObject talk = QuestTrigger("ElennaTalkTrigger", new Vector3(-40f, 1f, 28f));
@@ -275,22 +272,29 @@ namespace BeastQuest.Example
 			GameObject barrel = Obj("BarrelToBuild", null);
 			barrel.AddComponent<BarrelToBuild>().BarrelModel = InactiveObj("BarrelModel", barrel.transform);
 
-			Cutscene scraps = Add<Cutscene>("cutscene_raymond_after_scraps2", w.Cutscenes.transform);
-			scraps.Events = new[] { CutsceneEventAt(1f, barrel, "BarrelCompleted") };
-			scraps.Duration = 1.5f;
-			Cutscene c = Add<Cutscene>("cutscene_totem", w.Cutscenes.transform);
-			c.Events = new[] { CutsceneEventAt(0.5f, story, "DeadTrunkFallen"), CutsceneEventAt(1f, mausoleum, "Explode"), CutsceneEventAt(1.5f, barrel, "ShowBarrel") };
-			c.Duration = 2f;
-			return c;
+			StoryCutscene(w, "cutscene_raymond_after_scraps2", 1.5f, CutsceneEventAt(1f, barrel, "BarrelCompleted"));
+			return StoryCutscene(w, "cutscene_totem", 2f, CutsceneEventAt(0.5f, story, "DeadTrunkFallen"), CutsceneEventAt(1f, mausoleum, "Explode"),
+				CutsceneEventAt(1.5f, barrel, "ShowBarrel"));
+		}
+
+		// A cutscene of the world (under "Cutscenes").
+		static Cutscene StoryCutscene(World w, string strName, float fDuration, params Cutscene.CutsceneEvent[] events)
+		{
+			return BattleCutscene(strName, w.Cutscenes.transform, fDuration, events);
 		}
 
 		static Cutscene.CutsceneEvent CutsceneEventAt(float fTime, GameObject target, string strMessage)
 		{
-			Cutscene.CutsceneEvent e = new Cutscene.CutsceneEvent();
-			e.Time = fTime;
-			e.Target = target;
-			e.Message = strMessage;
-			return e;
+			return CutEvent(fTime, target, strMessage, null);
+		}
+
+		// A dialog whose end (its closing) sends strFunction to the story object.
+		static void StoryEvent(Dialog d, GameObject story, string strFunction)
+		{
+			d.TriggerSpecificEvent = true;
+			d.Caller = story;
+			d.FunctionName = strFunction;
+			d.OnCloseDialog = true;
 		}
 
 		// "DailyQuests": three pools of two one-step quests (a generic task done once, 20 gold); skipping one costs 5 gems.

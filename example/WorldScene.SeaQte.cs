@@ -51,17 +51,7 @@ namespace BeastQuest.Example
 			Transform killCam = pos.Find("KillCam");
 			foreach (GameObject m in new[] { d.minionLeft, d.minionRight })
 			{
-				PirateQteLogic pq = m.AddComponent<PirateQteLogic>();
-				pq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
-				pq.enabled = false;
-				pq.minionQteAttack = MinionAttack("PirateQteStrike", "MinionQteAttack");
-				pq.minionQteDeath = Special("MinionQteDeath", MoveData.MoveTypes.SpecialOne);
-				pq.miniGameStartDelay = 0.4f;
-				pq.miniGameDuration = 1f;
-				pq.slowTimeFactor = 0.01f;
-				pq.killCamTr = killCam;
-				pq.easingType = CameraManager.EasingTypes.Lerp;
-				pq.easingDuration = 0.3f;
+				SeaMinionQte<PirateQteLogic>(m, "PirateQteStrike", 0.4f, 0.01f, killCam);
 			}
 			return s;
 		}
@@ -95,19 +85,30 @@ namespace BeastQuest.Example
 			Transform killCam = pos.Find("KillCam");
 			foreach (GameObject m in new[] { d.minionLeft, d.minionRight })
 			{
-				CrabQteLogic cq = m.AddComponent<CrabQteLogic>();
-				cq.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
-				cq.enabled = false;
-				cq.minionQteAttack = MinionAttack("CrabQteStrike", "MinionQteAttack");
-				cq.minionQteDeath = Special("MinionQteDeath", MoveData.MoveTypes.SpecialOne);
-				cq.miniGameStartDelay = 0.5f;
-				cq.miniGameDuration = 1f;
-				cq.slowTimeFactor = 0.1f;
-				cq.killCamTr = cq.killCamFinishTr = cq.killCamFailedTr = killCam;
-				cq.easingType = cq.finishEasingType = CameraManager.EasingTypes.Lerp;
-				cq.easingDuration = cq.finishEasingDuration = 0.3f;
+				CrabQteLogic cq = SeaMinionQte<CrabQteLogic>(m, "CrabQteStrike", 0.5f, 0.1f, killCam);
+				cq.killCamFinishTr = cq.killCamFailedTr = killCam;
+				cq.finishEasingType = CameraManager.EasingTypes.Lerp;
+				cq.finishEasingDuration = 0.3f;
 			}
 			return s;
+		}
+
+		// A sea minion's kill-QTE logic: its strike, the window (1 s) startDelay after it under time slowed by slowTime,
+		// the camera easing to killCam.
+		static T SeaMinionQte<T>(GameObject m, string strike, float startDelay, float slowTime, Transform killCam) where T : MinionKillQteLogic
+		{
+			T q = m.AddComponent<T>();
+			q.gameplayType = GameplaysManager.GameplayTypes.KillQTE;
+			q.enabled = false;
+			q.minionQteAttack = MinionAttack(strike, "MinionQteAttack");
+			q.minionQteDeath = Special("MinionQteDeath", MoveData.MoveTypes.SpecialOne);
+			q.miniGameStartDelay = startDelay;
+			q.miniGameDuration = 1f;
+			q.slowTimeFactor = slowTime;
+			q.killCamTr = killCam;
+			q.easingType = CameraManager.EasingTypes.Lerp;
+			q.easingDuration = 0.3f;
+			return q;
 		}
 	}
 }

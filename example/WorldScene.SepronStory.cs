@@ -52,20 +52,14 @@ namespace BeastQuest.Example
 			Quest q17 = QuestOn(qm, "17_OpenTheMagicStones", null, 2);
 			doorEvents.MagicStonesQuest = q17;
 			Dialog d2 = DialogLine(w, "dlg_tom_stones", Dialog.DialogPortraitTypes.TOM, Dialog.DialogMoodTypes.HAPPY, "The stones are opening!", null);
-			d2.TriggerSpecificEvent = true;
-			d2.Caller = story;
-			d2.FunctionName = "TeleportToSepronDoor";
-			d2.OnCloseDialog = true;
+			StoryEvent(d2, story, "TeleportToSepronDoor");
 			Dialog d1 = DialogLine(w, "dlg_callum_stones", Dialog.DialogPortraitTypes.CALLUM, Dialog.DialogMoodTypes.NORMAL, "Touch the magic stones, Tom.", d2);
 			GameObject talk = QuestTrigger("CallumStonesTrigger", new Vector3(60f, 1f, 28f));
 			talk.AddComponent<DialogTrigger>().DialogToShow = d1;
 			QuestStep s17 = QuestStepOn(q17.gameObject, QuestStep.StepType.DIALOGUE, "Open the magic stones", 10, 50, 0);
 			s17.QuestDialog = d2;
 			s17.ObjectToReach = talk;
-			Cutscene totemCut = Add<Cutscene>("cutscene_crabs_totem", w.Cutscenes.transform);
-			totemCut.Events = new[] { CutsceneEventAt(0.5f, story, "ActivateCrabsTotem") };
-			totemCut.Duration = 1f;
-			s17.CutsceneAfterQuest = totemCut;
+			s17.CutsceneAfterQuest = StoryCutscene(w, "cutscene_crabs_totem", 1f, CutsceneEventAt(0.5f, story, "ActivateCrabsTotem"));
 
 			Quest q18 = SepronQuest(qm, "18_CrossTheMagicStones", q17, QuestTrigger("ReachCrabsCamp", new Vector3(60f, 1f, 120f)));
 			q18.OnStart = true;

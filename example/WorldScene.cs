@@ -407,11 +407,7 @@ namespace BeastQuest.Example
 			// The prologue hands the game to the open world at its end (GameplaysManager.OnSetGameplay: the player's
 			// WorldPlayer wakes and opens the World HUD).
 			w.PrologueCutscene = Add<Cutscene>("PrologueCutscene", w.Cutscenes.transform);
-			Cutscene.CutsceneEvent toWorld = new Cutscene.CutsceneEvent();
-			toWorld.Target = w.GameManagers;
-			toWorld.Message = "OnSetGameplay";
-			toWorld.Param = GameplaysManager.GameplayTypes.OpenWorld.ToString();
-			w.PrologueCutscene.Events = new[] { toWorld };
+			w.PrologueCutscene.Events = new[] { CutEvent(0f, w.GameManagers, "OnSetGameplay", GameplaysManager.GameplayTypes.OpenWorld.ToString()) };
 			w.StartPage.PrologueCutscene = w.PrologueCutscene;
 		}
 

@@ -4,32 +4,9 @@ using UnityEngine;
 // jump ("OnNotifyPlayerReadyQte"), strikes at him, and as he flies time slows and a swipe is asked; swiped in time, Tom's
 // slash ("OnSlashFx") kills the pirate through the director's "OnKillQteBeast" -> "OnDieQte"; missed, the pirate's
 // blow hits Tom ("OnKillQteFailed", "OnPlayerHitByQteMove"). The battle's KillQteCameraPirates turns around the two.
-public class PirateQteLogic : Logic
+public class PirateQteLogic : MinionKillQteLogic
 {
-	protected Character characterComp;
-	protected Character playerCharComp;
-	protected MinionFightDirector minionFightDirector;
-	protected InterpolatedTimeEffects interpTimeEffects;
-	protected GameplaysManager gameplaysManager;
-	protected BattleData currentBattleData;
 	protected KillQteCameraPirates killCamera;
-
-	protected float minigameStartTime = -1f;
-	protected float minigameEndTime = -1f;
-	protected float changeGameplayTime = -1f;
-
-	protected bool success;
-
-	public AttackMoveData minionQteAttack;
-	public SpecialMoveData minionQteDeath;
-
-	public float miniGameStartDelay;
-	public float miniGameDuration;
-	public float slowTimeFactor;
-
-	public Transform killCamTr;
-	public CameraManager.EasingTypes easingType;
-	public float easingDuration;
 
 	private void OnEnable()
 	{
@@ -47,16 +24,13 @@ public class PirateQteLogic : Logic
 	private void OnNotifyPlayerReadyQte()
 	{
 		if (!enabled) return;
-		characterComp.CurrentMove = minionQteAttack;
-		characterComp.SendMessage("OnStartNewMove");
-		characterComp.SendMessage("OnNotifyStartAttackCharge", characterComp.CurrentMove, SendMessageOptions.DontRequireReceiver);
-		minigameStartTime = TimeManager.Instance.MasterSource.TotalTime + miniGameStartDelay;
+		StartQteAttack();
 		killCamera.SetRotationSpeed(-1f);	// no turning (left from an earlier QTE) until the swipe window
 		killCamera.OnReset();
 		killCamera.OnSetStartTransform(killCamTr, easingType, easingDuration);
 	}
 
-	private void OnStartMinigame()
+	protected override void OnStartMinigame()
 	{
 		minigameStartTime = -1f;
 		currentBattleData.SendMessage("OnQteStarted");
@@ -81,7 +55,7 @@ public class PirateQteLogic : Logic
 		minigameEndTime = Mathf.Min(minigameEndTime, InterpolatedTimeEffects.Instance.TimeSource.TotalTime + 0.1f);
 	}
 
-	private void OnEndMinigame()
+	protected override void OnEndMinigame()
 	{
 		minigameEndTime = -1f;
 		currentBattleData.SendMessage("OnQteFinished");
@@ -107,73 +81,9 @@ public class PirateQteLogic : Logic
 		EffectsManager.Instance.OnCriticalFlash();
 	}
 
-	private void OnChangeGameplay()
+	protected override void Awake()
 	{
-		changeGameplayTime = -1f;
-		gameplaysManager.SendMessage("OnChangeGameplay", GameplaysManager.GameplayTypes.Fight);
-		enabled = false;
-	}
-
-	private void OnSpecialOneFinished()
-	{
-		if (!enabled || characterComp.IsDead) return;
-		OnAttackReturnFinished();
-	}
-
-	private void OnAttackChargeReady()
-	{
-		if (!enabled) return;
-		characterComp.gameObject.SendMessage("OnStartAttackAnim");
-	}
-
-	private void OnAttackFinished()
-	{
-		if (!enabled) return;
-		characterComp.gameObject.SendMessage("OnStartAttackReturnAnim");
-	}
-
-	private void OnAttackReturnFinished()
-	{
-		if (!enabled) return;
-		characterComp.gameObject.SendMessage("OnIdle");
-	}
-
-	private void OnDieQte()
-	{
-		characterComp.CurrentMove = minionQteDeath;
-		characterComp.SendMessage("OnStartNewMove");
-		characterComp.IsDead = true;
-	}
-
-	private void Awake()
-	{
-		characterGO = gameObject;
-		characterComp = GetComponent<Character>();
-		playerCharComp = GameManager.Instance.playerGO.GetComponent<Character>();
-		minionFightDirector = transform.parent.GetComponent<MinionFightDirector>();
+		base.Awake();
 		killCamera = transform.parent.GetComponent<KillQteCameraPirates>();
-		currentBattleData = transform.parent.GetComponent<BattleData>();
-		GameObject managersGO = GameObject.FindGameObjectWithTag("GameManagers");
-		gameplaysManager = managersGO.GetComponent<GameplaysManager>();
-		interpTimeEffects = managersGO.GetComponent<InterpolatedTimeEffects>();
-	}
-
-	private void Update()
-	{
-		if (!enabled) return;
-		float t = TimeManager.Instance.MasterSource.TotalTime;
-		float it = InterpolatedTimeEffects.Instance.TimeSource.TotalTime;
-		if (minigameStartTime > 0f && t >= minigameStartTime)
-		{
-			OnStartMinigame();
-		}
-		if (minigameEndTime > 0f && it >= minigameEndTime)
-		{
-			OnEndMinigame();
-		}
-		if (changeGameplayTime > 0f && it >= changeGameplayTime && !playerCharComp.IsDead)
-		{
-			OnChangeGameplay();
-		}
 	}
 }

@@ -15,11 +15,7 @@ namespace BeastQuest.Tests
 		// window opens under slowed time. Returns the knight.
 		static GameObject StartEternalQte()
 		{
-			StartBattle(() => WorldScene.EternalQteBattle);
-			Host.Run(1f);
-			Data.mainBeastGO.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.KillQTE, 300));
-			GameObject minion = Data.GetComponent<MinionFightDirector>().QteMinion;
+			GameObject minion = StartKillQte(() => WorldScene.EternalQteBattle);
 			Assert.True(RunUntil(() => ArrowShown, 60));
 			Assert.Equal(0.1f, Slowdown);
 			return minion;

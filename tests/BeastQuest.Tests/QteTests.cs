@@ -28,12 +28,7 @@ namespace BeastQuest.Tests
 		// popup's continue: the opening cutscene calls the minions in and starts the fight.
 		static void StartMinionBattle(bool swipeTutorial = false)
 		{
-			StartBattle(false, swipeTutorial);
-		}
-
-		static void StartBattle(bool blackWolf, bool swipeTutorial = false)
-		{
-			StartBattle(() => blackWolf ? WorldScene.BlackWolfBattle : WorldScene.MinionBattle, swipeTutorial);
+			StartBattle(() => WorldScene.MinionBattle, swipeTutorial);
 		}
 
 		// The battle picked once the world is built.
@@ -103,15 +98,27 @@ namespace BeastQuest.Tests
 		internal static float Slowdown { get { return TimeManager.Instance.MasterSource.TimeMultiplier; } }
 		internal static bool ArrowShown { get { Transform a = UIRoot.Instance.transform.Find("SwipeArrow"); return a != null && a.gameObject.activeSelf; } }
 
-		// The beast brought under half its health in few blows: the director starts the kill-QTE on an idle minion; its
-		// swipe window opens under slowed time. Returns the minion.
+		// The battle started from the title, its beast brought under half its health in few blows: within maxFrames the
+		// game is in mode (the beast's special mode, or the kill-QTE that the director starts on an idle minion).
+		internal static void StartWeakened(Func<BattleSetup> pick, GameplaysManager.GameplayTypes mode, int maxFrames, bool swipeTutorial = false)
+		{
+			StartBattle(pick, swipeTutorial);
+			Host.Run(1f);
+			pick().Beast.SendMessage("OnHealthDamage", 60);
+			Assert.True(RunUntil(() => Gameplay == mode, maxFrames));
+		}
+
+		// The kill-QTE started on a minion of the battle picked. Returns the minion.
+		internal static GameObject StartKillQte(Func<BattleSetup> pick, bool swipeTutorial = false)
+		{
+			StartWeakened(pick, GameplaysManager.GameplayTypes.KillQTE, 300, swipeTutorial);
+			return pick().Data.GetComponent<MinionFightDirector>().QteMinion;
+		}
+
+		// The goblins' generic kill-QTE started; its swipe window opens under slowed time. Returns the minion.
 		static GameObject StartKillQte(bool swipeTutorial = false)
 		{
-			StartMinionBattle(swipeTutorial);
-			Host.Run(1f);
-			Data.mainBeastGO.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.KillQTE, 300));
-			GameObject minion = Battle.GetComponent<MinionFightDirector>().QteMinion;
+			GameObject minion = StartKillQte(() => WorldScene.MinionBattle, swipeTutorial);
 			Assert.True(RunUntil(() => ArrowShown, 60));
 			return minion;
 		}
@@ -175,10 +182,7 @@ namespace BeastQuest.Tests
 		// wave's three flying buttons are up.
 		static Character StartBubbles()
 		{
-			StartBattle(true);
-			Host.Run(1f);
-			WorldScene.BlackWolfBattle.Beast.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.SpamBubbles, 60));
+			StartWeakened(() => WorldScene.BlackWolfBattle, GameplaysManager.GameplayTypes.SpamBubbles, 60);
 			Assert.True(RunUntil(() => Bubbles().Length > 0, 30));
 			return WorldScene.BlackWolfBattle.Beast.GetComponent<Character>();
 		}
@@ -359,10 +363,7 @@ namespace BeastQuest.Tests
 		// their bubbles show.
 		static BeastProjectile[] StartThrows()
 		{
-			StartBattle(() => WorldScene.ThrowBattle);
-			Host.Run(1f);
-			WorldScene.ThrowBattle.Beast.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Throw, 60));
+			StartWeakened(() => WorldScene.ThrowBattle, GameplaysManager.GameplayTypes.Throw, 60);
 			return WorldScene.ThrowBattle.Beast.GetComponent<NanookThrowLogic>().snowballs;
 		}
 
@@ -419,11 +420,7 @@ namespace BeastQuest.Tests
 		// on the dagger. Returns the minion.
 		static GameObject StartGoblinQte()
 		{
-			StartBattle(() => WorldScene.GoblinQteBattle);
-			Host.Run(1f);
-			WorldScene.GoblinQteBattle.Beast.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.KillQTE, 300));
-			GameObject minion = WorldScene.GoblinQteBattle.Data.GetComponent<MinionFightDirector>().QteMinion;
+			GameObject minion = StartKillQte(() => WorldScene.GoblinQteBattle);
 			Assert.True(RunUntil(() => Bubbles().Length == 1, 60));
 			Assert.Equal(0.1f, Slowdown);
 			return minion;
@@ -460,10 +457,7 @@ namespace BeastQuest.Tests
 		// Sepron under half its health switches to the resist: Tom holds it off with his shield.
 		static void StartResist()
 		{
-			StartBattle(() => WorldScene.SepronBattle);
-			Host.Run(1f);
-			WorldScene.SepronBattle.Beast.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Resist, 60));
+			StartWeakened(() => WorldScene.SepronBattle, GameplaysManager.GameplayTypes.Resist, 60);
 		}
 
 		static AnimatorStateInfo SepronState { get { return WorldScene.SepronBattle.Beast.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0); } }
@@ -506,10 +500,7 @@ namespace BeastQuest.Tests
 		// Epos under half its health switches to its bubbles: three over the beast.
 		static void StartEposBubbles()
 		{
-			StartBattle(() => WorldScene.EposBattle);
-			Host.Run(1f);
-			WorldScene.EposBattle.Beast.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.SpamBubbles, 60));
+			StartWeakened(() => WorldScene.EposBattle, GameplaysManager.GameplayTypes.SpamBubbles, 60);
 			Assert.True(RunUntil(() => Bubbles().Length == 3, 30));
 		}
 
@@ -602,11 +593,8 @@ namespace BeastQuest.Tests
 		[Fact]
 		public void X2_HellHoundQteDoneKillsTheMinion()
 		{
-			StartBattle(() => WorldScene.HellHoundQteBattle);
-			Host.Run(1f);
+			StartKillQte(() => WorldScene.HellHoundQteBattle);
 			BattleData d = WorldScene.HellHoundQteBattle.Data;
-			d.mainBeastGO.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.KillQTE, 300));
 			MinionFightDirector director = d.GetComponent<MinionFightDirector>();
 			Assert.True(RunUntil(() => ArrowShown || Bubbles().Length > 0, 90));
 			int hp = PlayerChar.Hp;

@@ -9,17 +9,6 @@ namespace BeastQuest.Tests
 	// The sea minions' kill-QTEs (X2) in Nanook's pirate and crab minion battles.
 	public class SeaQteTests
 	{
-		// The battle started from the title and its beast brought under half its health: the director starts the kill-QTE
-		// on an idle minion. Returns the minion.
-		static GameObject StartKillQte(Func<BattleSetup> pick)
-		{
-			StartBattle(pick);
-			Host.Run(1f);
-			pick().Beast.SendMessage("OnHealthDamage", 60);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.KillQTE, 300));
-			return pick().Data.GetComponent<MinionFightDirector>().QteMinion;
-		}
-
 		// Tom jumps at the pirate; mid-air time slows to a hundredth and the swipe is asked.
 		static GameObject StartPirateQte()
 		{
