@@ -55,6 +55,7 @@ namespace BeastQuest.Tests
 		static void Restart()
 		{
 			Host.Reset();
+			UIStartPage.ChangedScene = false;	// a static: a travel a test left unfinished does not outlive the program
 			Game.RegisterScenes();
 		}
 
@@ -148,7 +149,7 @@ namespace BeastQuest.Tests
 						shown.Add(screen.ProgressText.text);
 					}
 					return Game.WorldReady("Sepron");
-				}));
+				}, 5000));	// the first download of the process may take seconds
 				Assert.Contains(shown, t => t.EndsWith("%") && int.Parse(t.TrimEnd('%')) > 0 && int.Parse(t.TrimEnd('%')) < 100);
 				Assert.Equal(1, server.Requests);
 			}
