@@ -40,9 +40,7 @@ namespace BeastQuest.Tests
 			DuckFirst();
 			Swipe(SwipeFor(Data.CurrentQteRequest));
 			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 60));
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.Equal(hp, PlayerChar.Hp);
+			AssertFightBack(hp);
 			Assert.True(RunUntil(() => !minion.activeSelf, 90));
 		}
 
@@ -56,10 +54,7 @@ namespace BeastQuest.Tests
 			Assert.True(RunUntil(() => !ArrowShown, 90));
 			Assert.True(RunUntil(() => PlayerChar.Hp < hp, 30));
 			Assert.Equal(hp - (int)Data.BeastNormalDamage, PlayerChar.Hp);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.False(minion.GetComponent<Character>().IsDead);
-			Assert.True(minion.activeSelf);
+			AssertMinionLivesOn(minion);
 		}
 
 		// Ducked, but the second swipe missed: Tom steps back unhurt (the blow was dodged), the knight lives and the fight
@@ -72,9 +67,7 @@ namespace BeastQuest.Tests
 			DuckFirst();
 			Assert.True(RunUntil(() => !ArrowShown, 90));
 			Assert.Equal("Tom_EternalDuckReturn", PlayerChar.CurrentMove.name);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.Equal(hp, PlayerChar.Hp);
+			AssertFightBack(hp);
 			Assert.False(minion.GetComponent<Character>().IsDead);
 		}
 	}

@@ -60,6 +60,23 @@ namespace BeastQuest.Tests
 			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 60));
 		}
 
+		// The QTE over: the fight back within 120 frames, time at its normal pace, Tom at hp.
+		internal static void AssertFightBack(int hp)
+		{
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
+			Assert.Equal(1f, Slowdown);
+			Assert.Equal(hp, PlayerChar.Hp);
+		}
+
+		// The QTE missed: the fight back within 120 frames, time at its normal pace, the minion alive and still there.
+		internal static void AssertMinionLivesOn(GameObject minion)
+		{
+			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
+			Assert.Equal(1f, Slowdown);
+			Assert.False(minion.GetComponent<Character>().IsDead);
+			Assert.True(minion.activeSelf);
+		}
+
 		internal static bool RunUntil(Func<bool> done, int maxFrames)
 		{
 			for (int i = 0; i < maxFrames && !done(); i++)
@@ -134,9 +151,7 @@ namespace BeastQuest.Tests
 			Swipe(SwipeFor(Data.CurrentQteRequest));
 			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 60));
 			Assert.False(ArrowShown);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.Equal(hp, PlayerChar.Hp);
+			AssertFightBack(hp);
 			Assert.True(RunUntil(() => !minion.activeSelf, 60));
 		}
 
@@ -149,10 +164,7 @@ namespace BeastQuest.Tests
 			int hp = PlayerChar.Hp;
 			Assert.True(RunUntil(() => !ArrowShown, 90));
 			Assert.Equal(hp - (int)Data.BeastNormalDamage, PlayerChar.Hp);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.False(minion.GetComponent<Character>().IsDead);
-			Assert.True(minion.activeSelf);
+			AssertMinionLivesOn(minion);
 		}
 
 		// The window is timed on the QTE clock, which the slow motion does not touch: it closes after its ~1 s (0.98 at
@@ -437,9 +449,7 @@ namespace BeastQuest.Tests
 			Assert.True(RunUntil(() => ArrowShown, 90));
 			Swipe(SwipeFor(WorldScene.GoblinQteBattle.Data.CurrentQteRequest));
 			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 90));
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.Equal(hp, PlayerChar.Hp);
+			AssertFightBack(hp);
 		}
 
 		// X2 goblin missed: the bubble not tapped: "too late", the dagger hits Tom, the goblin lives, the fight comes back.
@@ -607,9 +617,7 @@ namespace BeastQuest.Tests
 				Swipe(SwipeFor(d.CurrentQteRequest));
 			}
 			Assert.True(RunUntil(() => director.QteMinion.GetComponent<Character>().IsDead, 90));
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.Equal(hp, PlayerChar.Hp);
+			AssertFightBack(hp);
 		}
 
 		// X3 hell hound fireball blocked: the shield raised (Down arrow) as the hound's fireball comes: it bursts on the

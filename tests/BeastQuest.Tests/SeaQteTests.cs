@@ -28,9 +28,7 @@ namespace BeastQuest.Tests
 			Swipe(SwipeFor(WorldScene.PirateQteBattle.Data.CurrentQteRequest));
 			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 60));
 			Assert.False(ArrowShown);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.Equal(hp, PlayerChar.Hp);
+			AssertFightBack(hp);
 			Assert.True(RunUntil(() => !minion.activeSelf, 90));
 		}
 
@@ -46,10 +44,7 @@ namespace BeastQuest.Tests
 			Assert.Equal(hp, PlayerChar.Hp);
 			Assert.True(RunUntil(() => !ArrowShown, 90));
 			Assert.Equal(hp - (int)WorldScene.PirateQteBattle.Data.BeastNormalDamage, PlayerChar.Hp);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.False(minion.GetComponent<Character>().IsDead);
-			Assert.True(minion.activeSelf);
+			AssertMinionLivesOn(minion);
 		}
 
 		static UIButton CrabButton()
@@ -74,9 +69,7 @@ namespace BeastQuest.Tests
 			int hp = PlayerChar.Hp;
 			Host.Tap(CrabButton().screenPosition);
 			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 60));
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.Equal(hp, PlayerChar.Hp);
+			AssertFightBack(hp);
 			Assert.True(RunUntil(() => !minion.activeSelf, 90));
 		}
 
@@ -88,10 +81,7 @@ namespace BeastQuest.Tests
 			int hp = PlayerChar.Hp;
 			Assert.True(RunUntil(() => CrabButton() == null, 90));
 			Assert.Equal(hp - (int)WorldScene.CrabQteBattle.Data.BeastNormalDamage, PlayerChar.Hp);
-			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 120));
-			Assert.Equal(1f, Slowdown);
-			Assert.False(minion.GetComponent<Character>().IsDead);
-			Assert.True(minion.activeSelf);
+			AssertMinionLivesOn(minion);
 		}
 	}
 }
