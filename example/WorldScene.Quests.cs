@@ -260,7 +260,7 @@ namespace BeastQuest.Example
 		}
 
 		// "cutscene_totem": the dead trunk falls, the mausoleum explodes, the barrel is shown (its own cutscene
-		// "cutscene_raymond_after_scraps2" completes it).
+		// "cutscene_raymond_after_scraps2" completes it, and at its end Nanook's story: the chain's last cutscene).
 		static Cutscene AddStoryCutscene(World w, GameObject story)
 		{
 			GameObject mausoleum = Obj("Mausoleum", null);
@@ -272,7 +272,8 @@ namespace BeastQuest.Example
 			GameObject barrel = Obj("BarrelToBuild", null);
 			barrel.AddComponent<BarrelToBuild>().BarrelModel = InactiveObj("BarrelModel", barrel.transform);
 
-			StoryCutscene(w, "cutscene_raymond_after_scraps2", 1.5f, CutsceneEventAt(1f, barrel, "BarrelCompleted"));
+			StoryCutscene(w, "cutscene_raymond_after_scraps2", 1.5f, CutsceneEventAt(1f, barrel, "BarrelCompleted"),
+				CutsceneEventAt(1.5f, story, "CompleteNanook_GCA"));
 			return StoryCutscene(w, "cutscene_totem", 2f, CutsceneEventAt(0.5f, story, "DeadTrunkFallen"), CutsceneEventAt(1f, mausoleum, "Explode"),
 				CutsceneEventAt(1.5f, barrel, "ShowBarrel"));
 		}

@@ -8,8 +8,8 @@ namespace BeastQuest.Example
 	// door and takes Tom to the crabs' camp; the step's cutscene lights the crabs' totem) → 18 cross the stones (its start
 	// opens the door again from the saved quest) → 20 take the boat (HackSepron; its start puts Tom in front of the boat,
 	// facing the sea monsters) → 20 survive Sepron at sea → 21 recover health (its start shows Callum and Elenna near the
-	// boat) → 23 reach the Valley of Tears (its start calls Aduro there). East of the base camp, Tom's way north from
-	// TP_SepronStory.
+	// boat) → 23 reach the Valley of Tears (its start calls Aduro there; its cutscene completes Sepron's story). East of
+	// the base camp, Tom's way north from TP_SepronStory.
 	public static partial class WorldScene
 	{
 		static partial void AddSepronStory(World w)
@@ -81,6 +81,7 @@ namespace BeastQuest.Example
 			q23.OnStart = true;
 			q23.OnQuestStartTarget = story;
 			q23.OnQuestStartFunction = "SpawnAduro_MeetupValleyOfTears";
+			q23.GetComponent<QuestStep>().CutsceneAfterQuest = StoryCutscene(w, "cutscene_valley_of_tears", 1f, CutsceneEventAt(1f, story, "CompleteSepron_GCA"));
 
 			Obj("SepronCompletedEvents", null, typeof(SepronCompletedEvents));
 		}

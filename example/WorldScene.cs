@@ -39,6 +39,7 @@ namespace BeastQuest.Example
 		public static readonly Vector2 PlayButtonPos = new Vector2(640f, 160f);
 		public static readonly Vector2[] WorldButtonPos = { new Vector2(320f, 360f), new Vector2(640f, 360f), new Vector2(960f, 360f) };
 		public static readonly Vector2 MapBackButtonPos = new Vector2(80f, 660f);
+		public static readonly Vector2 MapButtonPos = new Vector2(1200f, 660f);
 		public static readonly Vector2 QuestButtonPos = new Vector2(1200f, 560f);
 		public static readonly Vector2 QuestMenuCloseButtonPos = new Vector2(1100f, 620f);
 		public static readonly Vector2 RunButtonPos = new Vector2(1160f, 100f);
@@ -234,7 +235,7 @@ namespace BeastQuest.Example
 			hud.RunButton.onPressedEvent.AddTarget(w.Player, "OnRun");
 			hud.questButton = Button("QuestButton", t, QuestButtonPos, page, "OnQuestClick");
 			UIButton equip = Button("EquipmentButton", t, new Vector2(1200f, 460f), page, "OnEquipmentClick");
-			UIButton map = Button("MapButton", t, new Vector2(1200f, 660f), page, "OnMapClick");
+			UIButton map = Button("MapButton", t, MapButtonPos, page, "OnMapClick");
 			UIButton achi = Button("AchievementsButton", t, new Vector2(1200f, 360f), page, "OnAchievementsClick");
 			UIButton bow = Button("BowButton", t, new Vector2(1040f, 100f), page, "OnBowClick");
 			hud.BowButton = bow.gameObject;

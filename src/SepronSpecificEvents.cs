@@ -39,6 +39,9 @@ public class SepronSpecificEvents : MonoBehaviour
 
     void CompleteSepron_GCA () {
         GameCenterAchievements.Instance.AchievementEvent ( GameCenterAchievements.AchievementType.CompleteSepron_ID, 1.0f );
+        GameData.UnlockedStageEpos = true;
+        DataManager.SaveGlobalData();
+        UIRoot.Instance.OpenPopup("CongratulationsPopup");
     }
 
     void PlaySepronSoundBubbles()

@@ -34,6 +34,9 @@ public class SpecificEvents : MonoBehaviour
     void CompleteNanook_GCA()
     {
         GameCenterAchievements.Instance.AchievementEvent(GameCenterAchievements.AchievementType.CompleteNanook_ID, 1);
+        GameData.UnlockedStageSepron = true;
+        DataManager.SaveGlobalData();
+        UIRoot.Instance.OpenPopup("CongratulationsPopup");
     }
 
     void TeleportToBaseCampAfterKrazbalBattle()

@@ -130,7 +130,7 @@ public class WorldLoader : Manager<WorldLoader>
 		UnityEngine.Debug.LogWarning("Cleared all the asset bundles");
 	}
 
-	public static readonly string url = Environment.GetEnvironmentVariable("BEASTQUEST_BUNDLE_URL") ?? "http://127.0.0.1:8642/";
+	public static readonly string url = Environment.GetEnvironmentVariable("BEASTQUEST_BUNDLE_URL") ?? "https://cdn.game-content.example/";
 
 	public static readonly bool USE_BUNDLE_LOADING = true;
 

@@ -359,6 +359,68 @@ namespace BeastQuest.Tests
 			Assert.Null(Get("BarrelToBuild"));
 		}
 
+		// Q5: Nanook's chain played from a new game to its end (the footprints reached, the herbs taken, the totem tapped,
+		// Elenna's dialog skipped, each step collected): the last cutscene ends Nanook's story, the congratulations show,
+		// the world map opens Sepron, whose bundle is downloaded from this machine and loaded; a restart keeps it open.
+		[Fact]
+		public void Q5_NanooksStoryPlayedToItsEndOpensSepronWhichIsDownloadedAndStaysOpen()
+		{
+			NewGame();
+			string cache = Path.Combine(Application.persistentDataPath, "WWWCache");
+			if (Directory.Exists(cache))
+			{
+				Directory.Delete(cache, true);	// Sepron downloaded by an earlier test
+			}
+			GoTo("TP_Quests");
+			RunNorthUntil(() => Current.IsCompleted);
+			CollectFromMenu();
+			GoTo("TP_BaseCamp");	// back by the base camp: Elenna, left ahead of Tom at the footprints, comes behind him
+			foreach (string tapped in new[] { "QuestHerb_1", "QuestHerb_2", "QuestTotem" })
+			{
+				GoTo("TP_Quests");
+				Host.TapObject(Get(tapped));
+				Host.RunFrames(2);
+				if (Current.IsCompleted)
+				{
+					CollectFromMenu();
+				}
+			}
+			GoTo("TP_Quests");
+			RunNorthUntil(() => DialogsManager.Instance.IsInDialog);
+			for (int i = 0; i < 3; i++)
+			{
+				Host.Tap(WorldScene.SkipDialogButtonPos);
+				Host.RunFrames(2);
+			}
+			Assert.False(GameData.UnlockedStageSepron);
+			Assert.True(StartTests.RunUntil(() => Front() == "CongratulationsPopup"));	// the chain's last cutscenes played
+			Assert.True(WorldGame.Instance.CongratulationsPopup.NanookIcon.activeSelf);
+			Host.Tap(WorldScene.CongratulationsClosePos);
+			Host.Run(1f);
+			Host.Tap(WorldScene.ShareCloseButtonPos);	// the platform achievement's share popup comes next
+			CollectFromMenu();
+			Assert.True(QM.HasCompletedAllNormalQuests());
+			CloseMenu();
+
+			Host.Tap(WorldScene.MapButtonPos);
+			Assert.Equal("WorldMapPage", UIManager.Instance.ActivePageName);
+			Assert.Equal(UIButton.StateType.Idle, WorldGame.Instance.WorldMap.WorldButtons[1].State);
+			Assert.Equal(UIButton.StateType.Disabled, WorldGame.Instance.WorldMap.WorldButtons[2].State);
+			using (BundleServer server = new BundleServer(WorldLoader.url))
+			{
+				Host.Tap(WorldScene.WorldButtonPos[1]);
+				Assert.True(StartTests.RunUntil(() => Game.WorldReady("Sepron"), 5000));
+				Assert.Equal(1, server.Requests);
+			}
+
+			GameData.UnlockedStageSepron = false;	// a new process
+			Host.Reset();
+			Game.RegisterScenes();
+			Game.LoadTitle();
+			Assert.Equal("Sepron", Application.loadedLevelName);
+			Assert.True(GameData.UnlockedStageSepron);
+		}
+
 		// Q6: Elenna follows Tom when he goes away; the NPCs hold their poses.
 		[Fact]
 		public void Q6_ElennaFollowsTomAndTheNPCsHoldTheirPoses()

@@ -121,6 +121,21 @@ namespace BeastQuest.Tests
 			Assert.Null(Get("SepronCompletedEvents"));
 		}
 
+		// The last quest's reach step done, its cutscene ends Sepron's story (CompleteSepron_GCA): the congratulations with
+		// Sepron's icon, Epos unlocked and saved.
+		[Fact]
+		public void Q5_ReachingTheValleyOfTearsEndsSepronsStoryAndOpensEpos()
+		{
+			NewGame(Chain.Take(5).ToArray());
+			Teleporter.Instance.Teleport("ReachValleyOfTears", 0f, 0f, 0f);
+			Host.Run(2f);
+			Assert.Equal("CongratulationsPopup", UIManager.Instance.FrontPopup.name);
+			Assert.True(WorldGame.Instance.CongratulationsPopup.SepronIcon.activeSelf);
+			GameData.UnlockedStageEpos = false;	// a new process
+			Load();
+			Assert.True(GameData.UnlockedStageEpos);
+		}
+
 		// The fixed boat quest done and 21_RecoverHealth not: at the world's start the sea monsters hide and 21_RecoverHealth
 		// starts without waiting for Sepron at sea.
 		[Fact]

@@ -80,7 +80,7 @@ namespace BeastQuest.Tests
 		}
 
 		// Frames (with a little real time for a download) until done, at most maxFrames.
-		static bool RunUntil(Func<bool> done, int maxFrames = 900)
+		internal static bool RunUntil(Func<bool> done, int maxFrames = 900)
 		{
 			for (int i = 0; i < maxFrames; i++)
 			{

@@ -457,7 +457,7 @@ namespace BeastQuest.Tests
 		public void W9_MapPageAndCartographerIcon()
 		{
 			NewGame();
-			Host.Tap(new Vector2(1200f, 660f));
+			Host.Tap(WorldScene.MapButtonPos);
 			Assert.Equal("WorldMapPage", UIManager.Instance.ActivePageName);
 			Host.Tap(WorldScene.MapBackButtonPos);
 			Assert.Equal("WorldHUD", UIManager.Instance.ActivePageName);
