@@ -201,7 +201,7 @@ namespace BeastQuest.Example
 
 		// Nanook's quests: 00 reach the footprints → 01 collect two arctic herbs (its start shows the cliff) → 02 tap the totem,
 		// then talk with Elenna (a dialog trigger; the dialog's end rings the bell, the step's cutscene fells the dead trunk,
-		// blows the mausoleum up and builds the barrel). The daily quest pools (two quests each) under "DailyQuests".
+		// blows the mausoleum up, gives the first artifact and builds the barrel). The daily quest pools (two quests each) under "DailyQuests".
 		static void AddNanookQuests(World w)
 		{
 			Obj("TP_Quests", w.Gates.transform).transform.position = new Vector3(-40f, 0f, 20f);
@@ -222,6 +222,7 @@ namespace BeastQuest.Example
 			se.staticBell = Obj("staticBell", story.transform);
 			se.staticRope = Obj("staticRope", story.transform);
 			se.animatedBell = InactiveObj("animatedBell", story.transform);
+			se.Persistent_Fragment_AmuletOfLife = Obj("Persistent_Fragment_AmuletOfLife", story.transform);
 
 			Quest q1 = QuestOn(qm, "01_CollectArcticHerbs", q0, 100);
 			q1.OnStart = true;
@@ -259,8 +260,9 @@ namespace BeastQuest.Example
 			AddDailyQuests(qm);
 		}
 
-		// "cutscene_totem": the dead trunk falls, the mausoleum explodes, the barrel is shown (its own cutscene
-		// "cutscene_raymond_after_scraps2" completes it, and at its end Nanook's story: the chain's last cutscene).
+		// "cutscene_totem": the dead trunk falls, the mausoleum explodes, the Amulet of Life's fragment gives the first
+		// artifact (artifacts on from then), the barrel is shown (its own cutscene "cutscene_raymond_after_scraps2" completes
+		// it, and at its end Nanook's story: the chain's last cutscene).
 		static Cutscene AddStoryCutscene(World w, GameObject story)
 		{
 			GameObject mausoleum = Obj("Mausoleum", null);
@@ -275,7 +277,7 @@ namespace BeastQuest.Example
 			StoryCutscene(w, "cutscene_raymond_after_scraps2", 1.5f, CutsceneEventAt(1f, barrel, "BarrelCompleted"),
 				CutsceneEventAt(1.5f, story, "CompleteNanook_GCA"));
 			return StoryCutscene(w, "cutscene_totem", 2f, CutsceneEventAt(0.5f, story, "DeadTrunkFallen"), CutsceneEventAt(1f, mausoleum, "Explode"),
-				CutsceneEventAt(1.5f, barrel, "ShowBarrel"));
+				CutsceneEventAt(1.2f, story, "CollectFirstArtifact"), CutsceneEventAt(1.5f, barrel, "ShowBarrel"));
 		}
 
 		// A cutscene of the world (under "Cutscenes").

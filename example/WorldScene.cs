@@ -358,12 +358,16 @@ namespace BeastQuest.Example
 			}
 		}
 
-		// Elenna, Tom's companion (GameData and WorldGame ask her whether the player controls her).
+		// Elenna, Tom's companion (GameData and WorldGame ask her whether the player controls her); her animator's idle and
+		// the bow put away, which ends in the idle.
 		static void BuildElenna(World w)
 		{
 			GameObject e = Obj("Elenna", null);
 			w.Elenna = e;
-			Obj("helena", e.transform, typeof(Animator));
+			Animator a = Obj("helena", e.transform, typeof(Animator)).GetComponent<Animator>();
+			a.AddClip("Elenna_Idle", 1f, true);
+			a.AddClip("Elenna_BowToIdle", 0.5f, false);
+			a.SetExitState("Elenna_BowToIdle", "Elenna_Idle");
 			e.AddComponent<CharacterController>().center = new Vector3(0f, 1f, 0f);
 			e.AddComponent<Elenna>();
 		}

@@ -45,7 +45,11 @@ public class CutscenesManager : Manager<CutscenesManager>
 
 		if (m_bInCutscene)
 		{
-			StopPlayback();
+			StopPlayback();	// one started by another's event: the input given back is the one before the first
+		}
+		else if (WorldGame.Instance != null)
+		{
+			m_bInputWasEnabled = WorldGame.Instance.Cam.InputEnabled;
 		}
 
 		m_pCurrent = pCutscene;
@@ -54,7 +58,6 @@ public class CutscenesManager : Manager<CutscenesManager>
 
 		if (WorldGame.Instance != null)
 		{
-			m_bInputWasEnabled = WorldGame.Instance.Cam.InputEnabled;
 			WorldGame.Instance.HUD.gameObject.SetActive(false);
 			WorldGame.Instance.Cam.InputEnabled = false;
 		}

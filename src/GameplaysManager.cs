@@ -427,6 +427,8 @@ public class GameplaysManager : Manager<GameplaysManager>
 	{
 		AchievementsManager.Instance.AddStep("Revive", 1);
 		GameData.RemovePotions(1);
+		AchievementsManager.Instance.AddStep("DrinkPots", 1);
+		QuestManager.Instance.Notify("GenericTaskDone", QuestStep.GenericTaskTypes.DrinkPotion);
 		GameObject pPlayer = GameManager.Instance.playerGO;
 		pPlayer.SendMessage("OnRevive", true);
 		pPlayer.SendMessage("OnResetShieldEnergy", MaxPlayerShieldBasedOnRank(), SendMessageOptions.DontRequireReceiver);

@@ -124,6 +124,11 @@ public class Quest : MonoBehaviour
 
 		Debug.Log("[ ! ] completed quest " + name);
 
+		if (!IsDailyQuest)
+		{
+			AchievementsManager.Instance.AddStep("CompleteQuests", 1);
+		}
+
 		if (IsDailyQuest && QuestManager.Instance.HasCompletedAllDailyQuests() && !QuestManager.Instance.HasCollectedDailyReward())
 		{
 			QuestManager.Instance.CompletedDailyQuests();

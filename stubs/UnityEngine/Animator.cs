@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator (Unity engine): plays named states whose clip length, looping and events the scene declares; no bones are moved.
+// Stand-in for UnityEngine.Animator (Unity engine): plays named states whose clip length, looping, events and exit state the scene declares; no bones are moved.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,6 +12,7 @@ namespace UnityEngine
 			public float length = 1f;
 			public bool loop;
 			public AnimationEvent[] events = new AnimationEvent[0];
+			public string next;	// the state it moves to when it ends (its exit transition), if not looping
 		}
 
 		// A state being played: its clip and normalized time.
@@ -48,6 +49,13 @@ namespace UnityEngine
 			AnimationEvent[] sorted = (AnimationEvent[])(events ?? new AnimationEvent[0]).Clone();
 			System.Array.Sort(sorted, (a, b) => a.time.CompareTo(b.time));
 			m_pClips.Add(new StateClip { name = stateName, length = length, loop = loop, events = sorted });
+		}
+
+		// Stand-in extra (not Unity): a declared state that does not loop moves to nextStateName when its clip ends, as
+		// the controller's exit transition does.
+		public void SetExitState(string stateName, string nextStateName)
+		{
+			m_pClips.Find(c => c.name == stateName).next = nextStateName;
 		}
 
 		public static int StringToHash(string name)
@@ -144,6 +152,10 @@ namespace UnityEngine
 					m_pCurrent = next;
 					m_pNext = null;
 				}
+			}
+			if (m_pNext == null && !m_pCurrent.clip.loop && m_pCurrent.clip.next != null && m_pCurrent.normalizedTime >= 1f)
+			{
+				Play(FindClip(m_pCurrent.clip.next), 0f);
 			}
 		}
 

@@ -110,7 +110,8 @@ namespace BeastQuest.Tests
 
 		// The bats downed: Raymond's thanks skipped to the end puts the bow away, plays the saved Raymond cutscene (Raymond at
 		// the camp, his dialog lets it go on) which gives the world back with the camp up; the bow discovered and the base
-		// camp gate are saved: after a restart Tom is there, the camp's Raymond stays and the bats' Raymond is gone.
+		// camp gate are saved: after a restart Tom is there, the camp's Raymond stays and the bats' Raymond is gone. Collected,
+		// the quest for Elenna alone hands her to the player, and she runs (her bow's put-away pose over).
 		[Fact]
 		public void Q5_SavingRaymondPutsTheBowAwayShowsTheCampAndIsReadBackAfterARestart()
 		{
@@ -138,6 +139,14 @@ namespace BeastQuest.Tests
 
 			CollectFromMenu();
 			Assert.True(QuestManager.Instance.HasCompleted(Get("00_InvestigateArea").GetComponent<Quest>()));
+			// 01 hands Elenna, her bow put away, to the player: she runs.
+			Elenna elenna = WorldGame.Instance.ElennaNPC;
+			Assert.True(elenna.IsControlledByPlayer());
+			Vector3 start = elenna.transform.position;
+			Host.PressMouse(WorldScene.RunButtonPos);
+			Host.Run(1f);
+			Host.ReleaseMouse(WorldScene.RunButtonPos);
+			Assert.InRange(Vector3.Distance(start, elenna.transform.position), 2f, 20f);
 
 			LoadEpos();
 			Assert.True(Elenna.BowDiscovered);

@@ -97,6 +97,20 @@ namespace BeastQuest.Tests
 			Host.RunFrames(2);
 		}
 
+		// What the end of Nanook's chain leaves open, closed as a player does: the congratulations, the equipment popup the
+		// first artifact opened, the platform achievement's share popup that comes next, the artifact's notice.
+		static void CloseStoryEnd()
+		{
+			Host.Tap(WorldScene.CongratulationsClosePos);
+			Host.Tap(WorldScene.EquipmentCloseButtonPos);
+			Host.Run(1f);
+			Host.Tap(WorldScene.ShareCloseButtonPos);
+			Host.Tap(WorldScene.ArtifactCollectedCloseButtonPos);
+			Host.RunFrames(2);
+			Assert.Null(Front());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<UIArtifactCollectedMenu>());
+		}
+
 		static GameObject Get(string strName)
 		{
 			return GameObject.Find(strName);
@@ -249,6 +263,7 @@ namespace BeastQuest.Tests
 			Assert.Equal(gems + 1, GameData.Gems);
 			Assert.True(QM.HasCollectedDailyReward());
 			Assert.Empty(QM.ActiveQuests);
+			Assert.Equal(0, AchievementsManager.Instance.GetWorldAchievements().Single(a => a.Name == "CompleteQuests").Steps[0].CurrentStep);
 		}
 
 		// Q3: a saved day over 24 h old is over: the remaining dailies are dropped and three others are picked, the day restarted.
@@ -395,11 +410,10 @@ namespace BeastQuest.Tests
 			Assert.False(GameData.UnlockedStageSepron);
 			Assert.True(StartTests.RunUntil(() => Front() == "CongratulationsPopup"));	// the chain's last cutscenes played
 			Assert.True(WorldGame.Instance.CongratulationsPopup.NanookIcon.activeSelf);
-			Host.Tap(WorldScene.CongratulationsClosePos);
-			Host.Run(1f);
-			Host.Tap(WorldScene.ShareCloseButtonPos);	// the platform achievement's share popup comes next
+			CloseStoryEnd();
 			CollectFromMenu();
 			Assert.True(QM.HasCompletedAllNormalQuests());
+			Assert.Equal(3, AchievementsManager.Instance.GetWorldAchievements().Single(a => a.Name == "CompleteQuests").Steps[0].CurrentStep);
 			CloseMenu();
 
 			Host.Tap(WorldScene.MapButtonPos);
@@ -419,6 +433,37 @@ namespace BeastQuest.Tests
 			Game.LoadTitle();
 			Assert.Equal("Sepron", Application.loadedLevelName);
 			Assert.True(GameData.UnlockedStageSepron);
+		}
+
+		// Q5: the totem's cutscene, reached by play (Elenna's dialog skipped to its end), gives the first artifact from the
+		// Amulet of Life's fragment (SpecificEvents.CollectFirstArtifact): its notice, the fragment gone, the equipment
+		// popup on the amulets; artifacts are on from then, so the artifacts chest gives one too.
+		[Fact]
+		public void Q5_TheTotemsCutsceneGivesTheFirstArtifactAndTurnsArtifactsOn()
+		{
+			LoadWithStoryDone(2, 1);
+			GoTo("TP_Quests");
+			RunNorthUntil(() => DialogsManager.Instance.IsInDialog);
+			for (int i = 0; i < 3; i++)
+			{
+				Host.Tap(WorldScene.SkipDialogButtonPos);
+				Host.RunFrames(2);
+			}
+			Assert.True(StartTests.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIArtifactCollectedMenu>() != null));
+			UIArtifactCollectedMenu notice = UnityEngine.Object.FindObjectOfType<UIArtifactCollectedMenu>();
+			Assert.Equal(1, notice.CollectedArtifact.ArtifactLevel);
+			Assert.Null(Get("Persistent_Fragment_AmuletOfLife"));
+			Assert.True(bool.Parse(DataManager.GetGenericData("ArtifactsEnabled", false)));
+			Assert.True(StartTests.RunUntil(() => Front() == "CongratulationsPopup"));
+			Assert.True(WorldGame.Instance.EquipmentMenu.AmuletsPanel.activeSelf);
+			CloseStoryEnd();
+
+			GoTo("TP_Chests");
+			Host.TapObject(Get("ArtifactsChest"));
+			Host.Run(2f);
+			Host.Tap(WorldScene.ChestOpenButtonPos);
+			Host.Run(1f);
+			Assert.Equal(2, ArtifactsManager.Instance.Artifacts.Sum(a => a.ArtifactLevel));
 		}
 
 		// Q6: Elenna follows Tom when he goes away; the NPCs hold their poses.
