@@ -312,6 +312,21 @@ namespace BeastQuest.Tests
 			Assert.Equal("RewardPage", UIManager.Instance.ActivePageName);
 		}
 
+		// Back in the world after a lost battle: not pulled into it again, and "w" walks Tom away (the wolf's trigger on).
+		void WalkAwayAfterTheLoss()
+		{
+			Host.Run(1f);
+			Assert.Null(GameManager.Instance.currentBattleGO);
+			Assert.Equal("WorldHUD", UIManager.Instance.ActivePageName);
+			Vector3 from = tom.transform.position;
+			Host.PressKey(KeyCode.W);
+			Host.Run(0.5f);
+			Host.ReleaseKey(KeyCode.W);
+			Assert.True(Vector3.Distance(from, tom.transform.position) > 2f);
+			Assert.Null(GameManager.Instance.currentBattleGO);
+			Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, GameplaysManager.Instance.currentGameplayType);
+		}
+
 		// C4: Tom falls with a potion: the revive menu; revive → full health, one potion less (counted for "Revive"), the
 		// fight goes on. He falls
 		// again without potions: back to the world after the defeat delay, the wolf healed and its trigger on again.
@@ -341,6 +356,7 @@ namespace BeastQuest.Tests
 			Assert.False(tom.IsDead);
 			Assert.Equal(wolf.HpMax, wolf.Hp);
 			Assert.True(b.Trigger.activeSelf);
+			WalkAwayAfterTheLoss();
 		}
 
 		// C4: the surrender button of the revive menu.
@@ -357,6 +373,7 @@ namespace BeastQuest.Tests
 			Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, GameplaysManager.Instance.currentGameplayType);
 			Assert.Equal(1, GameData.Potions);
 			Assert.True(tom.Hp > 0);
+			WalkAwayAfterTheLoss();
 		}
 
 		// C5: the first booster costs First_Blessing_Cost1 gold (50 under level 6): the sword booster raises the damage by
