@@ -2,12 +2,12 @@
 -- The working database (persistentDataPath) is made from this file when absent, and anew when the data is wiped.
 
 CREATE TABLE PlayerData (World TEXT PRIMARY KEY, PlayerLevel INTEGER, PlayerExp INTEGER, PlayerExpNext INTEGER, ArmorLevel INTEGER, SwordLevel INTEGER, ShieldLevel INTEGER, CurrentHP INTEGER, CurrentShieldEnergy INTEGER, TempCollectedTreasures INTEGER, LastGateName TEXT);
-INSERT INTO PlayerData VALUES ('Nanook', 1, 0, 100, 1, 1, 1, 100, 100, 0, 'TP_BaseCamp');
-INSERT INTO PlayerData VALUES ('Sepron', 1, 0, 100, 1, 1, 1, 100, 100, 0, 'TP_BaseCamp');
-INSERT INTO PlayerData VALUES ('Ferno', 1, 0, 100, 1, 1, 1, 100, 100, 0, 'TP_BaseCamp');
-INSERT INTO PlayerData VALUES ('Tagus', 1, 0, 100, 1, 1, 1, 100, 100, 0, 'TP_BaseCamp');
-INSERT INTO PlayerData VALUES ('Epos', 1, 0, 100, 1, 1, 1, 100, 100, 0, 'TP_BaseCamp');
-INSERT INTO PlayerData VALUES ('Arcta', 1, 0, 100, 1, 1, 1, 100, 100, 0, 'TP_BaseCamp');
+INSERT INTO PlayerData VALUES ('Nanook', 1, 0, 100, 1, 1, 1, 100, 24, 0, 'TP_BaseCamp');
+INSERT INTO PlayerData VALUES ('Sepron', 1, 0, 100, 1, 1, 1, 100, 24, 0, 'TP_BaseCamp');
+INSERT INTO PlayerData VALUES ('Ferno', 1, 0, 100, 1, 1, 1, 100, 24, 0, 'TP_BaseCamp');
+INSERT INTO PlayerData VALUES ('Tagus', 1, 0, 100, 1, 1, 1, 100, 24, 0, 'TP_BaseCamp');
+INSERT INTO PlayerData VALUES ('Epos', 1, 0, 100, 1, 1, 1, 100, 24, 0, 'TP_BaseCamp');
+INSERT INTO PlayerData VALUES ('Arcta', 1, 0, 100, 1, 1, 1, 100, 24, 0, 'TP_BaseCamp');
 
 CREATE TABLE GlobalData (ID INTEGER PRIMARY KEY, UnlockedStageNanook INTEGER, UnlockedStageSepron INTEGER, NanookStarted INTEGER, SepronStarted INTEGER, EposStarted INTEGER, Potions INTEGER, AduroAttempts INTEGER, AduroNoWins INTEGER, HasCoinsDoubler INTEGER, HasCoinsProtection INTEGER, HasCartographer INTEGER, HasCollector INTEGER, Gold INTEGER, Gems INTEGER);
 INSERT INTO GlobalData VALUES (1, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);

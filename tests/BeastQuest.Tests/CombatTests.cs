@@ -179,8 +179,9 @@ namespace BeastQuest.Tests
 			Assert.Equal(60 - 3 * (int)gm.PlayerDamage, wolf.Hp);
 		}
 
-		// C2: the shield takes a blow (shield damage 2, +1 at medium difficulty) and no health; raised within 0.1488 s of
-		// the blow it is a perfect block (3 → 1); unguarded, the blow costs the beast's normal damage (12 at medium).
+		// C2: a new game's first fight starts with the shield at its maximum; the shield takes a blow (shield damage 2, +1 at
+		// medium difficulty) and no health; raised within 0.1488 s of the blow it is a perfect block (3 → 1); unguarded, the
+		// blow costs the beast's normal damage (12 at medium).
 		[Fact]
 		public void C2_BlocksSpareHealthAndAPerfectBlockSparesTheShield()
 		{
@@ -188,7 +189,8 @@ namespace BeastQuest.Tests
 			RunIntoTheWolf();
 			Fight();
 			int shield = tom.ShieldEnergy, hp = tom.Hp;
-			Assert.True(shield > 0);
+			Assert.Equal(GameplaysManager.Instance.MaxPlayerShieldBasedOnRank(), shield);
+			Assert.Equal(100f, tom.GetShieldPercent());
 			DefendWith(KeyCode.DownArrow, -1f);
 			Assert.Equal(shield - 3, tom.ShieldEnergy);
 			Assert.Equal(hp, tom.Hp);
