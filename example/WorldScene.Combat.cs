@@ -242,7 +242,8 @@ namespace BeastQuest.Example
 					: new Cutscene.CutsceneEvent[0];
 				d.slices[i] = slice;
 			}
-			positions.transform.localPosition = new Vector3(0f, 0f, 5f);	// the fight spots north of the beast's start: Tom's outside its trigger, free to walk away after a loss
+			// The fight spots north of the beast's start: Tom's outside its trigger, free to walk away after a loss.
+			positions.transform.localPosition = new Vector3(0f, 0f, 5f);
 			battle.AddComponent<MinionFightDirector>();
 
 			s.Spawner = sp.AddComponent<MonsterSpawner>();

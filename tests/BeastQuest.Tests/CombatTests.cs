@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using BeastQuest.Example;
 using UnityEngine;
 using Xunit;
@@ -26,8 +27,9 @@ namespace BeastQuest.Tests
 			Host.ReleaseKey(KeyCode.W);
 		}
 
-		// A new game in Nanook from the title; the fight tutorials already seen unless tutorials is set.
-		void PlayNanook(bool tutorials = false)
+		// A new game in Nanook from the title; the fight tutorials already seen unless tutorials is set; setup run on the
+		// title's save before Play.
+		void PlayNanook(bool tutorials = false, Action setup = null)
 		{
 			Host.Reset();
 			File.Delete(Path.Combine(Application.persistentDataPath, "BeastQuest.db"));
@@ -42,6 +44,7 @@ namespace BeastQuest.Tests
 					PlayerPrefs.SetInt("TutorialWatched_" + t, 1);
 				}
 			}
+			setup?.Invoke();
 			Enter();
 		}
 
@@ -329,13 +332,20 @@ namespace BeastQuest.Tests
 			Assert.Equal(GameplaysManager.GameplayTypes.OpenWorld, GameplaysManager.Instance.currentGameplayType);
 		}
 
-		// C4: Tom falls with a potion: the revive menu; revive → full health, one potion less (counted for "Revive"), the
-		// fight goes on. He falls
+		// C4: Tom falls with a potion: the revive menu; revive → full health, one potion less (counted for "Revive" and
+		// "DrinkPots"; the story done, the day's potion daily is done), the fight goes on. He falls
 		// again without potions: back to the world after the defeat delay, the wolf healed and its trigger on again.
 		[Fact]
 		public void C4_AFallenPlayerRevivesWithAPotionElseLosesTheBattle()
 		{
-			PlayNanook();
+			PlayNanook(setup: () =>
+			{
+				foreach (string q in new[] { "00_FollowNanookFootprints", "01_CollectArcticHerbs", "02_TheTotemAndElenna" })
+				{
+					DataManager.SetGenericData(q + "_Completed", true);
+				}
+				DataManager.SetGenericData("NanookDailyQuest_3", "Daily_Potions");
+			});
 			GameData.AddPotions(1 - GameData.Potions);
 			tom.SetHp(5, tom.HpMax);
 			RunIntoTheWolf();
@@ -348,6 +358,8 @@ namespace BeastQuest.Tests
 			Assert.Equal(tom.HpMax, tom.Hp);
 			Assert.Equal(0, GameData.Potions);
 			Assert.Equal(1, Achievement("Revive"));
+			Assert.Equal(1, Achievement("DrinkPots"));
+			Assert.True(QuestManager.Instance.CurrentDailyQuests.Single(q => q.name == "Daily_Potions").GetBackupStep().IsCompleted);
 			Assert.Equal(GameplaysManager.GameplayTypes.Fight, GameplaysManager.Instance.currentGameplayType);
 
 			tom.SetHp(5, tom.HpMax);

@@ -464,6 +464,8 @@ namespace BeastQuest.Tests
 			Host.Tap(WorldScene.ChestOpenButtonPos);
 			Host.Run(1f);
 			Assert.Equal(2, ArtifactsManager.Instance.Artifacts.Sum(a => a.ArtifactLevel));
+			Host.Tap(WorldScene.ArtifactCollectedCloseButtonPos);	// the chest's reward ends (a static the next test reads)
+			Host.Run(1f);
 		}
 
 		// Q6: Elenna follows Tom when he goes away; the NPCs hold their poses.

@@ -56,6 +56,7 @@ namespace BeastQuest.Tests
 		{
 			Host.Reset();
 			UIStartPage.ChangedScene = false;	// a static: a travel a test left unfinished does not outlive the program
+			UILevelUpPopup.CanShowPausePopup = true;	// nor a level-up popup a test left open (it holds the pause popup back)
 			Game.RegisterScenes();
 		}
 
