@@ -201,7 +201,8 @@ namespace BeastQuest.Example
 
 		// Nanook's quests: 00 reach the footprints → 01 collect two arctic herbs (its start shows the cliff) → 02 tap the totem,
 		// then talk with Elenna (a dialog trigger; the dialog's end rings the bell, the step's cutscene fells the dead trunk,
-		// blows the mausoleum up, gives the first artifact and builds the barrel). The daily quest pools (two quests each) under "DailyQuests".
+		// blows the mausoleum up, gives the first artifact and builds the barrel). The daily quest pools (two quests each)
+		// under "DailyQuests".
 		static void AddNanookQuests(World w)
 		{
 			Obj("TP_Quests", w.Gates.transform).transform.position = new Vector3(-40f, 0f, 20f);

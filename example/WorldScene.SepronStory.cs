@@ -81,7 +81,8 @@ namespace BeastQuest.Example
 			q23.OnStart = true;
 			q23.OnQuestStartTarget = story;
 			q23.OnQuestStartFunction = "SpawnAduro_MeetupValleyOfTears";
-			q23.GetComponent<QuestStep>().CutsceneAfterQuest = StoryCutscene(w, "cutscene_valley_of_tears", 1f, CutsceneEventAt(1f, story, "CompleteSepron_GCA"));
+			q23.GetComponent<QuestStep>().CutsceneAfterQuest = StoryCutscene(w, "cutscene_valley_of_tears", 1f,
+				CutsceneEventAt(1f, story, "CompleteSepron_GCA"));
 
 			Obj("SepronCompletedEvents", null, typeof(SepronCompletedEvents));
 		}

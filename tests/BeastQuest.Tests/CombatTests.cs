@@ -90,7 +90,7 @@ namespace BeastQuest.Tests
 			Assert.True(done());
 		}
 
-		static int Achievement(string name)
+		internal static int Achievement(string name)
 		{
 			return AchievementsManager.Instance.GetWorldAchievements().Find(a => a.Name == name).Steps[0].CurrentStep;
 		}

@@ -97,6 +97,18 @@ namespace BeastQuest.Tests
 			Host.RunFrames(2);
 		}
 
+		// Tom runs into Elenna's dialog trigger; her three lines skipped to the end (the chain's last step done).
+		static void TalkWithElennaToTheEnd()
+		{
+			GoTo("TP_Quests");
+			RunNorthUntil(() => DialogsManager.Instance.IsInDialog);
+			for (int i = 0; i < 3; i++)
+			{
+				Host.Tap(WorldScene.SkipDialogButtonPos);
+				Host.RunFrames(2);
+			}
+		}
+
 		// What the end of Nanook's chain leaves open, closed as a player does: the congratulations, the equipment popup the
 		// first artifact opened, the platform achievement's share popup that comes next, the artifact's notice.
 		static void CloseStoryEnd()
@@ -263,7 +275,7 @@ namespace BeastQuest.Tests
 			Assert.Equal(gems + 1, GameData.Gems);
 			Assert.True(QM.HasCollectedDailyReward());
 			Assert.Empty(QM.ActiveQuests);
-			Assert.Equal(0, AchievementsManager.Instance.GetWorldAchievements().Single(a => a.Name == "CompleteQuests").Steps[0].CurrentStep);
+			Assert.Equal(0, CombatTests.Achievement("CompleteQuests"));
 		}
 
 		// Q3: a saved day over 24 h old is over: the remaining dailies are dropped and three others are picked, the day restarted.
@@ -400,20 +412,14 @@ namespace BeastQuest.Tests
 					CollectFromMenu();
 				}
 			}
-			GoTo("TP_Quests");
-			RunNorthUntil(() => DialogsManager.Instance.IsInDialog);
-			for (int i = 0; i < 3; i++)
-			{
-				Host.Tap(WorldScene.SkipDialogButtonPos);
-				Host.RunFrames(2);
-			}
+			TalkWithElennaToTheEnd();
 			Assert.False(GameData.UnlockedStageSepron);
 			Assert.True(StartTests.RunUntil(() => Front() == "CongratulationsPopup"));	// the chain's last cutscenes played
 			Assert.True(WorldGame.Instance.CongratulationsPopup.NanookIcon.activeSelf);
 			CloseStoryEnd();
 			CollectFromMenu();
 			Assert.True(QM.HasCompletedAllNormalQuests());
-			Assert.Equal(3, AchievementsManager.Instance.GetWorldAchievements().Single(a => a.Name == "CompleteQuests").Steps[0].CurrentStep);
+			Assert.Equal(3, CombatTests.Achievement("CompleteQuests"));
 			CloseMenu();
 
 			Host.Tap(WorldScene.MapButtonPos);
@@ -442,13 +448,7 @@ namespace BeastQuest.Tests
 		public void Q5_TheTotemsCutsceneGivesTheFirstArtifactAndTurnsArtifactsOn()
 		{
 			LoadWithStoryDone(2, 1);
-			GoTo("TP_Quests");
-			RunNorthUntil(() => DialogsManager.Instance.IsInDialog);
-			for (int i = 0; i < 3; i++)
-			{
-				Host.Tap(WorldScene.SkipDialogButtonPos);
-				Host.RunFrames(2);
-			}
+			TalkWithElennaToTheEnd();
 			Assert.True(StartTests.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIArtifactCollectedMenu>() != null));
 			UIArtifactCollectedMenu notice = UnityEngine.Object.FindObjectOfType<UIArtifactCollectedMenu>();
 			Assert.Equal(1, notice.CollectedArtifact.ArtifactLevel);
