@@ -92,8 +92,9 @@ public class ArrowTarget : MonoBehaviour
         if(explosiveArrow)
             gameObject.SendMessage("OnHitWithExplosiveArrow",SendMessageOptions.DontRequireReceiver);
         gameObject.SendMessage("OnHit", SendMessageOptions.DontRequireReceiver);
-        BowChallengesManager.Instance.NotifyTargetHit(gameObject.name);
-        if (DestroyOnHit)
+        if (BowChallengesManager.Instance != null)
+            BowChallengesManager.Instance.NotifyTargetHit(gameObject.name);
+        if (DestroyOnHit && (m_pCam == null || !m_pCam.activeSelf))
             Destroy(gameObject);
         WorldGame.Instance.ElennaNPC.ShowDistanceShot(transform.position);
     }
@@ -145,6 +146,8 @@ public class ArrowTarget : MonoBehaviour
         yield return new WaitForSeconds(fWaitTimeAfter);
         WorldGame.Instance.BowHUD.gameObject.SetActive(true);
         m_pCam.SetActive(false);
+        if (hit && DestroyOnHit)
+            Destroy(gameObject);
     }
     
 }

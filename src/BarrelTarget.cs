@@ -79,7 +79,7 @@ public class BarrelTarget : MonoBehaviour
             GameManager.Instance.StartCoroutine(this.GiveCoins(UnityEngine.Random.Range(4, 6), this.gameObject.transform.position));
             this.coinsPrize = UnityEngine.Random.Range(10, 16);
             int iToGive = GameData.ApplyCoinsMultiplier(this.coinsPrize);
-            GameData.AddGold(this.coinsPrize, true, true);
+            GameData.AddGold(iToGive, true, true);
         }
         GameObject gameObject = (GameObject)Instantiate((UnityEngine.Object)this.DestroyedPrefab, this.transform.position, Quaternion.identity);
         Destroy(gameObject, 5f);
@@ -103,7 +103,7 @@ public class BarrelTarget : MonoBehaviour
     private IEnumerator GiveCoins(int iToGive, Vector3 kPos)
     {
         int iGiven = iToGive;
-        while (--iGiven > 0)
+        while (iGiven-- > 0)
         {
             GameAudioManager.Instance.PlaySound("money_rocks", false);
             EffectsManager.Instance.AddCoin(kPos, this.coinsPrize, UnityEngine.Random.Range(0.3f, 0.5f));

@@ -31,6 +31,7 @@ public class Callum : MonoBehaviour
 
     public void Idle()
     {
+        this.State = Callum.States.IDLE;
         this.nextIdleTimer = TimeManager.time;
         this.nextIdleTimeout = Random.Range(3f, 6f);
         string variation = string.Empty;
@@ -45,17 +46,19 @@ public class Callum : MonoBehaviour
 
     public void Fishing()
     {
+        this.State = Callum.States.FISHING;
         this.CallumAnimator.CrossFade("Callum_fishing", 0.2f);
     }
 
     public void Walk()
     {
+        this.State = Callum.States.WALK;
         this.CallumAnimator.CrossFade("Callum_walk", 0.2f);
     }
 
     private void Update()
     {
-        if ((double)TimeManager.time - (double)this.nextIdleTimer <= (double)this.nextIdleTimeout)
+        if (this.State == Callum.States.FISHING || this.State == Callum.States.WALK || (double)TimeManager.time - (double)this.nextIdleTimer <= (double)this.nextIdleTimeout)
             return;
         this.Idle();
     }

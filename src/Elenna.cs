@@ -455,7 +455,7 @@ public class Elenna : MonoBehaviour {
 			return;
 		}
 
-		if (BowChallengesManager.Instance.IsInChallenge) {
+		if (BowChallengesManager.Instance != null && BowChallengesManager.Instance.IsInChallenge) {
 			return;
 		}
 

@@ -159,6 +159,10 @@ public class FishingSpot : MonoBehaviour
             SaveRespawn();
             RespawnSpot();
         }
+        else
+        {
+            SaveRespawn();
+        }
     }
 
     void SaveRespawn()
@@ -176,10 +180,11 @@ public class FishingSpot : MonoBehaviour
 
     void RespawnSpot()
     {
-        if (m_iRespawnTicks > 0)
+        if (m_iRespawnTicks > 0 || m_iFishingSpotChances <= 0)
         {
             m_pFishIcon.SetActive(false);
             m_pCollider.enabled = false;
+            m_bRespawning = true;
         }
         else
         {
@@ -459,7 +464,7 @@ public class FishingSpot : MonoBehaviour
         m_bBusy = true;
 
         while (
-            m_pCamera.transform.position != m_kCamIdlePos.transform.position &&
+            m_pCamera.transform.position != m_kCamIdlePos.transform.position ||
             m_pCamera.transform.rotation != m_kCamIdlePos.transform.rotation
             )
         {
@@ -486,7 +491,7 @@ public class FishingSpot : MonoBehaviour
         m_bBusy = true;
 
         while (
-            m_pCamera.transform.position != m_kCamActivePos.transform.position &&
+            m_pCamera.transform.position != m_kCamActivePos.transform.position ||
             m_pCamera.transform.rotation != m_kCamActivePos.transform.rotation
             )
         {

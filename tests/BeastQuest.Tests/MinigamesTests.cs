@@ -8,12 +8,15 @@ namespace BeastQuest.Tests
 	// M1 fishing (Sepron), M2 the bow (Epos), M3 the Epos platforms, and the rules they rest on.
 	public class MinigamesTests
 	{
-		// A new game entered straight into the world, as the world map's travel does (ChangedScene); setup runs once the
-		// scene woke (the save loaded) and before its first frame; addToScene adds to the example's scene.
-		static void LoadWorld(string level, System.Action setup = null, System.Action<World> addToScene = null)
+		// A new game (or, bKeepSave, a restart) entered straight into the world, as the world map's travel does (ChangedScene);
+		// setup runs once the scene woke (the save loaded) and before its first frame; addToScene adds to the example's scene.
+		static void LoadWorld(string level, System.Action setup = null, System.Action<World> addToScene = null, bool bKeepSave = false)
 		{
-			File.Delete(Path.Combine(Application.persistentDataPath, "BeastQuest.db"));
-			File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
+			if (!bKeepSave)
+			{
+				File.Delete(Path.Combine(Application.persistentDataPath, "BeastQuest.db"));
+				File.Delete(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
+			}
 			Host.Reset();
 			Elenna.BowEnabled = false;	// the game's statics start anew with the program
 			Elenna.EquippedArrowType = Arrow.ArrowTypes.Normal;
@@ -118,8 +121,26 @@ namespace BeastQuest.Tests
 			Assert.Equal(WorldPlayer.States.IDLE, WorldGame.Instance.Player.State);
 			Assert.False(Spot.transform.Find("FishIcon").gameObject.activeSelf);
 			Assert.False(Spot.GetComponent<BoxCollider>().enabled);
+			LoadWorld("Sepron", null, null, true);	// a restart during the wait: still closed, open after its last tick
+			Assert.False(Spot.GetComponent<BoxCollider>().enabled);
 			Assert.True(RunUntil(() => Spot.GetComponent<BoxCollider>().enabled, 11f));
 			Assert.True(Spot.transform.Find("FishIcon").gameObject.activeSelf);
+		}
+
+		// A bite turns the spot's camera to its active anchor; the fish gone, it turns back to the idle one (both face one way).
+		[Fact]
+		public void TheFishingCameraGoesToTheBiteAndBackWhenTheFishGetsAway()
+		{
+			LoadWorld("Sepron");
+			GameData.AddGold(100);
+			StartFishing();
+			Transform cam = Spot.transform.Find("FishingCamera");
+			Assert.True(RunUntil(() => WorldGame.Instance.FishingHUD.PullNowText.activeSelf, 8f));
+			Host.Run(1f);
+			Assert.Equal(Spot.transform.Find("CameraPosActive").position, cam.position);
+			Assert.True(RunUntil(() => !WorldGame.Instance.FishingHUD.PullNowText.activeSelf, 1f));
+			Host.Run(1.5f);
+			Assert.Equal(Spot.transform.Find("CameraPosIdle").position, cam.position);
 		}
 
 		[Fact]
@@ -356,6 +377,32 @@ namespace BeastQuest.Tests
 			Host.Tap(WorldScene.ArrowsToggleButtonPos);
 			Assert.Equal(Arrow.ArrowTypes.Normal, Elenna.EquippedArrowType);
 			Host.Tap(WorldScene.BowExitButtonPos);
+		}
+
+		// With the coins doubler, a broken barrel pays its gold doubled.
+		[Fact]
+		public void ABrokenBarrelsGoldGoesThroughTheCoinsDoubler()
+		{
+			LoadWorld("Epos");
+			GameData.ActivateCoinsDoubler();
+			BarrelTarget barrel = GameObject.Find("Barrel_1").GetComponent<BarrelTarget>();
+			int gold = GameData.Gold;
+			barrel.SendMessage("OnHit");
+			Assert.Equal(gold + GameData.ApplyCoinsMultiplier(barrel.coinsPrize), GameData.Gold);
+			GameData.HasCoinsDoubler = false;	// a static the next test reads
+		}
+
+		// In a world without a bow challenge, a hit from afar shows its distance (30 yards or more).
+		[Fact]
+		public void AHitWithoutABowChallengeShowsTheDistanceOfTheShot()
+		{
+			LoadWorld("Epos", () => Elenna.BowDiscovered = true, w => Object.DestroyImmediate(GameObject.Find("BowChallengesManager")));
+			Host.Tap(WorldScene.BowHUDButtonPos);
+			Elenna.transform.position = new Vector3(7f, 0f, 0f);	// 29.6 m from Jar_1
+			Host.Run(1f);
+			Shoot(At("Jar_1"));
+			Assert.False(GameObject.Find("Jar_1").transform.Find("jar").gameObject.activeSelf);
+			Assert.EndsWith(" " + LocalizationsManager.GetLocaleString("yard_short"), GameObject.Find("FloatingText").GetComponent<TextMesh>().text);
 		}
 
 		// ---- M3 Epos platforms ----

@@ -483,6 +483,12 @@ namespace BeastQuest.Tests
 
 			Assert.True(Get("brendan").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Brendan_Idle_Sit"));
 			Assert.True(Get("tom_npc").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Pla_idle_cutscene"));
+
+			UIStartPage.ChangedScene = true;	// Callum keeps fishing past his idle poses' timer
+			Host.LoadScene("Sepron");
+			Assert.True(StartTests.RunUntil(() => Game.WorldReady("Sepron")));
+			Host.Run(7f);
+			Assert.True(Get("callum").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Callum_fishing"));
 		}
 
 		// Q6: in Epos, with its first quest done, the quest for Elenna alone starts and hands her to the player: Tom hidden,
