@@ -60,6 +60,7 @@ public partial class BlueMosquito : MonoBehaviour
         GetComponent<Rigidbody>().isKinematic = true;
 		m_fWanderTimer = TimeManager.time;
 		m_fNextWander = 1.0f;
+		m_kWanderPos = m_kStartPos;
 	}
 
     void Die()
@@ -107,7 +108,7 @@ public partial class BlueMosquito : MonoBehaviour
 			    m_fWanderTimer = TimeManager.time;
 				m_fNextWander = UnityEngine.Random.Range(WanderFrequency, WanderFrequency * 1.5f);
 				m_kWanderPos = m_kStartPos + new Vector3(UnityEngine.Random.Range(-WanderRadius, WanderRadius),
-					UnityEngine.Random.Range(-1, 1),
+					UnityEngine.Random.Range(-1f, 1f),
 					UnityEngine.Random.Range(-WanderRadius, WanderRadius));
 			}
 

@@ -22,7 +22,8 @@ public class CharacterFootStepController : MonoBehaviour
 		Vector3 kMove = transform.position - m_kLastPos;
 		m_kLastPos = transform.position;
 		kMove.y = 0f;
-		if (fDt <= 0f || kMove.magnitude / fDt < minSpeed)
+		CharacterController pController = GetComponent<CharacterController>();
+		if (fDt <= 0f || kMove.magnitude / fDt < minSpeed || (pController != null && !pController.isGrounded))
 		{
 			return;
 		}

@@ -337,7 +337,7 @@ public class Critter : MonoBehaviour
 		if (!m_bUpdatePhy)
 			return;
 			
-		if (movable)
+		if (movable && State != States.ESCAPE)
 		{
 			GetComponent<Rigidbody>().MovePosition(Vector3.MoveTowards(GetComponent<Rigidbody>().position, m_kNextPos, SPEED * Time.fixedDeltaTime));
 			UpdateRotation();

@@ -17,7 +17,7 @@ public class FireToadSound : MonoBehaviour
 	private void Run3DSound(float delay)
 	{
 
-		if (delay < 0)
+		if (delay <= 0)
 			PlayRun3DSound();
 		else
 			runDelay = delay;

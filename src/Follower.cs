@@ -66,7 +66,7 @@ public class Follower : MonoBehaviour
             float y = this.m_kRotToReach.y;
             float w = this.m_kRotToReach.w;
             Vector3 normalized = (this.Target.position - this.transform.position).normalized;
-            float num2 = Quaternion.FromToRotation(this.transform.position + this.transform.forward, normalized).eulerAngles.y;
+            float num2 = Quaternion.FromToRotation(this.transform.forward, normalized).eulerAngles.y;
             float num3 = this.m_fOldRotationY - num2;
             this.m_fRotPassed += num3;
             if (num3 < -1f)

@@ -4,7 +4,7 @@ public class Habitat : MonoBehaviour
 {
 	public Color skyTint = new Color (0.502f,0.502f,0.502f);
 
-	public Color volcanoTint = new Color (0,0,0, 255);
+	public Color volcanoTint = new Color (0,0,0, 1);
 	public float viewDistance = 100;
 	
 	public bool hasAtmosfericFx1 = true;
@@ -127,6 +127,7 @@ public class Habitat : MonoBehaviour
 		}
 		
 		hasEnteredHabitat = true;
+		hasLeftHabitat = false;
 		
 		startFogColor = RenderSettings.fogColor;
 		startTintColor = RenderSettings.skybox.GetColor("_Tint");

@@ -61,6 +61,7 @@ public partial class Mosquito : MonoBehaviour
 		GetComponent<Rigidbody>().isKinematic = true;
 		m_fWanderTimer = TimeManager.time;
 		m_fNextWander = 1.0f;
+		m_kWanderPos = m_kStartPos;
 	}
 
 	void Die()

@@ -27,7 +27,7 @@ public class SnowWind : MonoBehaviour
         if (probability < 0) {
             ActivateFx();
         } else {
-            if (UnityEngine.Random.Range( 0, 101 ) >= 100 - probability) {
+            if (UnityEngine.Random.Range( 0, 100 ) >= 100 - probability) {
                 ActivateFx ();
             }
         }
@@ -35,8 +35,12 @@ public class SnowWind : MonoBehaviour
         nextReactivateTime = TimeManager.Instance.MasterSource.TotalTime + 20 + UnityEngine.Random.Range (0f, 10f);
     }
 
-    private void OnTriggerExit()
+    private void OnTriggerExit(Collider other)
     {
+        if ( !other.name.Contains("Player") ) {
+            return;
+        }
+
         windFX.gameObject.SetActive(false);
 
         nextReactivateTime = -1f;
