@@ -257,8 +257,27 @@ namespace BeastQuest.Example
 			s2b.QuestDialog = d3;
 			s2b.ObjectToReach = talk;
 			s2b.CutsceneAfterQuest = AddStoryCutscene(w, story);
+			AddAduroCutscenes(w, story);
 
 			AddDailyQuests(qm);
+		}
+
+		// Aduro appears ("cutscene_aduro_appears"); its event at its end starts his magic chest's cutscene
+		// (SpecificEvents.MagicChestCutscene), where he speaks two story lines of a second each, the second half a second in.
+		static void AddAduroCutscenes(World w, GameObject story)
+		{
+			string[] texts = { "I am Aduro.", "My chest holds gifts." };
+			Cutscene.CutsceneEvent[] lines = new Cutscene.CutsceneEvent[2];
+			for (int i = 0; i < 2; i++)
+			{
+				Dialog d = DialogLine(w, "dlg_aduro_chest_0" + (i + 1), Dialog.DialogPortraitTypes.ADURO, Dialog.DialogMoodTypes.NORMAL, texts[i], null);
+				d.DialogType = Dialog.DialogTypes.STORY;
+				d.Duration = 1f;
+				lines[i] = CutEvent(i * 0.5f, null, null, null);
+				lines[i].Dialog = d;
+			}
+			StoryCutscene(w, "cutscene_aduro_chest", 2f, lines);
+			StoryCutscene(w, "cutscene_aduro_appears", 0.5f, CutsceneEventAt(0.5f, story, "MagicChestCutscene"));
 		}
 
 		// "cutscene_totem": the dead trunk falls, the mausoleum explodes, the Amulet of Life's fragment gives the first

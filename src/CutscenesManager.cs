@@ -110,6 +110,11 @@ public class CutscenesManager : Manager<CutscenesManager>
 			{
 				DialogsManager.Instance.ShowDialog(kEvent.Dialog, null);
 			}
+
+			if (m_pCurrent != pCutscene)
+			{
+				yield break;	// the event started another cutscene (or ended this one): this playback is over
+			}
 		}
 
 		while (TimeManager.time - fStart < pCutscene.Duration)

@@ -26,6 +26,7 @@ public class DialogsManager : MonoBehaviour
 	public bool IsInDialog = false;
 
 	protected GameObject currentDialogCallerGO;
+	protected Coroutine closeDialogCoroutine;
 
 	void Awake()
 	{
@@ -63,6 +64,8 @@ public class DialogsManager : MonoBehaviour
 			}
 		}
 
+		if (closeDialogCoroutine != null) StopCoroutine(closeDialogCoroutine);
+
 		IsInDialog = true;
 		CurrentDialog = pDialog;
 		currentDialogCallerGO = callerGO;
@@ -79,7 +82,7 @@ public class DialogsManager : MonoBehaviour
 			tmpDialogGO = DialogStoryGUI;
 			tmpTextField = DialogStoryText;
 			
-			StartCoroutine(CloseDialog(pDialog.Duration));
+			closeDialogCoroutine = StartCoroutine(CloseDialog(pDialog.Duration));
 		}
 		else if (pDialog.DialogType == Dialog.DialogTypes.CHARACTER) 
 		{
@@ -215,6 +218,7 @@ public class DialogsManager : MonoBehaviour
 		if (CurrentDialog == null)
 			return;
 
+		if (closeDialogCoroutine != null) StopCoroutine(closeDialogCoroutine);
 		StartCoroutine(EndDialog());
 	}
 

@@ -129,7 +129,7 @@ public class GameAudioManager : Manager<GameAudioManager>
 
 	public void PlayTemporaryMusic(string strName, float fVolume)
 	{
-		m_pMusic.Stop();
+		m_pMusic.Pause();
 		m_pTemporaryMusic.Stop();
 		m_pTemporaryMusic.clip = Resources.Load<AudioClip>(strName);
 		m_pTemporaryMusic.volume = fVolume;

@@ -98,6 +98,8 @@ public class GameCenterAchievements : MonoBehaviour
             set
             {
                 sent = value;
+
+                PlayerPrefs.SetInt( id + "_s", sent ? 1 : 0 );
             }
         }
         public string LocalizedTitle
@@ -319,6 +321,10 @@ public class GameCenterAchievements : MonoBehaviour
     
     public void Reset()
     {
+        foreach (AchievementType eType in achievements.Keys)
+            ResetAchievement(eType);
+
+        achievements = null;
         Initialize();
     }
 
@@ -327,6 +333,8 @@ public class GameCenterAchievements : MonoBehaviour
        if (achievements.ContainsKey(_type))
        {
            achievements[_type].Counter = 0;
+           achievements[_type].Done = false;
+           achievements[_type].save();
        }
     }
 

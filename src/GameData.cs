@@ -201,7 +201,7 @@ public class GameData
 		oGlobalData.Gems = -1;
 		Crypto02 = new AntiCheatInt(strGemsEncryptedFromSave);
 
-		CurrentWorldGemsFounded = int.Parse(DataManager.GetGenericData(gemsFoundedId + WorldGame.Instance.CurrentWorld.ToString(),1));
+		CurrentWorldGemsFounded = int.Parse(DataManager.GetGenericData(gemsFoundedId + WorldGame.Instance.CurrentWorld.ToString(),0));
 		CurrentWorldGemsSpent = int.Parse(DataManager.GetGenericData(gemsSpentId + WorldGame.Instance.CurrentWorld.ToString(),0));
 	}
 
@@ -597,7 +597,7 @@ public class GameData
 		{
 			AchievementsManager.Instance.AddStep("CollectGold", iValue);
 
-			if(WorldGame.Instance.ElennaNPC.IsControlledByPlayer())
+			if(WorldGame.Instance.ElennaNPC != null && WorldGame.Instance.ElennaNPC.IsControlledByPlayer())
 				AchievementsManager.Instance.AddStep("CollectGoldWithElenna", iValue);
 		}
 		

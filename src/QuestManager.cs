@@ -117,7 +117,7 @@ public class QuestManager : MonoBehaviour
 		{
 			if (ActiveQuests[i].GetCurrentStep() == null)
 			{
-				ActiveQuests.Remove(ActiveQuests[i]);
+				ActiveQuests.RemoveAt(i--);
 			}
 			else
 			{
@@ -704,7 +704,7 @@ public class QuestManager : MonoBehaviour
 		long now = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 		
 		long remaining = m_LastDailyStartTime + DAILY_QUEST_TIMEOUT - now;
-		return Mathf.CeilToInt(remaining / ONE_SECOND);
+		return Mathf.CeilToInt(remaining / (float)ONE_SECOND);
 	}
 
 	private void InitializeDailyQuests()

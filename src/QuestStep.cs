@@ -309,10 +309,12 @@ public class QuestStep : MonoBehaviour
 		
 		m_bInteracted = false;
 		m_bReached = false;
+		m_bExplored = false;
 		
 		ItemsCollected = 0;
 		CurrentKills = 0;
 		InteractedCount = 0;
+		FishesCatched = 0;
 		
 		IsNew = true;
 		
@@ -320,6 +322,7 @@ public class QuestStep : MonoBehaviour
 		QuestStepSavedData.ItemsCollected = 0;
 		QuestStepSavedData.CurrentKills = 0;
 		QuestStepSavedData.InteractedCount = 0;
+		QuestStepSavedData.FishesCatched = 0;
 		QuestStepSavedData.IsNew = true;
 		
 		Activate();

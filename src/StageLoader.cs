@@ -45,7 +45,7 @@ public class StageLoader : MonoBehaviour {
 			int iPercent = Mathf.RoundToInt(fPercent);
 			
 			if (LoadingText != null) {
-				LoadingText.text = string.Format("{0} {1} {2}", m_strInfo1, m_strInfo2, m_strInfo3);
+				LoadingText.text = string.Format("{0} {1} {2} {3}%", m_strInfo1, m_strInfo2, m_strInfo3, iPercent);
 			}
 			
 			yield return new WaitForEndOfFrame();

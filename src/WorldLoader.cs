@@ -76,7 +76,7 @@ public class WorldLoader : Manager<WorldLoader>
 						LoadingScreen.IsDownloadingAssets = false;
 						if (string.IsNullOrEmpty(dloadAsync.error))
 						{
-							WorldLoader.DownloadProgress = 100f;
+							WorldLoader.DownloadProgress = 1f;
 							PlayerPrefs.SetInt("DownloadedVer" + levelName, bundleVersion);
 							PlayerPrefs.Save();
 							progress(0f, bundleDownload, 1f);

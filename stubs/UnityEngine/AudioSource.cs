@@ -26,7 +26,7 @@ namespace UnityEngine
 			set { m_fVolume = value; }
 		}
 
-		// Playing from Play until Stop (no clip has a length here).
+		// Playing from Play until Stop or Pause (no clip has a length here).
 		public bool isPlaying
 		{
 			get { return m_bPlaying && m_pClip != null; }
@@ -38,6 +38,11 @@ namespace UnityEngine
 		}
 
 		public void Stop()
+		{
+			m_bPlaying = false;
+		}
+
+		public void Pause()
 		{
 			m_bPlaying = false;
 		}

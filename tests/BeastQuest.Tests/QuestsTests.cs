@@ -468,6 +468,26 @@ namespace BeastQuest.Tests
 			Host.Run(1f);
 		}
 
+		// Q5: a cutscene's event at its end starts the next one (Aduro appears, then his chest's cutscene), which plays on;
+		// its two story lines each last their own time (the second shown before the first's is up); the last one's end ends it.
+		[Fact]
+		public void Q5_ACutsceneStartedAtAnothersEndPlaysItsStoryLinesForTheirTime()
+		{
+			NewGame();
+			CloseMenu();
+			DialogsManager dm = DialogsManager.Instance;
+			CutscenesManager.Instance.PlayCutscene("cutscene_aduro_appears");
+			Host.Run(1.7f);
+			Assert.True(CutscenesManager.Instance.InCutscene());
+			Assert.True(dm.DialogStoryGUI.activeSelf);
+			Assert.Equal("My chest holds gifts.", dm.DialogStoryText.text);
+			Host.Run(1f);
+			Assert.False(CutscenesManager.Instance.InCutscene());
+			Assert.False(dm.IsInDialog);
+			Assert.False(dm.DialogStoryGUI.activeSelf);
+			Assert.True(WorldGame.Instance.HUD.gameObject.activeSelf);
+		}
+
 		// Q6: Elenna follows Tom when he goes away; the NPCs hold their poses.
 		[Fact]
 		public void Q6_ElennaFollowsTomAndTheNPCsHoldTheirPoses()

@@ -225,6 +225,22 @@ namespace BeastQuest.Tests
 			Assert.Empty(Social.ReportedProgress);
 		}
 
+		// T5: resetting the platform achievements clears a done one, and a restart reads it cleared.
+		[Fact]
+		public void ResettingThePlatformAchievementsClearsThemForGood()
+		{
+			ToNanook();
+			UnityEngine.Object.FindObjectOfType<SpecificEvents>().SendMessage("ElennaSmile");
+			GameCenterAchievements.AchievementType survive = GameCenterAchievements.AchievementType.SurviveNanook_ID;
+			Assert.True(GameCenterAchievements.Instance.GetAchievement(survive).Done);
+
+			GameCenterAchievements.Instance.Reset();
+			Assert.False(GameCenterAchievements.Instance.GetAchievement(survive).Done);
+			PlayerPrefs.Save();
+			Restart();
+			Assert.False(GameCenterAchievements.Instance.GetAchievement(survive).Done);
+		}
+
 		// T6: the first session's date is kept; a later session on a new day counts the days and resets the day's ad counters,
 		// one on the same day keeps them.
 		[Fact]
