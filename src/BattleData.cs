@@ -530,16 +530,22 @@ public class BattleData : MonoBehaviour
                 }
                 break;
             case 1:
-                bool leftMinion = (forceLeftMinion || (UnityEngine.Random.Range(0, 2) == 0 && !forceRightMinion));
+                bool leftMinion = (minionRight == null || (minionLeft != null && (forceLeftMinion || (UnityEngine.Random.Range(0, 2) == 0 && !forceRightMinion))));
                 if (leftMinion)
                 {
                     minionLeft.SetActive(true);
-                    minionRight.SetActive(false);
+                    if (minionRight != null)
+                    {
+                        minionRight.SetActive(false);
+                    }
                 }
                 else
                 {
                     minionRight.SetActive(true);
-                    minionLeft.SetActive(false);
+                    if (minionLeft != null)
+                    {
+                        minionLeft.SetActive(false);
+                    }
                 }
                 break;
             case 2:

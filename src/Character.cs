@@ -645,8 +645,8 @@ public class Character : MonoBehaviour
         if (gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.OpenWorld)
             fxPosition = transform.position + WorldGame.Instance.PlayerTransform.forward * 0.3f;
 
-        EffectsManager.Instance.AddHealText(transform.position, "+" + amount + " " + LocalizationsManager.GetLocaleString("hp_short"));
-        EffectsManager.Instance.AddHealEffect(transform.position, this.transform);
+        EffectsManager.Instance.AddHealText(fxPosition, "+" + amount + " " + LocalizationsManager.GetLocaleString("hp_short"));
+        EffectsManager.Instance.AddHealEffect(fxPosition, this.transform);
     }
 	
 	public void OnForceHealthTo(int value)
@@ -807,7 +807,7 @@ public class Character : MonoBehaviour
 
             if (currentBattleData.tempCannotDie)
             {
-                if (hp < 15)
+                if (hp < 15 || damage >= hp)
                     damage = 0;
             }
         }

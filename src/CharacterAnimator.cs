@@ -46,6 +46,7 @@ public class CharacterAnimator : MonoBehaviour
 	protected float m_fSpeed = 1f;
 	protected float m_fUnfreezeTime = -1f;
 	protected bool m_bHitWhileEvading;
+	protected bool m_bStateReached;	// the Animator has shown the state played (its time reads 0 until then)
 
 	// Normalized time of the attack clip under way (what the logics check the hit windows against).
 	public float AttackNormalizedTime
@@ -112,6 +113,7 @@ public class CharacterAnimator : MonoBehaviour
 		m_iClipHash = Animator.StringToHash("Base Layer." + strClip);
 		m_fSpeed = fSpeed > 0f ? fSpeed : 1f;
 		m_fUnfreezeTime = -1f;
+		m_bStateReached = false;
 		if (Anim == null || string.IsNullOrEmpty(strClip))
 		{
 			return;
@@ -127,7 +129,8 @@ public class CharacterAnimator : MonoBehaviour
 		}
 	}
 
-	// Time of the state played, 0..1 (also while crossfading into it; 1 when it has no clip or the Animator left it).
+	// Time of the state played, 0..1 (also while crossfading into it; 0 before the Animator has reached it; 1 when it has
+	// no clip or the Animator left it).
 	protected float NormalizedTime()
 	{
 		if (Anim == null || string.IsNullOrEmpty(m_strClip))
@@ -137,10 +140,12 @@ public class CharacterAnimator : MonoBehaviour
 		AnimatorStateInfo kInfo = Anim.GetCurrentAnimatorStateInfo(0);
 		if (kInfo.nameHash == m_iClipHash)
 		{
+			m_bStateReached = true;
 			return kInfo.normalizedTime;
 		}
 		AnimatorStateInfo kNext = Anim.GetNextAnimatorStateInfo(0);
-		return kNext.nameHash == m_iClipHash ? kNext.normalizedTime : 1f;
+		m_bStateReached |= kNext.nameHash == m_iClipHash;
+		return kNext.nameHash == m_iClipHash ? kNext.normalizedTime : (m_bStateReached ? 1f : 0f);
 	}
 
 	protected bool IsIn(AnimStates eState)

@@ -29,7 +29,7 @@ public class EmblemOfTheWall : ArtifactBehaviour {
 
 		int newDamage = currentShieldDamage;
 		
-		bool activation = (Random.Range(0, 100) <= value1);
+		bool activation = (Random.Range(0, 100) < value1);
 		Debug.Log("emblem of the wall"+value1);
 		
 		if (activation) {

@@ -372,6 +372,10 @@ public class GameplaysManager : Manager<GameplaysManager>
 			m_fNextPoisonTime = TimeManager.Instance.MasterSource.TotalTime + pData.statusChangeFrequency;
 			Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("poisoned"), true);
 		}
+		else
+		{
+			m_fNextPoisonTime = -1f;
+		}
 	}
 
 	void Update()

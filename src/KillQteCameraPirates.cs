@@ -101,8 +101,11 @@ public class KillQteCameraPirates : CameraType {
 
             cameraGO.transform.LookAt(lookAtTr.position);
 
-            Quaternion skewRotation = Quaternion.AngleAxis(skew, cameraGO.transform.forward);
+            Quaternion skewRotation = Quaternion.AngleAxis(skew, Vector3.forward);
             cameraGO.transform.rotation *= skewRotation;
+
+            startPosition = cameraGO.transform.position;
+            startRotation = cameraGO.transform.rotation;
 
             easingStartTime = -1;
         } else {
@@ -119,7 +122,7 @@ public class KillQteCameraPirates : CameraType {
 
             cameraGO.transform.LookAt(lookAtTr.position);
 
-            Quaternion skewRotation = Quaternion.AngleAxis(skew, cameraGO.transform.forward);
+            Quaternion skewRotation = Quaternion.AngleAxis(skew, Vector3.forward);
             cameraGO.transform.rotation *= skewRotation;
 
             endRotation = Quaternion.LookRotation(cameraGO.transform.forward, cameraGO.transform.up);
@@ -175,7 +178,7 @@ public class KillQteCameraPirates : CameraType {
 
             //counting angle of rotation
             rotAngle = -rotSpeed * deltaTime;
-            sumOfRotation += rotAngle * deltaTime;
+            sumOfRotation += rotAngle;
 
             //rotation
             rotationStartVector = (Quaternion.Euler(0f, rotAngle, 0f) * rotationStartVector);

@@ -171,27 +171,31 @@ public class MinionFightDirector : MonoBehaviour
 
 				if (!mbRequirements)
 						return;
+
+				bool minionLeftHere = currentBattleData.minionLeft != null && currentBattleData.minionLeft.activeSelf;
+
+				bool minionRightHere = currentBattleData.minionRight != null && currentBattleData.minionRight.activeSelf;
 				
 				if(checkAlsoAttackReturnForQte)
 				{
-					if (leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsAttacking)
+					if (minionLeftHere && leftMinionCharacter.IsAttacking)
 						return;
 
-					if (rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsAttacking)
+					if (minionRightHere && rightMinionCharacter.IsAttacking)
 						return;
 					
 				}
 				else
 				{
-					if (leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsAttackingReady)
+					if (minionLeftHere && leftMinionCharacter.IsAttackingReady)
 						return;
 
-					if (rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsAttackingReady)
+					if (minionRightHere && rightMinionCharacter.IsAttackingReady)
 						return;
 				}
 
-				bool conditionLeft = leftMinionCharacter.gameObject.activeSelf && leftMinionCharacter.IsIdle();
-				bool conditionRight = rightMinionCharacter.gameObject.activeSelf && rightMinionCharacter.IsIdle();
+				bool conditionLeft = minionLeftHere && leftMinionCharacter.IsIdle();
+				bool conditionRight = minionRightHere && rightMinionCharacter.IsIdle();
 
 				bool noneHavingQte = (!conditionLeft && !conditionRight);
 
@@ -316,6 +320,7 @@ public class MinionFightDirector : MonoBehaviour
 
 				switch (type)
 				{
+						case GameplaysManager.MinionAttackTypes.SingleCompanionFree:
 						case GameplaysManager.MinionAttackTypes.SingleCompanion:
 
 								if (!triLeftCanAttack && !triRightCanAttack)

@@ -120,6 +120,7 @@ public class NanookThrowLogic : Logic {
 		}
 
 		ballCount = 0;
+		iceSuccess = false;
 		bubbleIdx = 0;
 		bubblePopped = 0;
 

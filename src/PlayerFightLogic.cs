@@ -790,6 +790,7 @@ public class PlayerFightLogic : Logic
 
                         switch (shieldDmgToDo)
                         {
+                            case 0:
                             case 1:
                                 shieldDmgToDo = 0;
                                 break;
@@ -915,7 +916,7 @@ public class PlayerFightLogic : Logic
             {
                 float statusRandomAbility = UnityEngine.Random.Range(0f, 100f);
 
-                if (statusRandomAbility >= currentBattleData.statusTriggerChance)
+                if (statusRandomAbility < currentBattleData.statusTriggerChance)
                 {
                     if (currentBattleData.statusAbility == GameplaysManager.PlayerStatusChanges.poisoned)
                     {
@@ -1437,7 +1438,10 @@ public class PlayerFightLogic : Logic
             
         }
 
-        HandleAttacks();
+        if (canAttack)
+        {
+            HandleAttacks();
+        }
 
         if(powerReadyStartTime > 0f)
         {

@@ -122,7 +122,7 @@ public class PlayerSepronResistLogic : Logic {
 			miniGameEndTime = currentTime + 0.9f;
 			success = false;
 			Manager<UIRoot>.Get().BlinkFinished();
-			Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("success"), true);
+			Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("too_late"), true);
         }
         if (resistValue >= 1)
         {

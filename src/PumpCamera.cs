@@ -73,7 +73,7 @@ public class PumpCamera : CameraType {
 
         float easingValue = 0;
 
-        if (easingStartTime > 0) {
+        if (easingStartTime >= 0) {
             easingValue = cameraManager.GetEasingValue(easingType, easingStartTime, easingDuration);
             targetOffset = Vector3.Lerp(startTargetOffset, targetOffsetTo, easingValue);
             sourceOffset = Vector3.Lerp(startSourceOffset, sourceOffsetTo, easingValue);

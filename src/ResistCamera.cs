@@ -181,7 +181,7 @@ public class ResistCamera : CameraType {
         cameraGO.transform.LookAt(trgPos + cameraManager.Noise);
 
 
-        Quaternion skewRotation = Quaternion.AngleAxis(skews[sliceIdx], cameraGO.transform.forward);
+        Quaternion skewRotation = Quaternion.AngleAxis(skews[sliceIdx], Vector3.forward);
 
         cameraGO.transform.rotation *= skewRotation;
     }

@@ -73,8 +73,11 @@ public class SpamBubblesCamera : CameraType {
 
             cameraGO.transform.LookAt(lookAtTr.position);
 
-            Quaternion skewRotation = Quaternion.AngleAxis(skew, cameraGO.transform.forward);
+            Quaternion skewRotation = Quaternion.AngleAxis(skew, Vector3.forward);
             cameraGO.transform.rotation *= skewRotation;
+
+            startPosition = cameraGO.transform.position;
+            startRotation = cameraGO.transform.rotation;
 
             easingStartTime = -1;
         } else {
@@ -91,7 +94,7 @@ public class SpamBubblesCamera : CameraType {
 
             cameraGO.transform.LookAt(lookAtTr.position);
 
-            Quaternion skewRotation = Quaternion.AngleAxis(skew, cameraGO.transform.forward);
+            Quaternion skewRotation = Quaternion.AngleAxis(skew, Vector3.forward);
             cameraGO.transform.rotation *= skewRotation;
 
             endRotation = Quaternion.LookRotation(cameraGO.transform.forward, cameraGO.transform.up);

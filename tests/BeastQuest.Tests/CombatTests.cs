@@ -206,6 +206,29 @@ namespace BeastQuest.Tests
 			Assert.Equal(hp - 12, tom.Hp);
 		}
 
+		// C2 on easy, the blow without shield damage, the beast poisonous (trigger chance 100), the battle's flag keeping Tom
+		// alive: a perfect block leaves the shield whole; the next blow, unguarded and more than his 20 HP, poisons him
+		// and leaves him at 20.
+		[Fact]
+		public void C2_EasyPoisonousBlowsOnABattleWhereTomCannotDie()
+		{
+			PlayNanook();
+			b.Spawner.difficulty = MonsterSpawner.SpawnDifficulty.easy;
+			b.BeastAttack.shieldDamage = 0;
+			b.Data.statusAbility = GameplaysManager.PlayerStatusChanges.poisoned;
+			b.Data.tempCannotDie = true;
+			b.Data.beastNormalDamage = 40f;
+			tom.SetHp(20, tom.HpMax);
+			RunIntoTheWolf();
+			Fight();
+			int shield = tom.ShieldEnergy;
+			DefendWith(KeyCode.DownArrow, 0.3f);
+			Assert.Equal(shield, tom.ShieldEnergy);
+			RunUntil(() => GameplaysManager.Instance.CurrentPlayerStatus == GameplaysManager.PlayerStatusChanges.poisoned, 8f);
+			Assert.Equal(20, tom.Hp);
+			Assert.False(tom.IsDead);
+		}
+
 		// C2: evading to the wrong side dodges without stunning; two evades to the left (35 stun damage each of the wolf's 60)
 		// stun it; a blow on the stunned wolf is critical (it reels from the hit).
 		[Fact]

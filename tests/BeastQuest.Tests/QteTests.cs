@@ -155,6 +155,30 @@ namespace BeastQuest.Tests
 			Assert.True(RunUntil(() => !minion.activeSelf, 60));
 		}
 
+		// The goblins' battle with one minion set (the left one; the spawner asks one).
+		static BattleSetup OneMinionBattle()
+		{
+			BattleSetup b = WorldScene.MinionBattle;
+			if (b.Data.minionRight != null)
+			{
+				b.Data.minionRight.SetActive(false);
+				b.Data.minionRight = null;
+				b.Spawner.minMinions = b.Spawner.maxMinions = 1;
+			}
+			return b;
+		}
+
+		// X2 with one minion: the kill-QTE starts on it and the swipe asked kills it.
+		[Fact]
+		public void X2_KillQteWithOneMinionKillsIt()
+		{
+			GameObject minion = StartKillQte(OneMinionBattle);
+			Assert.Equal(Data.minionLeft, minion);
+			Assert.True(RunUntil(() => ArrowShown, 60));
+			Swipe(SwipeFor(Data.CurrentQteRequest));
+			Assert.True(RunUntil(() => minion.GetComponent<Character>().IsDead, 60));
+		}
+
 		// X2 failure: no swipe until the window closes: "too late", the player is hurt, the minion lives, time and fight
 		// go back to normal.
 		[Fact]
@@ -494,7 +518,7 @@ namespace BeastQuest.Tests
 		}
 
 		// X4 resist lost: no taps: the struggle and Sepron's pose fall to nothing, Sepron strikes, Tom takes 1.5 heavy
-		// blows and the fight comes back.
+		// blows ("too late" shown) and the fight comes back.
 		[Fact]
 		public void X4_SepronResistLostHurtsThePlayer()
 		{
@@ -503,8 +527,23 @@ namespace BeastQuest.Tests
 			Assert.True(RunUntil(() => SepronPose() >= 0f && SepronPose() < 0.25f, 150));
 			Assert.True(RunUntil(() => SepronState.IsName("Sepron_ResistWon"), 100));
 			Assert.Equal(hp - (int)(WorldScene.SepronBattle.Data.BeastHeavyDamage * 1.5f), PlayerChar.Hp);
+			string[] feedback = Array.ConvertAll(UIRoot.Instance.GetComponentsInChildren<UITextField>(), t => t.name == "FightFeedbackFlyer" ? t.text : null);
+			Assert.Contains("too_late", feedback);
+			Assert.DoesNotContain("success", feedback);
 			Assert.True(RunUntil(() => Gameplay == GameplaysManager.GameplayTypes.Fight, 250));
 			Assert.False(GameplaysManager.Instance.completedBattle);
+		}
+
+		// The resist camera's skew (45°) rolls it about its own view: it still looks at the beast's target point.
+		[Fact]
+		public void X4_SepronResistCameraSkewKeepsItsView()
+		{
+			StartResist();
+			ResistCamera cam = WorldScene.SepronBattle.Data.GetComponent<ResistCamera>();
+			cam.skews[0] = 45f;
+			Host.Step();
+			Transform view = Camera.main.transform;
+			Assert.True(Vector3.Angle(view.forward, cam.targets[0].position - view.position) < 2f);
 		}
 
 		// Epos under half its health switches to its bubbles: three over the beast.
