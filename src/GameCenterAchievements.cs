@@ -99,7 +99,7 @@ public class GameCenterAchievements : MonoBehaviour
             {
                 sent = value;
 
-                PlayerPrefs.SetInt( id + "_s", sent ? 1 : 0 );
+                save();
             }
         }
         public string LocalizedTitle

@@ -300,6 +300,6 @@ public class GoldBag : MonoBehaviour
 		this.GetComponent<Collider>().enabled = false;
 		this.gameObject.SetActive(true);
 		GoldBagModel.SetActive( true );
-		GoldBagModel.transform.localScale = Vector3.one * 0.001f;
+		GoldBagModel.transform.localScale = Vector3.zero;
 	}
 }
