@@ -63,30 +63,28 @@ public class Follower : MonoBehaviour
             this.IsRotatingRight = false;
             if (this.Target == null)
                 return;
-            float y = this.m_kRotToReach.y;
-            float w = this.m_kRotToReach.w;
-            Vector3 normalized = (this.Target.position - this.transform.position).normalized;
-            float num2 = Quaternion.FromToRotation(this.transform.forward, normalized).eulerAngles.y;
-            float num3 = this.m_fOldRotationY - num2;
-            this.m_fRotPassed += num3;
-            if (num3 < -1f)
+            Vector3 kToTarget = (this.Target.position - this.transform.position).normalized;
+            float fRotationY = Quaternion.FromToRotation(this.transform.forward, kToTarget).eulerAngles.y;
+            float fRotDelta = this.m_fOldRotationY - fRotationY;
+            this.m_fRotPassed += fRotDelta;
+            if (fRotDelta < -1f)
             {
                 this.IsRotatingLeft = false;
                 this.IsRotatingRight = true;
                 this.m_fRotPassed = 0f;
             }
-            else if (num3 > 1f)
+            else if (fRotDelta > 1f)
             {
                 this.IsRotatingLeft = true;
                 this.IsRotatingRight = false;
                 this.m_fRotPassed = 0f;
             }
             this.RotateTowardsTarget();
-            this.m_fOldRotationY = num2;
-            float sqrMagnitude = Mathf.Round(Vector3.SqrMagnitude(this.Target.position - this.transform.position));
-            if (sqrMagnitude > this.MIN_DISTANCE * this.MIN_DISTANCE)
+            this.m_fOldRotationY = fRotationY;
+            float fSqrDist = Mathf.Round(Vector3.SqrMagnitude(this.Target.position - this.transform.position));
+            if (fSqrDist > this.MIN_DISTANCE * this.MIN_DISTANCE)
                 this.Move();
-            if (!this.TeleportInstant && (this.StayStill || sqrMagnitude <= this.TELEPORT_DISTANCE * this.TELEPORT_DISTANCE))
+            if (!this.TeleportInstant && (this.StayStill || fSqrDist <= this.TELEPORT_DISTANCE * this.TELEPORT_DISTANCE))
                 return;
             this.TeleportInstant = false;
             if (WorldGame.Instance.CurrentWorld == WorldGame.WorldType.EPOS)
@@ -97,8 +95,8 @@ public class Follower : MonoBehaviour
                 }
                 else
                 {
-                    float sqrMagnitude2 = Mathf.Round(Vector3.SqrMagnitude(WorldGame.Instance.Player.LastSafePos - this.transform.position));
-                    if (sqrMagnitude2 > this.MIN_DISTANCE * this.MIN_DISTANCE)
+                    float fSqrDistToSafePos = Mathf.Round(Vector3.SqrMagnitude(WorldGame.Instance.Player.LastSafePos - this.transform.position));
+                    if (fSqrDistToSafePos > this.MIN_DISTANCE * this.MIN_DISTANCE)
                     {
                         this.transform.position = this.Target.position - this.Target.forward * (this.MIN_DISTANCE + 0.5f) + Vector3.up * 0.2f + this.Target.right * 2.5f;
                         WorldGame.Instance.Player.LastSafePos = Vector3.zero;
