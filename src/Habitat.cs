@@ -50,10 +50,10 @@ public class Habitat : MonoBehaviour
 	{
 		for(int i=0;i<worldEntities.Length;i++)
 		{
-			bool Led = false;
+			bool bFromQuests = false;
 			if(worldEntities[i] != null)
 			{
-				worldEntities[i].CheckActivation(Led);
+				worldEntities[i].CheckActivation(bFromQuests);
 			}
 		}
 	}
@@ -62,10 +62,10 @@ public class Habitat : MonoBehaviour
 	{		
 		for(int i=0;i<worldEntities.Length;i++)
 		{
-			bool Led = false;
+			bool bFromQuests = false;
 			if(worldEntities[i] != null && worldEntities[i] != exception)
 			{
-				worldEntities[i].CheckActivation(Led);
+				worldEntities[i].CheckActivation(bFromQuests);
 			}
 		}
 	}
