@@ -13,8 +13,8 @@ public class DestroyedJar : MonoBehaviour
         GameAudioManager.Instance.PlaySoundRange("jara_break", 2);
         foreach (Rigidbody rb in this.transform.Find("jar_broke").gameObject.GetComponentsInChildren<Rigidbody>())
         {
-            rb.AddForce(new Vector3((float)UnityEngine.Random.Range(-2, 2), (float)UnityEngine.Random.Range(-2, 2), (float)UnityEngine.Random.Range(-2, 2)), ForceMode.Impulse);
-            rb.AddTorque(new Vector3((float)UnityEngine.Random.Range(5, 8), (float)UnityEngine.Random.Range(5, 8), (float)UnityEngine.Random.Range(5, 8)), ForceMode.Impulse);
+            rb.AddForce(new Vector3(UnityEngine.Random.Range(-2, 2), UnityEngine.Random.Range(-2, 2), UnityEngine.Random.Range(-2, 2)), ForceMode.Impulse);
+            rb.AddTorque(new Vector3(UnityEngine.Random.Range(5, 8), UnityEngine.Random.Range(5, 8), UnityEngine.Random.Range(5, 8)), ForceMode.Impulse);
         }
         Destroy(this.gameObject, 5f);
     }
@@ -51,7 +51,7 @@ public class Jar : MonoBehaviour
         if (!this.respawning)
             return;
         this.gfxMdl.transform.localScale = Vector3.MoveTowards(this.gfxMdl.transform.localScale, this.startScale, 2f * Time.deltaTime);
-        if ((double)this.gfxMdl.transform.localScale.x < (double)this.startScale.x)
+        if (this.gfxMdl.transform.localScale.x < this.startScale.x)
             return;
         this.respawning = false;
         this.gfxMdl.transform.localScale = this.startScale;
@@ -62,15 +62,15 @@ public class Jar : MonoBehaviour
     {
         AchievementsManager.Instance.AddStep("DestroyWithBow", 1);
         if (!this.arrowTarget.UsedInBowChallenge)
-            QuestManager.Instance.Notify("GenericTaskDone", (object)QuestStep.GenericTaskTypes.BrokeJar, false);
+            QuestManager.Instance.Notify("GenericTaskDone", QuestStep.GenericTaskTypes.BrokeJar, false);
         if (this.coinsPrize > 0)
         {
-            int num = (int)BeastQuestDataLoader.Instance.GetConfigValue("Gem_Finding_Probability_Tapping");
-            bool flag = UnityEngine.Random.Range(0, num) == 1 && GameData.CheckCanWinBigMold();
-            if (flag)
+            int iGemProb = (int)BeastQuestDataLoader.Instance.GetConfigValue("Gem_Finding_Probability_Tapping");
+            bool bDropGem = UnityEngine.Random.Range(0, iGemProb) == 1 && GameData.CheckCanWinBigMold();
+            if (bDropGem)
             {
-                Vector3 vector3 = new Vector3(0.0f, 0.32f, 0.0f);
-                EffectsManager.Instance.AddGemCoin(this.gameObject.transform.position + vector3, 1, 0.5f);
+                Vector3 kOffset = new Vector3(0.0f, 0.32f, 0.0f);
+                EffectsManager.Instance.AddGemCoin(this.gameObject.transform.position + kOffset, 1, 0.5f);
                 EffectsManager.Instance.ShakeEffect(CameraManager.ShakeTypes.MoreDown, 0.008f, 0.11f, 0.0f, 0.0f);
                 GameAudioManager.Instance.PlaySound("Interface/get_diamond", 0.75f);
                 AchievementsManager.Instance.AddStep("TapTapGem", 1);
@@ -89,7 +89,7 @@ public class Jar : MonoBehaviour
                 GameData.AddGold(iToGive, true, true);
             }
         }
-        Instantiate((UnityEngine.Object)this.DestroyedJarPrefab, this.transform.position, Quaternion.identity);
+        Instantiate(this.DestroyedJarPrefab, this.transform.position, Quaternion.identity);
         if (this.respawnable)
             WorldGame.Instance.StartCoroutine(this.ReactivateAfter(Jar.respawnTime));
         else
