@@ -23,7 +23,7 @@ public class MovingTarget : MonoBehaviour
 
     private void Update()
     {
-        if ((double)Vector3.Distance(this.transform.position, this.m_pNextStep.MoveStepPos.position) < 0.5)
+        if (Vector3.Distance(this.transform.position, this.m_pNextStep.MoveStepPos.position) < 0.5f)
         {
             this.NextStep();
         }
@@ -35,7 +35,7 @@ public class MovingTarget : MonoBehaviour
                 this.transform.position = Vector3.Slerp(this.transform.position, this.m_pNextStep.MoveStepPos.position, TimeManager.deltaTime * this.m_pNextStep.MoveSpeed);
             else if (this.m_pNextStep.MoveStepType == MovingTarget.MoveStep.MoveStepTypes.MoveTowards)
                 this.transform.position = Vector3.MoveTowards(this.transform.position, this.m_pNextStep.MoveStepPos.position, TimeManager.deltaTime * this.m_pNextStep.MoveSpeed);
-            if (!((UnityEngine.Object)this.LookTarget != (UnityEngine.Object)null) || !((UnityEngine.Object)this.LookCamera != (UnityEngine.Object)null))
+            if (this.LookTarget == null || this.LookCamera == null)
                 return;
             this.LookCamera.transform.LookAt(this.LookTarget);
         }
