@@ -19,11 +19,11 @@ public class NPC_Culler : MonoBehaviour
     private void Update()
     {
         float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-        if ((double)totalTime < (double)this.nextUpdateTime)
+        if (totalTime < this.nextUpdateTime)
             return;
-        this.nextUpdateTime = totalTime + 0.12f + 0.02f * (float)UnityEngine.Random.Range(0, 6);
-        Vector3 vector3 = WorldGame.Instance.PlayerTransform.position - this.transform.position;
-        if ((double)vector3.magnitude > (double)this.visibleDistance)
+        this.nextUpdateTime = totalTime + 0.12f + 0.02f * UnityEngine.Random.Range(0, 6);
+        Vector3 kToPlayer = WorldGame.Instance.PlayerTransform.position - this.transform.position;
+        if (kToPlayer.magnitude > this.visibleDistance)
             this.gfxMdl.SetActive(false);
         else
             this.gfxMdl.SetActive(true);
