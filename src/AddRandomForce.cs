@@ -33,8 +33,8 @@ public class AddRandomForce : MonoBehaviour
         }
         else
         {
-            Vector3 vector3 = new Vector3(this.m_fForceX, this.m_fForceY, this.m_fForceZ);
-            this.transform.position = Vector3.Lerp(this.transform.position, this.transform.position + vector3, this.Duration * Time.deltaTime);
+            Vector3 force = new Vector3(this.m_fForceX, this.m_fForceY, this.m_fForceZ);
+            this.transform.position = Vector3.Lerp(this.transform.position, this.transform.position + force, this.Duration * Time.deltaTime);
         }
     }
 }
