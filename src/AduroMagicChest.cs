@@ -15,7 +15,7 @@ public class AduroMagicChest : MonoBehaviour
 		this.m_pInnerAura = base.transform.Find("treasure_chest_model/inner_aura").gameObject;
 		this.m_pGfxModel = base.transform.Find("treasure_chest_model").gameObject;
 		this.m_pAnim = this.m_pGfxModel.gameObject.GetComponent<Animation>();
-		this.m_fUpdateTimer = TimeManager.Instance.MasterSource.TotalTime + (float)UnityEngine.Random.Range(0, 5) * 0.1f;
+		this.m_fUpdateTimer = TimeManager.Instance.MasterSource.TotalTime + UnityEngine.Random.Range(0, 5) * 0.1f;
 		this.m_pCamera = base.transform.Find("camera").gameObject;
 		this.m_pCamera.SetActive(false);
 		this.m_pInnerAura.SetActive(false);
@@ -71,14 +71,14 @@ public class AduroMagicChest : MonoBehaviour
 			if (totalTime - this.m_fUpdateTimer > 0.5f)
 			{
 				this.m_fUpdateTimer = totalTime;
-				float num = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - base.transform.position);
-				if (num > AduroMagicChest.ACTIVATE_DISTANCE)
+				float sqrDistance = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - base.transform.position);
+				if (sqrDistance > AduroMagicChest.ACTIVATE_DISTANCE)
 				{
 					this.m_pGfxModel.SetActive(false);
 					return;
 				}
 				this.m_pGfxModel.SetActive(true);
-				if (num > AduroMagicChest.PARTICLES_DISTANCE)
+				if (sqrDistance > AduroMagicChest.PARTICLES_DISTANCE)
 				{
 					this.m_pAura.SetActive(false);
 				}
@@ -94,8 +94,8 @@ public class AduroMagicChest : MonoBehaviour
 			RaycastHit raycastHit;
 			if (Physics.Raycast(ray, out raycastHit, 8.5f, this.Mask))
 			{
-				AduroMagicChest component = raycastHit.collider.gameObject.GetComponent<AduroMagicChest>();
-				if (component && component == this)
+				AduroMagicChest chest = raycastHit.collider.gameObject.GetComponent<AduroMagicChest>();
+				if (chest && chest == this)
 				{
 					this.EnableMagicChest();
 				}
