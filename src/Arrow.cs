@@ -112,8 +112,8 @@ public class Arrow : MonoBehaviour
 		float deltaTime = Time.deltaTime;
 		GetComponent<Rigidbody>().position += base.transform.parent.forward * m_fSpeed * deltaTime;
 		GetComponent<Rigidbody>().velocity += Vector3.down * m_fWeight * deltaTime;
-		Quaternion quaternion = Quaternion.Euler(m_kVel * deltaTime);
-		GetComponent<Rigidbody>().MoveRotation(GetComponent<Rigidbody>().rotation * quaternion);
+		Quaternion spin = Quaternion.Euler(m_kVel * deltaTime);
+		GetComponent<Rigidbody>().MoveRotation(GetComponent<Rigidbody>().rotation * spin);
 	}
 
 	private void OnCollisionEnter(Collision theCollision)
@@ -131,22 +131,22 @@ public class Arrow : MonoBehaviour
 			return;
 		}
 		Vector3 origin = prevPos;
-		Vector3 vector = GetComponent<Rigidbody>().transform.TransformPoint(-Vector3.up * 1.2f);
-		Vector3 vector2 = vector - prevPos;
-		Vector3 normalized = vector2.normalized;
-		Debug.DrawRay(origin, vector2, Color.red, 1f);
-		RaycastHit[] array = WorldGame.Instance.ArrowRaycast(origin, normalized, vector2.magnitude);
+		Vector3 tipPos = GetComponent<Rigidbody>().transform.TransformPoint(-Vector3.up * 1.2f);
+		Vector3 travel = tipPos - prevPos;
+		Vector3 normalized = travel.normalized;
+		Debug.DrawRay(origin, travel, Color.red, 1f);
+		RaycastHit[] hits = WorldGame.Instance.ArrowRaycast(origin, normalized, travel.magnitude);
 		prevPos = GetComponent<Rigidbody>().position;
-		bool flag = false;
+		bool inBowChallenge = false;
 		if (BowChallengesManager.Instance != null && BowChallengesManager.Instance.IsInChallenge)
 		{
-			flag = true;
+			inBowChallenge = true;
 		}
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < hits.Length; i++)
 		{
-			RaycastHit raycastHit = array[i];
+			RaycastHit raycastHit = hits[i];
 			ProtectiveArrowBubble protectiveArrowBubble = raycastHit.collider.gameObject.GetComponentInParent<ProtectiveArrowBubble>();
-			if (flag)
+			if (inBowChallenge)
 			{
 				protectiveArrowBubble = null;
 			}
