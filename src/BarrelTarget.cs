@@ -36,11 +36,11 @@ public class BarrelTarget : MonoBehaviour
     {
         if (!this.respawning)
             return;
-        float sqrMagnitude = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - this.transform.position);
-        if ((double)sqrMagnitude < 2500.0)
+        float sqrDistance = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - this.transform.position);
+        if (sqrDistance < 2500f)
             return;
         this.gfxMdl.transform.localScale = Vector3.MoveTowards(this.gfxMdl.transform.localScale, this.startScale, 2f * Time.deltaTime);
-        if ((double)this.gfxMdl.transform.localScale.x < (double)this.startScale.x)
+        if (this.gfxMdl.transform.localScale.x < this.startScale.x)
             return;
         this.hit = false;
         this.respawning = false;
@@ -73,7 +73,7 @@ public class BarrelTarget : MonoBehaviour
         this.hit = true;
         AchievementsManager.Instance.AddStep("DestroyWithBow", 1);
         if (!this.GetComponent<ArrowTarget>().UsedInBowChallenge)
-            QuestManager.Instance.Notify("GenericTaskDone", (object)QuestStep.GenericTaskTypes.BrokeBarrel, false);
+            QuestManager.Instance.Notify("GenericTaskDone", QuestStep.GenericTaskTypes.BrokeBarrel, false);
         if (this.coinsPrize > 0)
         {
             GameManager.Instance.StartCoroutine(this.GiveCoins(UnityEngine.Random.Range(4, 6), this.gameObject.transform.position));
@@ -81,8 +81,8 @@ public class BarrelTarget : MonoBehaviour
             int iToGive = GameData.ApplyCoinsMultiplier(this.coinsPrize);
             GameData.AddGold(iToGive, true, true);
         }
-        GameObject gameObject = (GameObject)Instantiate((UnityEngine.Object)this.DestroyedPrefab, this.transform.position, Quaternion.identity);
-        Destroy(gameObject, 5f);
+        GameObject destroyedBarrel = Instantiate(this.DestroyedPrefab, this.transform.position, Quaternion.identity);
+        Destroy(destroyedBarrel, 5f);
         if (!this.arrowTarget.UsedInBowChallenge && this.respawnable)
         {
             WorldGame.Instance.StartCoroutine(this.ReactivateAfter(BarrelTarget.respawnTime));
