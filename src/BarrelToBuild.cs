@@ -12,9 +12,9 @@ public class BarrelToBuild : MonoBehaviour
 
     private void Start()
     {
-        if (!bool.Parse(DataManager.GetGenericData("BarrelToBuildDone", (object)false)))
+        if (!bool.Parse(DataManager.GetGenericData("BarrelToBuildDone", false)))
             return;
-        UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+        UnityEngine.Object.Destroy(this.gameObject);
     }
 
     private void ShowBarrel()
@@ -31,7 +31,7 @@ public class BarrelToBuild : MonoBehaviour
 
     private void BarrelCompleted()
     {
-        DataManager.SetGenericData("BarrelToBuildDone", (object)true);
-        UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+        DataManager.SetGenericData("BarrelToBuildDone", true);
+        UnityEngine.Object.Destroy(this.gameObject);
     }
 }
