@@ -160,7 +160,7 @@ public class WorldPlayer : Logic
 		}
 		
 		//WORKAROUND : Wait for first artifact to be filled
-		Artifact pSample = (Artifact)ArtifactsManager.Instance.GetArtifact(Artifact.ArtifactTypes.AmuletOfLife);
+		Artifact pSample = ArtifactsManager.Instance.GetArtifact(Artifact.ArtifactTypes.AmuletOfLife);
 		while (pSample.LevelValues.Count <= pSample.ArtifactMaxLevel-1)
 		{
 			yield return new WaitForEndOfFrame();
