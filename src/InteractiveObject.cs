@@ -29,20 +29,20 @@ public class InteractiveObject : MonoBehaviour
 
 			if (Physics.Raycast(kRay, out kHit, InteractDistance, Mask))
 			{
-				GameObject obj = kHit.collider.gameObject;
+				GameObject kHitObj = kHit.collider.gameObject;
 
-				if (obj != null && obj.name == this.gameObject.name)
+				if (kHitObj != null && kHitObj.name == this.gameObject.name)
 				{
                     if (this.m_iInteractions < this.InteractionsCount)
                     {
                         this.m_iInteractions++;
-                        QuestManager.Instance.Notify("InteractWithObject", obj.name, false);
+                        QuestManager.Instance.Notify("InteractWithObject", kHitObj.name, false);
 
                         if (this.DisableAfterInteraction)
                         {
                             if (this.m_iInteractions == this.InteractionsCount)
                             {
-                                QuestManager.Instance.StartCoroutine(this.Deactivate(obj));
+                                QuestManager.Instance.StartCoroutine(this.Deactivate(kHitObj));
                             }
                         }
                     }
