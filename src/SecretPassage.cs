@@ -21,7 +21,7 @@ public class SecretPassage : MonoBehaviour
 
     private void OnTriggerEnter(Collider kCollider)
     {
-        if (!(kCollider.gameObject).name.Contains("Player"))
+        if (!kCollider.gameObject.name.Contains("Player"))
         {
             return;
         }
