@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The ambient sound set of a habitat (Habitat.Audio); nothing reads it and the stand-in engine plays no sound.
+// The ambient sound set of a habitat (Habitat.Audio); nothing reads it.
 public class HabitatAudio : MonoBehaviour
 {
 }
