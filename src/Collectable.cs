@@ -20,7 +20,7 @@ public class Collectable : MonoBehaviour
     public string CollectSound;
     
 	private int   m_iCurrentTaps;
-	private float m_iCollectTimer;
+	private float m_fCollectTimer;
 
 	protected float  m_fUpdateTimer = 0.0f;
 	private   bool   m_bRespawning  = false;
@@ -75,8 +75,7 @@ public class Collectable : MonoBehaviour
 	private void PrepareMoldReward(bool isAnimated = false)
 	{
 		GameAudioManager.Instance.PlaySound("World/money_rocks", false);
-		bool drop = false;
-		drop = (UnityEngine.Random.Range(0, GameplaysManager.Instance.itemFindingProbMC) == 1) && GameData.CheckCanWinBigMold();
+		bool drop = (UnityEngine.Random.Range(0, GameplaysManager.Instance.itemFindingProbMC) == 1) && GameData.CheckCanWinBigMold();
 
 		if (drop)
 		{
@@ -158,7 +157,7 @@ public class Collectable : MonoBehaviour
 
 	public void Collect()
 	{			 
-		if( TimeManager.Instance.MasterSource.TotalTime - m_iCollectTimer < 0.15f )
+		if( TimeManager.Instance.MasterSource.TotalTime - m_fCollectTimer < 0.15f )
 		{
 			return;
 		}
@@ -174,7 +173,7 @@ public class Collectable : MonoBehaviour
 		
 		TutorialsManager.Instance.NotifyTutorial("Collectables_Tutorial", "PickedTutorialCollectable");
 		
-		m_iCollectTimer = TimeManager.Instance.MasterSource.TotalTime;
+		m_fCollectTimer = TimeManager.Instance.MasterSource.TotalTime;
 
 		Item item = this.GetComponent<Item>();
         gameObject.SendMessage("OnCollect", SendMessageOptions.DontRequireReceiver);
@@ -248,7 +247,7 @@ public class Collectable : MonoBehaviour
 				min = GameplaysManager.Instance.RespawnTime_Min_Tapping_Items;
 				max = GameplaysManager.Instance.RespawnTime_Max_Tapping_Items;
 			}
-			WorldGame.Instance.StartCoroutine(ReactivateAfter((float)UnityEngine.Random.Range(min, max)));
+			WorldGame.Instance.StartCoroutine(ReactivateAfter(UnityEngine.Random.Range(min, max)));
 		}
 		else
 		{
