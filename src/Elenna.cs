@@ -461,19 +461,19 @@ public class Elenna : MonoBehaviour {
 
 		Vector3 kDistance = kImpactPos;
 		Vector3 kOrigin = new Vector3(transform.position.x, kImpactPos.y, transform.position.z);
-		int fDist = ((int) (Vector3.Distance(kDistance, kOrigin) * 1.09f));
+		int iDist = ((int) (Vector3.Distance(kDistance, kOrigin) * 1.09f));
 		
-		if (fDist >= 50) {
+		if (iDist >= 50) {
 			AchievementsManager.Instance.AddStep("LongShot", 1);
 		}
 		Vector3 vTextSize = new Vector3(7, 7, 1);
 
-		if (fDist > 45) {
+		if (iDist > 45) {
 			vTextSize = new Vector3(10, 10, 1);
 		}
 
-		if (fDist >= 30) {
-			EffectsManager.Instance.AddFadeLittleText(kImpactPos + Vector3.up * 1, fDist + " " + LocalizationsManager.GetLocaleString("yard_short"), vTextSize);
+		if (iDist >= 30) {
+			EffectsManager.Instance.AddFadeLittleText(kImpactPos + Vector3.up * 1, iDist + " " + LocalizationsManager.GetLocaleString("yard_short"), vTextSize);
 		}
 	}
 
@@ -490,7 +490,6 @@ public class Elenna : MonoBehaviour {
 		}
 
 		if (m_bWaitForCrossFade) {
-			int currentAnimation = m_pAnimator.GetCurrentAnimatorStateInfo(0).nameHash;
 			int nextAnimation = m_pAnimator.GetNextAnimatorStateInfo(0).nameHash;
 			if (nextAnimation == 0) {
 				m_pAnimator.CrossFade(m_sCrossFadeAnim, m_fCrossFadeTime);
@@ -626,16 +625,16 @@ public class Elenna : MonoBehaviour {
 
 		GameObject arrowObj = null;
 		if (EquippedArrowType == Arrow.ArrowTypes.Normal) {
-			arrowObj = (GameObject) Instantiate(EposEffects.Instance.Arrow);
+			arrowObj = Instantiate(EposEffects.Instance.Arrow);
 		} else if (EquippedArrowType == Arrow.ArrowTypes.Explosive) {
-			arrowObj = (GameObject) Instantiate(EposEffects.Instance.ExplosiveArrow);
+			arrowObj = Instantiate(EposEffects.Instance.ExplosiveArrow);
 		}
 
 		arrowObj.transform.position = ArrowFirePosition.position;
 		arrowObj.transform.rotation = ArrowFirePosition.rotation;
 
 		LastArrow = arrowObj.GetComponentInChildren<Arrow>();
-		Destroy((GameObject) arrowObj, 6f);
+		Destroy(arrowObj, 6f);
 	}
 
 	private void UpdateBow() {
@@ -712,7 +711,6 @@ public class Elenna : MonoBehaviour {
 	}
 
 	void CrossFade(string animName,float crossFadeTime) {
-		int currentAnimation = m_pAnimator.GetCurrentAnimatorStateInfo(0).nameHash;
 		int nextAnimation = m_pAnimator.GetNextAnimatorStateInfo(0).nameHash;
 		m_bWaitForCrossFade = false;
 
