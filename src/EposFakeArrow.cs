@@ -97,7 +97,7 @@ public class EposFakeArrow : MonoBehaviour
             if (this.throwStartTime > 0f)
             {
                 float deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
-                this.currentSpeed = this.currentSpeed += this.acc * deltaTime;
+                this.currentSpeed += this.acc * deltaTime;
                 base.transform.position += this.throwDir * this.currentSpeed * deltaTime;
                 base.transform.LookAt(base.transform.position + this.throwDir);
             }
