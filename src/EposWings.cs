@@ -13,8 +13,8 @@ public class EposWings : MonoBehaviour
 
 	private void EposWingSound()
 	{
-		int num = UnityEngine.Random.Range(0, 10000) % wingClips.Length;
-		audioSource.clip = wingClips[num];
+		int clipIndex = UnityEngine.Random.Range(0, 10000) % wingClips.Length;
+		audioSource.clip = wingClips[clipIndex];
 		GameAudioManager.Instance.Play3DSound(audioSource);
 	}
 
