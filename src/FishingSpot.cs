@@ -336,8 +336,6 @@ public class FishingSpot : MonoBehaviour
 
         GameAudioManager.Instance.FadeOutMusic(FADE_SPEED);
 
-        int duration = (int)(TimeManager.time - fishingStartTime);
-
         // Fade Away
         UIRoot.Instance.FadeToBlack(FADE_SPEED);
 
@@ -388,8 +386,7 @@ public class FishingSpot : MonoBehaviour
 
     public FishData GetFish()
     {
-        FishData[] pList;
-        pList = Fishes_Junk;
+        FishData[] pList = Fishes_Junk;
         float fRandom = UnityEngine.Random.Range(0f, 100f);
         float time = TimeManager.Instance.MasterSource.TotalTime;
         if (fRandom < RARE_POOL_CHANCE && ((time - lastRareTime) > 120f || lastRareTime < 0))
@@ -429,9 +426,8 @@ public class FishingSpot : MonoBehaviour
         DataManager.SetGenericData(name + "m_iNonRareTimes", m_iNonRareTimes);
         DataManager.SetGenericData(name + "m_iJunkTimes", m_iJunkTimes);
 
-        FishData pFishData;
-        pFishData = pList[UnityEngine.Random.Range(0, pList.Length)];
-        pFishData.FishPounds = UnityEngine.Random.Range(1.50f, 26.0f);
+        FishData pFishData = pList[UnityEngine.Random.Range(0, pList.Length)];
+        pFishData.FishPounds = UnityEngine.Random.Range(FishData.MIN_POUNDS, FishData.MAX_POUNDS);
         pFishData.FishPounds = (float)Math.Round(pFishData.FishPounds, 1);
 
         Debug.Log("Fish is " + pFishData.FishType);
