@@ -33,10 +33,10 @@ public class EposFireball : MonoBehaviour
             if (other.name.Contains("projectiles_collider"))
             {
                 float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-                bool flag = false;
+                bool missed = false;
                 if (!currentTargetTr.name.Contains("left") && !currentTargetTr.name.Contains("right"))
                 {
-                    flag = (this.playerCharComp.IsHitHeavy() || playerCharComp.IsEvading() || playerCharComp.IsHitDuringEvading() || this.gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.Fight);
+                    missed = (this.playerCharComp.IsHitHeavy() || playerCharComp.IsEvading() || playerCharComp.IsHitDuringEvading() || this.gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.Fight);
                 }
 
                 else
@@ -53,16 +53,16 @@ public class EposFireball : MonoBehaviour
                         leftOrRight = (this.playerCharComp.IsEvadingMax() && playerCharComp.EvadingDir == Character.EvadeDirections.Right);
                     }
 
-                    flag = (!leftOrRight || this.gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.Fight);
+                    missed = (!leftOrRight || this.gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.Fight);
 
                 }
 
                 if (base.transform.name.Contains("Giant"))
                 {
-                    flag = (this.gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.Fight);
+                    missed = (this.gameplaysManager.currentGameplayType != GameplaysManager.GameplayTypes.Fight);
 
                 }
-                if (flag)
+                if (missed)
                 {
                     this.throwEndTime = TimeManager.Instance.MasterSource.TotalTime + 1f;
                     if (this.playerCharComp.IsEvading())
@@ -76,29 +76,29 @@ public class EposFireball : MonoBehaviour
                     if (EposEffects.Instance.fireballExplosionFX != null)
                     {
 
-                        Vector3 vector = Vector3.zero;
+                        Vector3 fxOffset = Vector3.zero;
                         if (playerCharComp.IsBlocking())
                         {
-                            vector = new Vector3(0f, 0.2f, 0f) - throwDir * 0.1f;
+                            fxOffset = new Vector3(0f, 0.2f, 0f) - throwDir * 0.1f;
                         }
                         else
                         {
-                            vector = new Vector3(0f, 0.05f, 0f) + throwDir * 0.1f;
+                            fxOffset = new Vector3(0f, 0.05f, 0f) + throwDir * 0.1f;
                         }
-                        EposEffects.Instance.fireballExplosionFX.transform.position = base.transform.position + vector;
-                        ParticleSystem component = EposEffects.Instance.fireballExplosionFX.GetComponent<ParticleSystem>();
-                        component.gameObject.SetActive(true);
-                        component.Stop();
-                        component.Clear();
-                        component.Play();
+                        EposEffects.Instance.fireballExplosionFX.transform.position = base.transform.position + fxOffset;
+                        ParticleSystem explosionParticles = EposEffects.Instance.fireballExplosionFX.GetComponent<ParticleSystem>();
+                        explosionParticles.gameObject.SetActive(true);
+                        explosionParticles.Stop();
+                        explosionParticles.Clear();
+                        explosionParticles.Play();
                     }
                     if (!this.playerCharComp.IsHitStart())
                     {
-                        GameplaysManager.HitByBeastData value = default(GameplaysManager.HitByBeastData);
-                        value.beastGO = null;
-                        value.hitByMove = this.attackMoveData;
-                        value.characterComp = null;
-                        this.playerGO.SendMessage("OnNotifyHit", value);
+                        GameplaysManager.HitByBeastData hitData = default(GameplaysManager.HitByBeastData);
+                        hitData.beastGO = null;
+                        hitData.hitByMove = this.attackMoveData;
+                        hitData.characterComp = null;
+                        this.playerGO.SendMessage("OnNotifyHit", hitData);
                     }
                     if (this.playerCharComp.IsBlocking())
                     {
@@ -150,14 +150,12 @@ public class EposFireball : MonoBehaviour
             if (this.throwStartTime > 0f)
             {
                 float deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
-                this.currentSpeed = this.currentSpeed += this.acc * deltaTime;
+                this.currentSpeed += this.acc * deltaTime;
                 base.transform.position += this.throwDir * this.currentSpeed * deltaTime;
                 if (totalTime - this.throwStartTime > 0.1f)
                 {
-                    float num = 580f;
                     if (this.bouncing)
                     {
-                        num *= -1.5f;
                         base.transform.position += Vector3.down * this.currentDownAcc * deltaTime;
                         this.currentDownAcc += this.downAcc * deltaTime;
                     }
