@@ -38,14 +38,14 @@ public class EposFireballsManager : MonoBehaviour
         {
             Debug.Log("epos projectile requrst "+characterComp.CurrentAttackMove.name);
             float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-            EposFireball component;
+            EposFireball fireball;
             if (characterComp.CurrentAttackMove.name.Contains("giant"))
             {
-                component = EposEffects.Instance.GetGiantFireball().GetComponent<EposFireball>();
+                fireball = EposEffects.Instance.GetGiantFireball().GetComponent<EposFireball>();
             }
             else
             {
-                component = EposEffects.Instance.GetHellHoundFireball().GetComponent<EposFireball>();
+                fireball = EposEffects.Instance.GetHellHoundFireball().GetComponent<EposFireball>();
             }
             Transform targetPos = this.fireball_target_center;
             Transform startTr = this.startTrCenter;
@@ -62,15 +62,15 @@ public class EposFireballsManager : MonoBehaviour
                     startTr = this.startTrRight;
                 }
             }
-            component.gameObject.SetActive(true);
-            component.Throw(startTr, targetPos);
+            fireball.gameObject.SetActive(true);
+            fireball.Throw(startTr, targetPos);
             if (characterComp.CurrentAttackMove.name.Contains("wingFireballFast"))
             {
-                component.currentSpeed = 20.7f;
+                fireball.currentSpeed = 20.7f;
             }
             else if (characterComp.CurrentAttackMove.name.Contains("wingFireball"))
             {
-                component.currentSpeed = 15f;
+                fireball.currentSpeed = 15f;
             }
 
             this.lastThrowTime = totalTime;
