@@ -84,7 +84,7 @@ public class EposQteLogic : Logic
 		currentWave++;
 		newWaveStartTime = InterpolatedTimeEffects.Instance.TimeSource.TotalTime;
 		nextWaveTime = -1f;
-		Vector3 vector = base.transform.right * -1f + Vector3.up * 2.15f;
+		Vector3 gameplayOffset = base.transform.right * -1f + Vector3.up * 2.15f;
 		switch (currentWave)
 		{
 		case 1:
@@ -103,21 +103,21 @@ public class EposQteLogic : Logic
 		{
 			currentDuration = 2f;
 			currentBubbles = 4;
-			int num3 = UnityEngine.Random.Range(0, 2);
-			num3 = 1;
-			if (num3 == 0)
+			int label = UnityEngine.Random.Range(0, 2);
+			label = 1;
+			if (label == 0)
 			{
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.6f + base.transform.right * -0.3f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.65f + base.transform.right * -0.3f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.2f + base.transform.right * -1.8f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.2f + base.transform.right * 1.25f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.6f + base.transform.right * -0.3f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.65f + base.transform.right * -0.3f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.2f + base.transform.right * -1.8f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.2f + base.transform.right * 1.25f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
 			}
 			else
 			{
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.85f + base.transform.right * -0.5f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.8f + base.transform.right * -0.5f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.35f + base.transform.right * -2f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.35f + base.transform.right * 1.15f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.85f + base.transform.right * -0.5f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.8f + base.transform.right * -0.5f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.35f + base.transform.right * -2f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.35f + base.transform.right * 1.15f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
 			}
 			break;
 		}
@@ -125,33 +125,33 @@ public class EposQteLogic : Logic
 		{
 			currentDuration = 2.5f;
 			currentBubbles = 6;
-			int num2 = UnityEngine.Random.Range(0, 3);
-			if (num2 == 0)
+			int label = UnityEngine.Random.Range(0, 3);
+			if (label == 0)
 			{
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.8f + base.transform.right * -0.35f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.9f + base.transform.right * -0.35f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.8f + base.transform.right * -1.1f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.7f + base.transform.right * 0.75f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.7f + base.transform.right * -0.35f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.7f + base.transform.right * -2.45f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.8f + base.transform.right * -0.35f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.9f + base.transform.right * -0.35f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.8f + base.transform.right * -1.1f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.7f + base.transform.right * 0.75f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.7f + base.transform.right * -0.35f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.7f + base.transform.right * -2.45f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
 			}
-			else if (num2 == 1)
+			else if (label == 1)
 			{
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1f + base.transform.right * -0.9f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 3.1f + base.transform.right * -0.95f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2f + base.transform.right * -1.65f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.9f + base.transform.right * 0.3f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.9f + base.transform.right * -0.85f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.95f + base.transform.right * 1.5f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1f + base.transform.right * -0.9f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 3.1f + base.transform.right * -0.95f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2f + base.transform.right * -1.65f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.9f + base.transform.right * 0.3f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.9f + base.transform.right * -0.85f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.95f + base.transform.right * 1.5f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
 			}
 			else
 			{
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.8f + base.transform.right * -0.5f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.9f + base.transform.right * -0.55f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.8f + base.transform.right * -1.25f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.7f + base.transform.right * 0.7f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.7f + base.transform.right * -0.45f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
-				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.75f + base.transform.right * -2.45f + vector, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 0.8f + base.transform.right * -0.5f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.9f + base.transform.right * -0.55f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.8f + base.transform.right * -1.25f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.7f + base.transform.right * 0.7f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 1.7f + base.transform.right * -0.45f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
+				uiRoot.SpawnFlyingButton(base.transform.position + Vector3.up * 2.75f + base.transform.right * -2.45f + gameplayOffset, base.gameObject, "Signal_OnSnowballButtonPressed", currentDuration);
 			}
 			break;
 		}
@@ -325,9 +325,9 @@ public class EposQteLogic : Logic
 		characterComp = base.gameObject.GetComponent<Character>();
 		playerGO = GameManager.Instance.playerGO;
 		playerCharComp = playerGO.GetComponent<Character>();
-		GameObject gameObject = GameObject.FindGameObjectWithTag("GameManagers");
-		cutscenesManager = gameObject.GetComponent<CutscenesManager>();
-		gameplaysManager = gameObject.GetComponent<GameplaysManager>();
+		GameObject managers = GameObject.FindGameObjectWithTag("GameManagers");
+		cutscenesManager = managers.GetComponent<CutscenesManager>();
+		gameplaysManager = managers.GetComponent<GameplaysManager>();
 		uiRoot = Manager<UIRoot>.Get();
 		bubblesCamera = base.gameObject.transform.parent.GetComponent<SpamBubblesCamera>();
 		cameraManager = CameraManager.Instance;
