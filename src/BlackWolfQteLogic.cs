@@ -35,9 +35,9 @@ public class BlackWolfQteLogic : Logic
 
     void OnEnable()
     {
-        float deltaTime = TimeManager.Instance.MasterSource.TotalTime;
-        nextShakeTime = deltaTime;
-        nextWaveTime = deltaTime;
+        float totalTime = TimeManager.Instance.MasterSource.TotalTime;
+        nextShakeTime = totalTime;
+        nextWaveTime = totalTime;
         bubblesCamera.OnReset();
         bubblesCamera.OnSetStartTransform(killCamTr, easingType, easingDuration);
         
@@ -45,7 +45,7 @@ public class BlackWolfQteLogic : Logic
         currentWave = 0;
         
         applyDamageTime = -1.0f;
-        nextGrowlSoundTime = deltaTime;
+        nextGrowlSoundTime = totalTime;
     }
 
     //Waves
@@ -154,14 +154,14 @@ public class BlackWolfQteLogic : Logic
 
     void Signal_OnSnowballButtonPressed(UIButton button)
     {
-        float deltaTime = TimeManager.Instance.MasterSource.TotalTime;
+        float totalTime = TimeManager.Instance.MasterSource.TotalTime;
 
         Vector3 viewPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.nearClipPlane + 2.2f);
         viewPos = Camera.main.ScreenToWorldPoint(viewPos);
         Effects.AddCachedEffect(viewPos, EffectsManager.Instance.FX_Hit01_small, 2.0f, true);
 
         cameraManager.StartShake(CameraManager.ShakeTypes.Random, 0.12f , 0.25f, 0.1f, 0.1f, true, true );
-        nextShakeTime = deltaTime + 0.255f;
+        nextShakeTime = totalTime + 0.255f;
 
         poppedBubbles++;
 
@@ -174,7 +174,7 @@ public class BlackWolfQteLogic : Logic
             
             if(currentWave < maxWaves)
             {
-                nextWaveTime = deltaTime + 0.46f;
+                nextWaveTime = totalTime + 0.46f;
                 characterComp.CurrentMove = hitMove;
                 characterComp.SendMessage("OnStartNewMove");
                 EffectsManager.Instance.OnCriticalFlash();
@@ -219,8 +219,8 @@ public class BlackWolfQteLogic : Logic
             return;
         }
         
-        float deltaTime = TimeManager.Instance.MasterSource.TotalTime;
-        nextWaveTime = deltaTime + 1.2f;
+        float totalTime = TimeManager.Instance.MasterSource.TotalTime;
+        nextWaveTime = totalTime + 1.2f;
     }
     
     void OnSpecialOneFinished()
@@ -253,10 +253,10 @@ public class BlackWolfQteLogic : Logic
     
     void OnNotifyPlayerRevive()
     {
-        float deltaTime = TimeManager.Instance.MasterSource.TotalTime;
-        nextWaveTime = deltaTime + 1.0f;
-        nextShakeTime = deltaTime;
-        nextGrowlSoundTime = deltaTime;
+        float totalTime = TimeManager.Instance.MasterSource.TotalTime;
+        nextWaveTime = totalTime + 1.0f;
+        nextShakeTime = totalTime;
+        nextGrowlSoundTime = totalTime;
     }
     
     void Awake()
@@ -278,21 +278,21 @@ public class BlackWolfQteLogic : Logic
     
     void UpdateShaking()
     {
-        float deltaTime = TimeManager.Instance.MasterSource.TotalTime;
-        if(deltaTime > nextShakeTime)
+        float totalTime = TimeManager.Instance.MasterSource.TotalTime;
+        if(totalTime > nextShakeTime)
         {
             cameraManager.StartShake(CameraManager.ShakeTypes.Random, 0.065f , 1.0f, 0.1f, 0.1f, false, true );
-            nextShakeTime = deltaTime + 1.0f;
+            nextShakeTime = totalTime + 1.0f;
         }
     }
     
     void UpdateGrowling()
     {
-        float deltaTime = TimeManager.Instance.MasterSource.TotalTime;
-        if(deltaTime > nextGrowlSoundTime)
+        float totalTime = TimeManager.Instance.MasterSource.TotalTime;
+        if(totalTime > nextGrowlSoundTime)
         {
             GameAudioManager.Instance.PlaySound("wolf_growling_panting0" + Random.Range(1,5) , false);
-            nextGrowlSoundTime = deltaTime + 1.0f;
+            nextGrowlSoundTime = totalTime + 1.0f;
         }
     }
     
@@ -302,7 +302,7 @@ public class BlackWolfQteLogic : Logic
         if(!enabled)
             return;
         
-        float deltaTime = TimeManager.Instance.MasterSource.TotalTime;
+        float totalTime = TimeManager.Instance.MasterSource.TotalTime;
         
         if(nextShakeTime > 0.0f)
         {
@@ -314,17 +314,17 @@ public class BlackWolfQteLogic : Logic
             UpdateGrowling();
         }
         
-        if(applyDamageTime > 0.0f && deltaTime >= applyDamageTime)
+        if(applyDamageTime > 0.0f && totalTime >= applyDamageTime)
         {
             ApplyDamage();
         }
 
-        if(nextWaveTime > 0.0f && deltaTime >= nextWaveTime)
+        if(nextWaveTime > 0.0f && totalTime >= nextWaveTime)
         {
             OnNewWave();
         }
 
-        if(newWaveStartTime > 0.0f && deltaTime > newWaveStartTime + currentDuration)
+        if(newWaveStartTime > 0.0f && totalTime > newWaveStartTime + currentDuration)
         {
             Failed();
         }
