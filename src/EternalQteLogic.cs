@@ -235,7 +235,7 @@ public class EternalQteLogic : Logic
 	{
 		if ( !this.enabled ) return;
 
-        ((Component)this.characterComp).gameObject.SendMessage( "OnStartAttackAnim" );
+        this.characterComp.gameObject.SendMessage( "OnStartAttackAnim" );
 	}
 
 
@@ -243,7 +243,7 @@ public class EternalQteLogic : Logic
 	{
 		if ( !this.enabled ) return;
 
-        ((Component)this.characterComp).gameObject.SendMessage( "OnStartAttackReturnAnim" );
+        this.characterComp.gameObject.SendMessage( "OnStartAttackReturnAnim" );
 	}
 	
 	
@@ -251,7 +251,7 @@ public class EternalQteLogic : Logic
 	{
 		if ( !this.enabled ) return;
 
-        ((Component)this.characterComp).gameObject.SendMessage( "OnIdle" );
+        this.characterComp.gameObject.SendMessage( "OnIdle" );
     }
 
 
