@@ -225,10 +225,10 @@ public class Character : MonoBehaviour
             {
                 if (!WorldGame.Instance.Player.GetComponent<Character>().IsDead)
                 {
-                    QuestManager.Instance.Notify("KilledEnemy", (object)id);
+                    QuestManager.Instance.Notify("KilledEnemy", id);
 
                     if (id == ID.FishPirate)
-                        QuestManager.Instance.Notify("CollectItem", (object)Item.ItemID.PirateSword);
+                        QuestManager.Instance.Notify("CollectItem", Item.ItemID.PirateSword);
 
                     //Achievements stuff
                     if (!isBoss)
@@ -324,7 +324,7 @@ public class Character : MonoBehaviour
         }
         set
         {
-            currentMove = (MoveData)value;
+            currentMove = value;
 
             if (currentMove == null)
             {
@@ -787,7 +787,7 @@ public class Character : MonoBehaviour
 
         if (IsBeast && currentBattleData != null && !IsMinion)
         {
-            currentBattleData.SendMessage("OnNotifyBeastNewMove", (MoveData)currentMove, SendMessageOptions.DontRequireReceiver);
+            currentBattleData.SendMessage("OnNotifyBeastNewMove", currentMove, SendMessageOptions.DontRequireReceiver);
         }
     }
 
