@@ -619,7 +619,7 @@ public class BeastFightLogic : Logic
 		originalDamage += RuneOfTheFighter.CheckActivation( characterComp, playerCharComp.PowerChargeLevel );
 		originalDamage += RuneOfTheFencer.CheckActivation( characterComp, playerCharComp.PowerChargeLevel );
 	
-		float damage = originalDamage - currentComboBonusDamage + UnityEngine.Random.Range( (int)-1, 2 );
+		float damage = originalDamage - currentComboBonusDamage + UnityEngine.Random.Range( -1, 2 );
 		
 		AchievementsManager.Instance.AddStep( "BigDamage", ((int)(damage) + currentComboBonusDamage + bonusRuneLeech) );
 		
