@@ -102,10 +102,10 @@ public class MonsterSpawner : MonoBehaviour
 			this.mainBeastOnly.SendMessage("OnRevive", true);
 			this.mainBeastOnly.SendMessage("OnIdle");
 		}
-		KGFMapIcon componentInChildren = base.GetComponentInChildren<KGFMapIcon>();
-		if (componentInChildren != null)
+		KGFMapIcon mapIcon = base.GetComponentInChildren<KGFMapIcon>();
+		if (mapIcon != null)
 		{
-			componentInChildren.SetVisibility(true, true);
+			mapIcon.SetVisibility(true, true);
 		}
 	}
 	private void OnPlayerSurrendered()
@@ -123,21 +123,21 @@ public class MonsterSpawner : MonoBehaviour
 	}
 	private void OnBattleSuccess()
 	{
-		KGFMapIcon componentInChildren = base.GetComponentInChildren<KGFMapIcon>();
+		KGFMapIcon mapIcon = base.GetComponentInChildren<KGFMapIcon>();
 		if (this.respawnDelay > 0f)
 		{
 			if (this.useConfigRespawn)
 			{
-				this.respawnTime = TimeManager.Instance.MasterSource.TotalTime + (float)((int)BeastQuestDataLoader.Instance.GetConfigValue("Monster_Respawn_Time"));
+				this.respawnTime = TimeManager.Instance.MasterSource.TotalTime + (int)BeastQuestDataLoader.Instance.GetConfigValue("Monster_Respawn_Time");
 			}
 			else
 			{
 				this.respawnTime = TimeManager.Instance.MasterSource.TotalTime + this.respawnDelay;
 			}
 		}
-		if (componentInChildren != null)
+		if (mapIcon != null)
 		{
-			componentInChildren.SetVisibility(false, true);
+			mapIcon.SetVisibility(false, true);
 		}
 		this.battleData.SaveUniqueData();
 		for (int i = 0; i < this.objectsToHide.Length; i++)
@@ -181,8 +181,8 @@ public class MonsterSpawner : MonoBehaviour
 			UnityEngine.Object.Destroy(base.gameObject);
 			return;
 		}
-		bool flag = WorldGame.Instance.ElennaNPC != null && WorldGame.Instance.ElennaNPC.IsControlledByPlayer();
-		if (!WorldGame.Instance.Player.enabled && !flag)
+		bool elennaControlled = WorldGame.Instance.ElennaNPC != null && WorldGame.Instance.ElennaNPC.IsControlledByPlayer();
+		if (!WorldGame.Instance.Player.enabled && !elennaControlled)
 		{
 			return;
 		}
@@ -195,9 +195,9 @@ public class MonsterSpawner : MonoBehaviour
 		{
 			return;
 		}
-		this.nextUpdateTime = totalTime + 0.12f + 0.02f * (float)(UnityEngine.Random.Range(0, 11));
-		float num = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - base.transform.position);
-		if (num > this.visibleDistance * this.visibleDistance)
+		this.nextUpdateTime = totalTime + 0.12f + 0.02f * UnityEngine.Random.Range(0, 11);
+		float sqrDistance = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - base.transform.position);
+		if (sqrDistance > this.visibleDistance * this.visibleDistance)
 		{
 			if (this.respawnTime > 0f && totalTime > this.respawnTime)
 			{
@@ -229,10 +229,10 @@ public class MonsterSpawner : MonoBehaviour
 			}
 			else
 			{
-				bool flag2 = this.respawnDelay > 0f && this.respawnTime > 0f;
-				bool flag3 = this.mainBeastOnlyCharacter.DeadTime > 0.0;
+				bool awaitingRespawn = this.respawnDelay > 0f && this.respawnTime > 0f;
+				bool dying = this.mainBeastOnlyCharacter.DeadTime > 0f;
 				bool active = true;
-				if (flag3)
+				if (dying)
 				{
 					active = true;
 				}
@@ -242,7 +242,7 @@ public class MonsterSpawner : MonoBehaviour
 					{
 						active = false;
 					}
-					if (flag2)
+					if (awaitingRespawn)
 					{
 						active = false;
 					}
