@@ -26,8 +26,8 @@ public class PlayerEposQteLogic : Logic
 	private void OnWeakAttack()
 	{
 		GameAudioManager.Instance.PlaySound("Player/swish0", 1f);
-		int num = UnityEngine.Random.Range(0, 3);
-		GameAudioManager.Instance.PlaySoundDelayed("sword_strikes" + num, 0.15f);
+		int label = UnityEngine.Random.Range(0, 3);
+		GameAudioManager.Instance.PlaySoundDelayed("sword_strikes" + label, 0.15f);
 	}
 
 	private void OnFailed(float damage)
@@ -35,9 +35,9 @@ public class PlayerEposQteLogic : Logic
 		characterComp.SendMessage("OnHealthDamage", damage);
 		characterComp.CurrentMove = hitData;
 		characterComp.SendMessage("OnStartNewMove");
-		UIIngamePage component = UIManager.Instance.ActivePage.GetComponent<UIIngamePage>();
-		component.HitAnimation.SetActive(true);
-		component.HitAnimation.GetComponent<Animation>().Play();
+		UIIngamePage ingamePage = UIManager.Instance.ActivePage.GetComponent<UIIngamePage>();
+		ingamePage.HitAnimation.SetActive(true);
+		ingamePage.HitAnimation.GetComponent<Animation>().Play();
 		GameAudioManager.Instance.PlaySound("player_hit2", 1f);
 		GameAudioManager.Instance.PlaySound("human_ouch3", 1f);
 	}
