@@ -190,7 +190,7 @@ public class HellHoundQteLogic : Logic
 	{
 		if ( !this.enabled ) return;
 
-        ((Component)this.characterComp).gameObject.SendMessage( "OnStartAttackAnim" );
+        this.characterComp.gameObject.SendMessage( "OnStartAttackAnim" );
 	}
 
 
@@ -198,7 +198,7 @@ public class HellHoundQteLogic : Logic
 	{
 		if ( !this.enabled ) return;
 
-        ((Component)this.characterComp).gameObject.SendMessage( "OnStartAttackReturnAnim" );
+        this.characterComp.gameObject.SendMessage( "OnStartAttackReturnAnim" );
 	}
 	
 	
@@ -206,7 +206,7 @@ public class HellHoundQteLogic : Logic
 	{
 		if ( !this.enabled ) return;
 
-        ((Component)this.characterComp).gameObject.SendMessage( "OnIdle" );
+        this.characterComp.gameObject.SendMessage( "OnIdle" );
     }
 
 

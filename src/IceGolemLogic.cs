@@ -50,7 +50,7 @@ public class IceGolemLogic : MonoBehaviour {
 			if(upperCutStartTime <= t) {
 				if(characterComp.IsAttackingReturn) {
 					CameraManager.Instance.StartShake(shakeType, shakeIntensity, shakeDuration, shakeSmoothStart, shakeSmoothEnd, true, true);
-					GameObject effectGO = Effects.AddCachedEffect(Vector3.zero, (GameObject)effectPrefab, 2.25f, true);
+					GameObject effectGO = Effects.AddCachedEffect(Vector3.zero, effectPrefab, 2.25f, true);
 					effectGO.transform.position = transform.TransformPoint(effectLocalOffset);
 				}
 				upperCutStartTime = -1;

@@ -18,7 +18,7 @@ public class NanookLogic : MonoBehaviour {
 
 	void OnDoubleAttackImpact() {
 		CameraManager.Instance.StartShake(shakeType, shakeIntensity, shakeDuration, shakeSmoothStart, shakeSmoothEnd, true, true);
-		GameObject effectGO = Effects.AddCachedEffect(Vector3.zero, (GameObject)effectPrefab, 2.25f, true);
+		GameObject effectGO = Effects.AddCachedEffect(Vector3.zero, effectPrefab, 2.25f, true);
 		effectGO.transform.position = transform.TransformPoint(effectLocalOffset);
 	}
 }

@@ -468,7 +468,7 @@ public class NanookThrowLogic : Logic {
 		if(endGameplayTime > 0 && interpTime > endGameplayTime && !playerCharComp.IsDead) {
 			sessionsDone++;
 			if(sessionsDone < throwSessions) {
-				((NanookPlayerThrowLogic)currentBattleData.gameObject.transform.GetComponent<NanookPlayerThrowLogic>()).SendMessage("OnEnable");
+				currentBattleData.gameObject.transform.GetComponent<NanookPlayerThrowLogic>().SendMessage("OnEnable");
 
 				isIceBall = true;
 				OnEnable();
