@@ -197,7 +197,7 @@ public class MinionProjectile : MonoBehaviour
 		{
 			float deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
 
-			currentSpeed = (currentSpeed += acc * deltaTime);
+			currentSpeed += acc * deltaTime;
 			transform.position = transform.position + throwDir * currentSpeed * deltaTime;
 
 			if (gameTime - throwStartTime > 0.1f)
