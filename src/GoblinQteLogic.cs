@@ -129,7 +129,6 @@ public class GoblinQteLogic : Logic
         Debug.Log ("end mini game one");
         minigameOneEndTime = -1.0f;
         float deltaTime = interpTimeEffects.TimeSource.TotalTime;
-        float masterTotalTime = TimeManager.Instance.MasterSource.TotalTime;
         interpTimeEffects.AddInterpEffect(0.1f, slowTimeFactor, 1.0f);
         
         if(success)
@@ -213,7 +212,6 @@ public class GoblinQteLogic : Logic
             
             Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("too_late"),true);
             transform.parent.SendMessage("OnKillQteFailed");
-            float masterDeltaTime= TimeManager.Instance.MasterSource.TotalTime;
             changeGameplayTime = deltaTime + 1.1f;
         }
         

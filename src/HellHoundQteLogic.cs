@@ -160,8 +160,6 @@ public class HellHoundQteLogic : Logic
             uiRoot.HideAllFlyingButtons();
 			base.gameObject.transform.parent.SendMessage( "OnKillQteFailed" );
 
-			float timeElapsed = TimeManager.Instance.MasterSource.TotalTime;
-
             interpTimeEffects.AddInterpEffect( 0.1f, slowTimeFactor, 1f );
 
 			this.changeGameplayTime = timElapsed + 1.1f;

@@ -100,8 +100,6 @@ public class MinionFightDirector : MonoBehaviour
 
 				currentAttackSequence = attackSequence;
 
-				float currTime = TimeManager.Instance.MasterSource.TotalTime;
-
 				nextInterventionTime = -1f;
 				
 				firstIntervention = true;

@@ -160,8 +160,6 @@ public class MinionFightLogic : Logic
 	
 	void OnNotifyHit(AttackMoveData hitByMove)
 	{
-		float curTime = TimeManager.Instance.MasterSource.TotalTime;
-		
 		float hitDamage = gameplaysManager.PlayerDamage;
 		
 		bool wasStunned = characterComp.IsStunned;
@@ -205,8 +203,6 @@ public class MinionFightLogic : Logic
 	{
 		if (characterComp.IsStunned) return;
 
-		float curTime = TimeManager.Instance.MasterSource.TotalTime;
-		
 		float attackTime = characterAnim.AttackNormalizedTime;
 		
 		AttackMoveData attackMove = characterComp.CurrentAttackMove;

@@ -142,7 +142,6 @@ public class MinionQteLogic : Logic
 			Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("too_late"), true);
 			gameObject.transform.parent.SendMessage("OnKillQteFailed");
 
-			float realGameTime = TimeManager.Instance.MasterSource.TotalTime;
 			changeGameplayTime = gameTime + 1.1f;
 
 			killCamera.OnReset();

@@ -442,7 +442,6 @@ public class NanookThrowLogic : Logic {
 	}
 
 	void Update () {
-		float t = TimeManager.Instance.MasterSource.TotalTime;
 		float interpTime = InterpolatedTimeEffects.Instance.TimeSource.TotalTime;
 
 		//move beast to position;
