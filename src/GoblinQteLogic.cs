@@ -47,8 +47,8 @@ public class GoblinQteLogic : Logic
             characterComp.CurrentMove = minionQteAttack;
             gameObject.SendMessage("OnStartNewMove");
             
-            float timeAux = TimeManager.Instance.MasterSource.TotalTime;
-            minigameOneStartTime = timeAux + Random.Range(miniGameMinStartDelay, miniGameMaxStartDelay);
+            float gameTime = TimeManager.Instance.MasterSource.TotalTime;
+            minigameOneStartTime = gameTime + Random.Range(miniGameMinStartDelay, miniGameMaxStartDelay);
             minigameOneEndTime = -1.0f;
             minigameTwoStartTime = -1.0f;
             minigameTwoEndTime = -1.0f;
@@ -77,7 +77,7 @@ public class GoblinQteLogic : Logic
         cameraManager.EndShakeImmediately();
         playerGO.SendMessage("OnSetCustomShakeStrenght", 0.12f);
         
-        float deltaTime = interpTimeEffects.TimeSource.TotalTime;
+        float qteTime = interpTimeEffects.TimeSource.TotalTime;
         TimeManager.Instance.MasterSource.TimeMultiplier = slowTimeFactor;
         
         float timeMultiplierDiff = 1.0f;
@@ -108,7 +108,7 @@ public class GoblinQteLogic : Logic
         }
         Manager<UIRoot>.Get().SpawnFlyingButton(projectilesManager.projectiles[0].transform.position + projectilesManager.projectiles[0].transform.forward * 0.1f, this.gameObject, "Signal_OnSnowballButtonPressed", 2.0f);
         
-        minigameOneEndTime = deltaTime + miniGameDuration * timeMultiplierDiff;
+        minigameOneEndTime = qteTime + miniGameDuration * timeMultiplierDiff;
         minigameOneStartTime = -1.0f;
     }
     
@@ -116,25 +116,25 @@ public class GoblinQteLogic : Logic
     {
         
         success = true;
-        float deltaTime = interpTimeEffects.TimeSource.TotalTime;
+        float qteTime = interpTimeEffects.TimeSource.TotalTime;
         Debug.Log ("SUCCESS BUTTON");
 
         currentBattleData.SendMessage("OnBlockRequest");
         
-        minigameOneEndTime = deltaTime +  0.05f;
+        minigameOneEndTime = qteTime +  0.05f;
     }
     
     void OnEndMinigameOne()
     {
         Debug.Log ("end mini game one");
         minigameOneEndTime = -1.0f;
-        float deltaTime = interpTimeEffects.TimeSource.TotalTime;
+        float qteTime = interpTimeEffects.TimeSource.TotalTime;
         interpTimeEffects.AddInterpEffect(0.1f, slowTimeFactor, 1.0f);
         
         if(success)
         {
             
-            minigameTwoStartTime = deltaTime + 1.3f;
+            minigameTwoStartTime = qteTime + 1.3f;
 
            
         }
@@ -142,7 +142,7 @@ public class GoblinQteLogic : Logic
         {
             Manager<UIRoot>.Get().HideAllFlyingButtons();
             Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("too_late"),true);
-            changeGameplayTime = deltaTime + 1.5f;
+            changeGameplayTime = qteTime + 1.5f;
         }
         
         
@@ -153,7 +153,7 @@ public class GoblinQteLogic : Logic
         Debug.Log ("START MINIGAME TWO");
                 
         currentBattleData.SendMessage("OnQteStarted");
-        float deltaTime = interpTimeEffects.TimeSource.TotalTime;
+        float qteTime = interpTimeEffects.TimeSource.TotalTime;
         TimeManager.Instance.MasterSource.TimeMultiplier = 0.1f;
         float timeMultiplierDiff = 1.0f;
         success = false;
@@ -183,7 +183,7 @@ public class GoblinQteLogic : Logic
                 timeMultiplierDiff = 0.89f;
                 break;
         }
-        minigameTwoEndTime = deltaTime + miniGameTwoDuration * timeMultiplierDiff;
+        minigameTwoEndTime = qteTime + miniGameTwoDuration * timeMultiplierDiff;
         minigameTwoStartTime = -1.0f;
         
         currentBattleData.CurrentQteRequest = PlayerFightLogic.GetRandomAttackDirection(true); 
@@ -196,7 +196,7 @@ public class GoblinQteLogic : Logic
         Debug.Log ("END MINIGAME TWO");
         minigameTwoEndTime = -1.0f;
         currentBattleData.SendMessage("OnQteFinished");
-        float deltaTime = interpTimeEffects.TimeSource.TotalTime;
+        float qteTime = interpTimeEffects.TimeSource.TotalTime;
         interpTimeEffects.AddInterpEffect(0.1f, 0.1f, 1.0f);
         
         Manager<UIRoot>.Get().HideSwipeArrow();
@@ -212,7 +212,7 @@ public class GoblinQteLogic : Logic
             
             Manager<UIRoot>.Get().LaunchFightFeedbackFlyer(LocalizationsManager.GetLocaleString("too_late"),true);
             transform.parent.SendMessage("OnKillQteFailed");
-            changeGameplayTime = deltaTime + 1.1f;
+            changeGameplayTime = qteTime + 1.1f;
         }
         
     }
@@ -221,8 +221,8 @@ public class GoblinQteLogic : Logic
     {
         Debug.Log ("player success" + minigameTwoEndTime);
         success = true;
-        float deltaTime = interpTimeEffects.TimeSource.TotalTime;
-        minigameTwoEndTime = Mathf.Min( minigameTwoEndTime, deltaTime + 0.1f);
+        float qteTime = interpTimeEffects.TimeSource.TotalTime;
+        minigameTwoEndTime = Mathf.Min( minigameTwoEndTime, qteTime + 0.1f);
     }
 
     void OnChangeGameplay()
@@ -283,8 +283,8 @@ public class GoblinQteLogic : Logic
         cameraManager.StartShake(CameraManager.ShakeTypes.Random, 0.1f , 0.25f, 0.0f, 0.0f, true, false);
         
         
-        float deltaTime = interpTimeEffects.TimeSource.TotalTime;
-        changeGameplayTime = deltaTime + 1.30f;
+        float qteTime = interpTimeEffects.TimeSource.TotalTime;
+        changeGameplayTime = qteTime + 1.30f;
     }
 
     void Awake()
@@ -317,30 +317,30 @@ public class GoblinQteLogic : Logic
         if(!enabled)
             return;
         
-        float masterDeltaTime = TimeManager.Instance.MasterSource.TotalTime;
-        float deltaTime = interpTimeEffects.TimeSource.TotalTime;
+        float gameTime = TimeManager.Instance.MasterSource.TotalTime;
+        float qteTime = interpTimeEffects.TimeSource.TotalTime;
         
-        if(minigameOneStartTime > 0.0f && masterDeltaTime >= minigameOneStartTime)
+        if(minigameOneStartTime > 0.0f && gameTime >= minigameOneStartTime)
         {
             OnStartMinigameOne();
         }
         
-        if(minigameOneEndTime > 0.0f && deltaTime >= minigameOneEndTime)
+        if(minigameOneEndTime > 0.0f && qteTime >= minigameOneEndTime)
         {
             OnEndMinigameOne();
         }
         
-        if(minigameTwoStartTime > 0.0f && deltaTime >= minigameTwoStartTime)
+        if(minigameTwoStartTime > 0.0f && qteTime >= minigameTwoStartTime)
         {
             OnStartMinigameTwo();
         }
         
-        if(minigameTwoEndTime > 0.0f && deltaTime >= minigameTwoEndTime)
+        if(minigameTwoEndTime > 0.0f && qteTime >= minigameTwoEndTime)
         {
             OnEndMinigameTwo();
         }
         
-        if(changeGameplayTime > 0.0f && deltaTime >= changeGameplayTime
+        if(changeGameplayTime > 0.0f && qteTime >= changeGameplayTime
            && !playerCharComp.IsDead ) 
         {
             OnChangeGameplay();
