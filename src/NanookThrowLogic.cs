@@ -222,8 +222,7 @@ public class NanookThrowLogic : Logic {
 		}
 
 		if(!isCutscene) {
-			MoveData.CustomSoundData soundData;
-			soundData = new MoveData.CustomSoundData();
+			MoveData.CustomSoundData soundData = new MoveData.CustomSoundData();
 			soundData.audioclip = prepareBallClip;
 			soundData.volume = 0.7f;
 			beastCharacterComp.SendMessage("OnPlayMoveCustomSound", soundData);
