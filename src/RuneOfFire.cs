@@ -37,53 +37,53 @@ public class RuneOfFire : ArtifactBehaviour
 				return 0;
 			}
 			float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-			int num = 0;
-			float num2 = value1;
-			float num3 = 1f;
+			int damage = 0;
+			float chance = value1;
+			float chargeMultiplier = 1f;
 			switch(powerChargeLevel)
 			{
 			case -1:
-				num3 = 1f;
+				chargeMultiplier = 1f;
 				break;
 			case 0:
-				num3 = 1.2f;
+				chargeMultiplier = 1.2f;
 				break;
 			case 1:
-				num3 = 2.25f;
+				chargeMultiplier = 2.25f;
 				break;
 			case 2:
-				num3 = 3.25f;
+				chargeMultiplier = 3.25f;
 				break;
 			case 3:
-				num3 = 5.25f;
+				chargeMultiplier = 5.25f;
 				break;
 			}
-			num2 *= num3;
-			float num4 = UnityEngine.Random.Range(0f, 100f);
-			if (num4 <= num2 || RuneOfFire.consecutiveMisses > UnityEngine.Random.Range(12, 18))
+			chance *= chargeMultiplier;
+			float roll = UnityEngine.Random.Range(0f, 100f);
+			if (roll <= chance || RuneOfFire.consecutiveMisses > UnityEngine.Random.Range(12, 18))
 			{
 				if (totalTime - RuneOfFire.lastActivationTime > 1.5f)
 				{
 					RuneOfFire.consecutiveMisses = 0;
 					RuneOfFire.lastActivationTime = totalTime;
-					BeastEffects component = whoIsHit.gameObject.GetComponent<BeastEffects>();
+					BeastEffects beastEffects = whoIsHit.gameObject.GetComponent<BeastEffects>();
 					Vector3 runeFxOffset = whoIsHit.GetRuneFxOffset();
-					Vector3 position = component.beastTr.position + component.beastTr.TransformDirection(runeFxOffset);
+					Vector3 position = beastEffects.beastTr.position + beastEffects.beastTr.TransformDirection(runeFxOffset);
 					EffectsManager.Instance.AddFireRuneHitFx(position);
 					GameAudioManager.Instance.PlaySoundDelayed("fire_explosion", 0.85f, 0f);
-					int value = (int)RuneOfFire.value2;
-					int value2 = (int)RuneOfFire.value3;
-					num = UnityEngine.Random.Range(value, value2 + 1);
-					bool flag = whoIsHit.WeakToFire();
-					if (flag)
+					int minDamage = (int)RuneOfFire.value2;
+					int maxDamage = (int)RuneOfFire.value3;
+					damage = UnityEngine.Random.Range(minDamage, maxDamage + 1);
+					bool isWeak = whoIsHit.WeakToFire();
+					if (isWeak)
 					{
-						num = (int)((float)num * 1.5f);
+						damage = (int)(damage * 1.5f);
 					}
-					EffectsManager.Instance.AddDamageText(textPosition, num, false, false, false, EffectsManager.DamageTextElements.Fire, flag);
-					return num;
+					EffectsManager.Instance.AddDamageText(textPosition, damage, false, false, false, EffectsManager.DamageTextElements.Fire, isWeak);
+					return damage;
 				}
 			}
 			RuneOfFire.consecutiveMisses++;
-			return num;
+			return damage;
 		}
 	}

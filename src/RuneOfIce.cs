@@ -39,53 +39,53 @@ public class RuneOfIce : ArtifactBehaviour
 				return 0;
 			}
 			float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-			int num = 0;
-			float num2 = value1;
-			float num3 = 1f;
+			int damage = 0;
+			float chance = value1;
+			float chargeMultiplier = 1f;
 			switch(powerChargeLevel)
 			{
 			case -1:
-				num3 = 1f;
+				chargeMultiplier = 1f;
 				break;
 			case 0:
-				num3 = 1.2f;
+				chargeMultiplier = 1.2f;
 				break;
 			case 1:
-				num3 = 2.25f;
+				chargeMultiplier = 2.25f;
 				break;
 			case 2:
-				num3 = 3.25f;
+				chargeMultiplier = 3.25f;
 				break;
 			case 3:
-				num3 = 5.25f;
+				chargeMultiplier = 5.25f;
 				break;
 			}
-			num2 *= num3;
-			float num4 = UnityEngine.Random.Range(0f, 100f);
-			if (num4 <= num2 || RuneOfIce.consecutiveMisses > UnityEngine.Random.Range(12, 20))
+			chance *= chargeMultiplier;
+			float roll = UnityEngine.Random.Range(0f, 100f);
+			if (roll <= chance || RuneOfIce.consecutiveMisses > UnityEngine.Random.Range(12, 20))
 			{
 				if (totalTime - RuneOfIce.lastActivationTime > 1.75f)
 				{
 					RuneOfIce.consecutiveMisses = 0;
 					RuneOfIce.lastActivationTime = totalTime;
-					BeastEffects component = whoIsHit.gameObject.GetComponent<BeastEffects>();
+					BeastEffects beastEffects = whoIsHit.gameObject.GetComponent<BeastEffects>();
 					Vector3 runeFxOffset = whoIsHit.GetRuneFxOffset();
-					Vector3 position = component.beastTr.position + component.beastTr.TransformDirection(runeFxOffset);
+					Vector3 position = beastEffects.beastTr.position + beastEffects.beastTr.TransformDirection(runeFxOffset);
 					EffectsManager.Instance.AddIceRuneHitFx(position);
 					GameAudioManager.Instance.PlaySoundDelayed("ice_explosion", 1f, 0.05f);
-					int value = (int)RuneOfIce.value2;
-					int value2 = (int)RuneOfIce.value3;
-					num = UnityEngine.Random.Range(value, value2 + 1);
-					bool flag = whoIsHit.WeakToIce();
-					if (flag)
+					int minDamage = (int)RuneOfIce.value2;
+					int maxDamage = (int)RuneOfIce.value3;
+					damage = UnityEngine.Random.Range(minDamage, maxDamage + 1);
+					bool isWeak = whoIsHit.WeakToIce();
+					if (isWeak)
 					{
-						num = (int)((float)num * 1.5f);
+						damage = (int)(damage * 1.5f);
 					}
-					EffectsManager.Instance.AddDamageText(textPosition, num, false, false, false, EffectsManager.DamageTextElements.Ice, flag);
-					return num;
+					EffectsManager.Instance.AddDamageText(textPosition, damage, false, false, false, EffectsManager.DamageTextElements.Ice, isWeak);
+					return damage;
 				}
 			}
 			RuneOfIce.consecutiveMisses++;
-			return num;
+			return damage;
 		}
 	}
