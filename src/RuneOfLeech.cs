@@ -38,43 +38,43 @@ public class RuneOfLeech : ArtifactBehaviour
 				return 0;
 			}
 			float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-			float num = value1;
-			float num2 = 1f;
+			float chance = value1;
+			float chargeMultiplier = 1f;
 			switch(powerChargeLevel)
 			{
 			case -1:
-				num2 = 1f;
+				chargeMultiplier = 1f;
 				break;
 			case 0:
-				num2 = 1.2f;
+				chargeMultiplier = 1.2f;
 				break;
 			case 1:
-				num2 = 2.25f;
+				chargeMultiplier = 2.25f;
 				break;
 			case 2:
-				num2 = 3.25f;
+				chargeMultiplier = 3.25f;
 				break;
 			case 3:
-				num2 = 5.25f;
+				chargeMultiplier = 5.25f;
 				break;
 			}
-			num *= num2;
-			float num3 = UnityEngine.Random.Range(0f, 100f);
-			if (num3 <= num || RuneOfLeech.consecutiveMisses > UnityEngine.Random.Range(12, 20))
+			chance *= chargeMultiplier;
+			float roll = UnityEngine.Random.Range(0f, 100f);
+			if (roll <= chance || RuneOfLeech.consecutiveMisses > UnityEngine.Random.Range(12, 20))
 			{
 				if (totalTime - RuneOfLeech.lastActivationTime > 2f)
 				{
 					RuneOfLeech.consecutiveMisses = 0;
 					RuneOfLeech.lastActivationTime = totalTime;
-					BeastEffects component = whoIsHit.gameObject.GetComponent<BeastEffects>();
+					BeastEffects beastEffects = whoIsHit.gameObject.GetComponent<BeastEffects>();
 					Vector3 runeFxOffset = whoIsHit.GetRuneFxOffset();
-					Vector3 position = component.beastTr.position + component.beastTr.TransformDirection(runeFxOffset);
+					Vector3 position = beastEffects.beastTr.position + beastEffects.beastTr.TransformDirection(runeFxOffset);
 					EffectsManager.Instance.AddLeechRuneHitFx(position);
 					GameAudioManager.Instance.PlaySound("leech_explosion", 0.7f);
-					int value = (int)RuneOfLeech.value2;
-					int value2 = (int)RuneOfLeech.value3;
-					int num4 = UnityEngine.Random.Range(value, value2 + 1);
-					WorldGame.Instance.PlayerChar.SendMessage("OnHeal", num4);
+					int minHeal = (int)RuneOfLeech.value2;
+					int maxHeal = (int)RuneOfLeech.value3;
+					int heal = UnityEngine.Random.Range(minHeal, maxHeal + 1);
+					WorldGame.Instance.PlayerChar.SendMessage("OnHeal", heal);
 					return 0;
 				}
 			}
