@@ -28,28 +28,28 @@ public class RuneOfTheFencer : ArtifactBehaviour
 			{
 				return 0;
 			}
-			int num = 0;
-			int num2 = value1;
-			int num3 = 1;
+			int bonusDamage = 0;
+			int baseBonus = value1;
+			int chargeMultiplier = 1;
 			switch(powerChargeLevel)
 			{
 			case -1:
-				num3 = 1;
+				chargeMultiplier = 1;
 				break;
 			case 0:
-				num3 = 2;
+				chargeMultiplier = 2;
 				break;
 			case 1:
-				num3 = 5;
+				chargeMultiplier = 5;
 				break;
 			case 2:
-				num3 = 8;
+				chargeMultiplier = 8;
 				break;
 			case 3:
-				num3 = 13;
+				chargeMultiplier = 13;
 				break;
 			}
-			num = num2 * num3;
-			return num;
+			bonusDamage = baseBonus * chargeMultiplier;
+			return bonusDamage;
 		}
 	}
