@@ -103,7 +103,7 @@ public class UIFightBoostPopup : MonoBehaviour
 	{
 		for (int i = 0; i < boostsElements.Length; i++)
 		{
-			if ((UnityEngine.Object)button == (UnityEngine.Object)boostsElements[i].btEquip)
+			if (button == boostsElements[i].btEquip)
 			{
 				EquipBoost(boostsElements[i]);
 				break;
@@ -134,7 +134,7 @@ public class UIFightBoostPopup : MonoBehaviour
 		int count = 0;
 		for (int i = 0; i < boostsElements.Length; i++)
 		{
-			if (((Component)boostsElements[i]).gameObject.activeInHierarchy)
+			if (boostsElements[i].gameObject.activeInHierarchy)
 			{
 				count++;
 			}
@@ -151,12 +151,12 @@ public class UIFightBoostPopup : MonoBehaviour
 		}
 		for (int i = 0; i < boostsElements.Length; i++)
 		{
-			if (((Component)boostsElements[i]).gameObject.activeInHierarchy && boostsElements[i].Type == t)
+			if (boostsElements[i].gameObject.activeInHierarchy && boostsElements[i].Type == t)
 			{
 				return;
 			}
 		}
-		((Component)boostsElements[activeBoostsNumber]).gameObject.SetActive(true);
+		boostsElements[activeBoostsNumber].gameObject.SetActive(true);
 		int cost = (currentCurrency == CurrencyTypes.Gems) ? boostCostInGems : boostCostInGold;
 		boostsElements[activeBoostsNumber].SetState(UIFightBoostElement.BoostElementStates.Buy);
 		boostsElements[activeBoostsNumber].SetBoost(t, 0, cost);
@@ -167,7 +167,7 @@ public class UIFightBoostPopup : MonoBehaviour
 	{
 		for (int i = 0; i < boostsElements.Length; i++)
 		{
-			if (!((Component)boostsElements[i]).gameObject.activeInHierarchy)
+			if (!boostsElements[i].gameObject.activeInHierarchy)
 			{
 				continue;
 			}
@@ -217,13 +217,13 @@ public class UIFightBoostPopup : MonoBehaviour
 		switch (boost.Type)
 		{
 		case BoostTypes.Armor:
-			((Component)gameplayManager).SendMessage("OnActivateArmorBooster");
+			gameplayManager.SendMessage("OnActivateArmorBooster");
 			break;
 		case BoostTypes.Shield:
-			((Component)gameplayManager).SendMessage("OnActivateShieldBooster");
+			gameplayManager.SendMessage("OnActivateShieldBooster");
 			break;
 		case BoostTypes.Sword:
-			((Component)gameplayManager).SendMessage("OnActivateSwordBooster");
+			gameplayManager.SendMessage("OnActivateSwordBooster");
 			break;
 		}
 		GameAudioManager.Instance.PlaySound("Interface/boost_equip", false);
@@ -245,16 +245,15 @@ public class UIFightBoostPopup : MonoBehaviour
 		}
 		secondBoostCostInGem = (int)BeastQuestDataLoader.Instance.GetConfigValue("Second_Blessing_Cost");
 		thirdBoostCostInGem = (int)BeastQuestDataLoader.Instance.GetConfigValue("Third_Blessing_Cost");
-		ingamePage = ((Component)((Component)Manager<UIRoot>.Get()).transform.Find("IngamePage")).GetComponent<UIIngamePage>();
+		ingamePage = Manager<UIRoot>.Get().transform.Find("IngamePage").GetComponent<UIIngamePage>();
 		boostCostInGems = secondBoostCostInGem;
-		if ((UnityEngine.Object)ingamePage != (UnityEngine.Object)null)
+		if (ingamePage != null)
 		{
 			ingamePage.SetVisibilityForBoosters(false);
 		}
-		UIFightBoostElement[] array = boostsElements;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < boostsElements.Length; i++)
 		{
-			((Component)array[i]).gameObject.SetActive(false);
+			boostsElements[i].gameObject.SetActive(false);
 		}
 		tfTitle.text = LocalizationsManager.GetLocaleString("fight_boost_popup_title");
 		AddBoostToPopup(BoostTypes.Shield);
@@ -275,7 +274,7 @@ public class UIFightBoostPopup : MonoBehaviour
 	private void OnDisable()
 	{
 		currentBoostsList.Clear();
-		if ((UnityEngine.Object)ingamePage != (UnityEngine.Object)null)
+		if (ingamePage != null)
 		{
 			ingamePage.SetVisibilityForBoosters(true);
 		}
@@ -283,7 +282,7 @@ public class UIFightBoostPopup : MonoBehaviour
 
 	private void Awake()
 	{
-		m_pMenu = ((Component)base.transform.Find("AnimatedObj")).gameObject;
+		m_pMenu = base.transform.Find("AnimatedObj").gameObject;
 		m_pMenu.transform.localScale = Vector3.zero;
 		m_pAnim = m_pMenu.GetComponent<Animation>();
 		m_pAnim.clip = m_pAnim.GetClip("QuestMenuOpen@");
@@ -293,11 +292,11 @@ public class UIFightBoostPopup : MonoBehaviour
 
 	public void Open()
 	{
-		((Component)WorldGame.Instance.HUD.RunButton).gameObject.SetActive(false);
+		WorldGame.Instance.HUD.RunButton.gameObject.SetActive(false);
 		IsClosing = false;
-		if ((UnityEngine.Object)m_pMenu == (UnityEngine.Object)null)
+		if (m_pMenu == null)
 		{
-			m_pMenu = ((Component)base.transform.Find("AnimatedObj")).gameObject;
+			m_pMenu = base.transform.Find("AnimatedObj").gameObject;
 			m_pMenu.transform.localScale = Vector3.zero;
 			m_pAnim = m_pMenu.GetComponent<Animation>();
 		}
@@ -322,11 +321,11 @@ public class UIFightBoostPopup : MonoBehaviour
 		{
 			yield return new WaitForSeconds(m_pAnim.clip.length);
 		}
-		if ((UnityEngine.Object)m_pMenu != (UnityEngine.Object)null)
+		if (m_pMenu != null)
 		{
 			m_pMenu.transform.localScale = Vector3.zero;
 		}
-		((Component)gameplayManager).gameObject.SendMessage("OnBoosterSkip");
+		gameplayManager.gameObject.SendMessage("OnBoosterSkip");
 		Manager<UIManager>.Get().PopPopup();
 		UIManager.Instance.GoToPage("IngamePage");
 		IsClosing = false;
