@@ -63,8 +63,8 @@ public class UISlicesBar : MonoBehaviour
 		this.bg3Dots.SetActive(slices == 3);
 		for (int i = 0; i < this.dots.Length; i++)
 		{
-			bool flag = i < slices - i && slices - i > 1;
-			this.dots[i].SetActive(flag);
+			bool bActive = i < slices - i && slices - i > 1;
+			this.dots[i].SetActive(bActive);
 		}
 		this.dotsBlack[1].SetActive(slices == 2 || slices == 3);
 		this.dotsBlack[2].SetActive(slices == 3);
@@ -76,8 +76,8 @@ public class UISlicesBar : MonoBehaviour
 		this.currentDot = this.currentBattleData.CurrentSliceIdx;
 		for (int i = 0; i < this.dots.Length; i++)
 		{
-			bool flag = i <= this.currentBattleData.slices.Length - this.currentDot && this.currentBattleData.slices.Length > 1;
-			this.dots[i].SetActive(flag);
+			bool bActive = i <= this.currentBattleData.slices.Length - this.currentDot && this.currentBattleData.slices.Length > 1;
+			this.dots[i].SetActive(bActive);
 		}
 	}
 
