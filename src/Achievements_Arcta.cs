@@ -6,7 +6,5 @@ public class Achievements_Arcta
     {
         WorldGame.WorldType eWorld = WorldGame.WorldType.ARCTA;
         kWorldsAchies[eWorld] = new Dictionary<string, Achievement>();
-
-        AchievementsManager mgr = AchievementsManager.Instance;
     }
 }

@@ -6,7 +6,5 @@ public class Achievements_Ferno
     {
         WorldGame.WorldType eWorld = WorldGame.WorldType.FERNO;
         kWorldsAchies[eWorld] = new Dictionary<string, Achievement>();
-
-        AchievementsManager mgr = AchievementsManager.Instance;
     }
 }

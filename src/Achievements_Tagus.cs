@@ -6,7 +6,5 @@ public class Achievements_Tagus
     {
         WorldGame.WorldType eWorld = WorldGame.WorldType.TAGUS;
         kWorldsAchies[eWorld] = new Dictionary<string, Achievement>();
-
-        AchievementsManager mgr = AchievementsManager.Instance;
     }
 }
