@@ -31,7 +31,6 @@ protected void Awake()
     public TABLE InsertOnce<TABLE>(string strKeyName, string strKeyValue, TABLE kObject) where TABLE : new()
     {
         TABLE kTempObject = Load<TABLE>(strKeyName, strKeyValue);
-        string strTableName = typeof(TABLE).ToString();
         
         if(kTempObject != null)
         {
