@@ -138,9 +138,8 @@ public class DialogsManager : MonoBehaviour
 	void ActivatePortraits(Transform pTrans, Dialog.DialogPortraitTypes eCharType, Dialog.DialogMoodTypes eMood)
 	{
 		Transform activePortrait = null;
-		Transform t = null;
 		
-		t = pTrans.transform.Find("animation/Portraits/Elena");	
+		Transform t = pTrans.transform.Find("animation/Portraits/Elena");	
 		t.gameObject.SetActive(eCharType == Dialog.DialogPortraitTypes.ELENA ? true : false);
 		if (t.gameObject.activeSelf) activePortrait = t;
 		
