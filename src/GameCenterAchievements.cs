@@ -116,7 +116,7 @@ public class GameCenterAchievements : MonoBehaviour
             {
                 if (done)
                     return 100;
-                return ((float)counter / levelToReach) * 100;
+                return (counter / levelToReach) * 100;
 
             }
         }
