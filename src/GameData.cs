@@ -82,8 +82,6 @@ public class GameData
 	
 	public static void SavePlayerDataInternal()
 	{	
-		string world = WorldGame.Instance.CurrentWorld.ToString();
-		
 		// Player Stats
 		PlayerData oPlayerData = WorldGame.Instance.BeastQuestDB.GetPlayerData();
 		oPlayerData.PlayerLevel = PlayerLevel;
@@ -146,8 +144,6 @@ public class GameData
 
 	public static void Load()
 	{
-		string world = WorldGame.Instance.CurrentWorld.ToString();
-
 		// Player Stats
 		PlayerData oPlayerData = WorldGame.Instance.BeastQuestDB.GetPlayerData();
 		PlayerLevel = oPlayerData.PlayerLevel;
