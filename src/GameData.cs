@@ -275,7 +275,7 @@ public class GameData
 
 		if (result <= 3) return 0;
 
-		return Mathf.CeilToInt((float)result / (float)levelMaxAvailable * 100f);
+		return Mathf.CeilToInt((float)result / levelMaxAvailable * 100f);
 	}
 
 	public static bool HasHitLevelCap()
