@@ -144,7 +144,7 @@ public class BeastQuestDBManager : DBManager
 		}
 	}
 
-	// Cloud save stand-in: the committed working database (<persistentDataPath>/<databaseFile name, else "database">.db) is copied to the
+	// Cloud save: the committed working database (<persistentDataPath>/<databaseFile name, else "database">.db) is copied to the
 	// "CloudSave" folder of persistentDataPath.
 	public void SaveToCloud()
 	{

@@ -44,7 +44,7 @@ public class GameAudioManager : Manager<GameAudioManager>
 		PlaySoundWithPitch(strName, fVolume, 1f);
 	}
 
-	// Panning is not kept by the engine stand-in's AudioSource: the sound plays centred.
+	// The pan is not applied: the sound plays centred.
 	public void PlaySound(string strName, float fVolume, float fPan)
 	{
 		PlaySoundWithPitch(strName, fVolume, 1f);
