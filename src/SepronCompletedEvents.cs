@@ -10,9 +10,9 @@ public class SepronCompletedEvents : MonoBehaviour
 
 	private void Start()
 	{
-		bool flag = QuestManager.Instance.HasCompletedAllNormalQuests();
-		Debug.Log("FINISHED SEPRON STAGE " + flag);
-		if (!flag)
+		bool bFinished = QuestManager.Instance.HasCompletedAllNormalQuests();
+		Debug.Log("FINISHED SEPRON STAGE " + bFinished);
+		if (!bFinished)
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 			return;
@@ -23,10 +23,10 @@ public class SepronCompletedEvents : MonoBehaviour
 
 	public static void ExecuteEvent()
 	{
-		GameObject gameObject = GameObject.Find("MonsterSpawner(sepron 4)");
-		if (gameObject != null)
+		GameObject pSpawner = GameObject.Find("MonsterSpawner(sepron 4)");
+		if (pSpawner != null)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(pSpawner);
 		}
 		UnityEngine.Object.Destroy(GameObject.Find("magicStonesDoor"));
 		UnityEngine.Object.Destroy(GameObject.Find("ActivateTotems(Explore)"));
