@@ -480,10 +480,8 @@ public class SepronSpecificEvents : MonoBehaviour
 
 	void ActivateTotemInternal ( GameObject pTotem ) {
 
-		GameObject totemOff = pTotem;
-
-  		GameObject totemON = totemOff.transform.Find ("Totem_ON").gameObject;
-    	GameObject totemOFF = totemOff.transform.Find ("Totem_OFF").gameObject;
+  		GameObject totemON = pTotem.transform.Find ("Totem_ON").gameObject;
+    	GameObject totemOFF = pTotem.transform.Find ("Totem_OFF").gameObject;
 
 
         totemON.SetActive (true);
