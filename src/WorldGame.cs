@@ -99,7 +99,7 @@ public class WorldGame : MonoBehaviour
 		this.m_fFirstStartTime = TimeManager.time;
 		base.gameObject.AddComponent<DelayedCallsManager>();
 		Application.targetFrameRate = 60;
-		GameObject gameObject = GameObject.FindGameObjectWithTag("UI");
+		GameObject uiRoot = GameObject.FindGameObjectWithTag("UI");
 		this.Player = GameManager.Instance.playerGO.GetComponent<WorldPlayer>();
 		this.PlayerChar = GameManager.Instance.playerGO.GetComponent<Character>();
 		this.Cam = null;
@@ -113,36 +113,35 @@ public class WorldGame : MonoBehaviour
 				break;
 			}
 		}
-		this.CongratulationsPopup = gameObject.GetComponentInChildren<UICongratulationsPopup>();
-		this.BowHUD = gameObject.GetComponentInChildren<UIBowHUD>();
-		this.HUD = gameObject.GetComponentInChildren<UIWorldHUD>();
-		this.WorldMap = gameObject.GetComponentInChildren<UIWorldMapPage>();
-		this.MagicChestHUD = gameObject.GetComponentInChildren<UIMagicChestHUD>();
-		this.ArtifactChestHUD = gameObject.GetComponentInChildren<UIArtifactChestHUD>();
-		this.GenericHUD = gameObject.GetComponentInChildren<UIGenericHUD>();
-		this.EquipmentMenu = gameObject.GetComponentInChildren<UIEquipmentPopup>();
-		this.BattleHUD = gameObject.GetComponentInChildren<UIIngamePage>();
-		GameObject gameObject2 = GameObject.Find("Elenna");
-		if (gameObject2 != null)
+		this.CongratulationsPopup = uiRoot.GetComponentInChildren<UICongratulationsPopup>();
+		this.BowHUD = uiRoot.GetComponentInChildren<UIBowHUD>();
+		this.HUD = uiRoot.GetComponentInChildren<UIWorldHUD>();
+		this.WorldMap = uiRoot.GetComponentInChildren<UIWorldMapPage>();
+		this.MagicChestHUD = uiRoot.GetComponentInChildren<UIMagicChestHUD>();
+		this.ArtifactChestHUD = uiRoot.GetComponentInChildren<UIArtifactChestHUD>();
+		this.GenericHUD = uiRoot.GetComponentInChildren<UIGenericHUD>();
+		this.EquipmentMenu = uiRoot.GetComponentInChildren<UIEquipmentPopup>();
+		this.BattleHUD = uiRoot.GetComponentInChildren<UIIngamePage>();
+		GameObject elennaGO = GameObject.Find("Elenna");
+		if (elennaGO != null)
 		{
-			this.ElennaNPC = gameObject2.GetComponent<Elenna>();
+			this.ElennaNPC = elennaGO.GetComponent<Elenna>();
 		}
-		this.RewardPopup = gameObject.GetComponentInChildren<UIRewardPage>();
-		this.LevelUpPopup = gameObject.GetComponentInChildren<UILevelUpPopup>();
-		this.StartPage = gameObject.GetComponentInChildren<UIStartPage>();
+		this.RewardPopup = uiRoot.GetComponentInChildren<UIRewardPage>();
+		this.LevelUpPopup = uiRoot.GetComponentInChildren<UILevelUpPopup>();
+		this.StartPage = uiRoot.GetComponentInChildren<UIStartPage>();
 		this.Minimap = this.HUD.GetComponentInChildren<KGFMapSystem>();
-		this.AchievementMenu = gameObject.GetComponentInChildren<UIAchievementsMenu>();
-		this.FishingHUD = gameObject.GetComponentInChildren<UIFishingHUD>();
+		this.AchievementMenu = uiRoot.GetComponentInChildren<UIAchievementsMenu>();
+		this.FishingHUD = uiRoot.GetComponentInChildren<UIFishingHUD>();
 		this.QuestMenu = Manager<UIRoot>.Get().transform.Find("QuestMenu").GetComponent<UIQuestMenu>();
-		Transform transform = GameObject.Find("NPCs").transform.Find("Aduro");
-		if (transform != null)
+		Transform aduroTransform = GameObject.Find("NPCs").transform.Find("Aduro");
+		if (aduroTransform != null)
 		{
-			this.AduroNPC = transform.gameObject;
+			this.AduroNPC = aduroTransform.gameObject;
 			this.AduroNPC.SetActive(false);
 		}
 		this.m_fNextSaveTime = TimeManager.time;
-		string loadedLevelName = Application.loadedLevelName;
-		if (loadedLevelName.StartsWith("Nanook"))
+		if (Application.loadedLevelName.StartsWith("Nanook"))
 		{
 			this.CurrentWorld = WorldGame.WorldType.NANOOK;
 		}
@@ -154,11 +153,10 @@ public class WorldGame : MonoBehaviour
 		{
 			this.CurrentWorld = WorldGame.WorldType.EPOS;
 		}
-		string loadedLevelName2 = Application.loadedLevelName;
-		PlayerPrefs.SetString("LastStagePlayed", loadedLevelName2);
+		PlayerPrefs.SetString("LastStagePlayed", Application.loadedLevelName);
 		GameData.Load();
-		bool flag = bool.Parse(DataManager.GetGenericData("MobileGemGiven", false));
-		if (!flag)
+		bool bGemGiven = bool.Parse(DataManager.GetGenericData("MobileGemGiven", false));
+		if (!bGemGiven)
 		{
 			DataManager.SetGenericData("MobileGemGiven", true);
 			GameData.AddGems((int)BeastQuestDataLoader.Instance.GetConfigValue("Mobile_Gems_Gift"), false);
@@ -228,8 +226,8 @@ public class WorldGame : MonoBehaviour
 		{
 			return false;
 		}
-		bool flag = WorldGame.Instance.Player.enabled || (WorldGame.Instance.ElennaNPC != null && WorldGame.Instance.ElennaNPC.IsControlledByPlayer());
-		if (!flag)
+		bool bPlayerInControl = WorldGame.Instance.Player.enabled || (WorldGame.Instance.ElennaNPC != null && WorldGame.Instance.ElennaNPC.IsControlledByPlayer());
+		if (!bPlayerInControl)
 		{
 			return WorldGame.CanInteractCached;
 		}
@@ -255,7 +253,7 @@ public class WorldGame : MonoBehaviour
 	public static bool IsValidInput()
 	{
 		UIButton firstButtonUnder = UIManager.Instance.GetFirstButtonUnder(Input.mousePosition);
-		return !(firstButtonUnder != null) || firstButtonUnder.State == UIButton.StateType.DISABLED;
+		return firstButtonUnder == null || firstButtonUnder.State == UIButton.StateType.DISABLED;
 	}
 	public void AddDebugSphere(Vector3 kPos, float fDuration)
 	{
@@ -274,7 +272,6 @@ public class WorldGame : MonoBehaviour
 		}
 		MasterCartographerIcon.RefreshMasterCartographerIcons();
 		Teleporter.Instance.Teleport(GameData.LastGateName, 0f, 0f, 0f);
-		float realtimeSinceStartup = Time.realtimeSinceStartup;
 	}
 	public void LockInput()
 	{
@@ -322,8 +319,8 @@ public class WorldGame : MonoBehaviour
 			return;
 		}
 		fCullTimer = TimeManager.time;
-		float num = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - rb.position);
-		if (num > fDisappearDistance * fDisappearDistance)
+		float fSqrDist = Vector3.SqrMagnitude(WorldGame.Instance.PlayerTransform.position - rb.position);
+		if (fSqrDist > fDisappearDistance * fDisappearDistance)
 		{
 			if (gfxMdl.activeSelf)
 			{
