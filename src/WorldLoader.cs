@@ -11,17 +11,15 @@ public class WorldLoader : Manager<WorldLoader>
 		{
 			this.currentURL += '/';
 		}
-		string text = string.Empty;
-		text = "android/";
-		this.currentURL += text;
+		this.currentURL += "android/";
 		this.currentURL = this.currentURL + PluginsUtils.GetVersionString() + "/";
 		string[] names = Enum.GetNames(typeof(WorldGame.WorldType));
 		this.names = new string[names.Length];
 		this.bundles = new AssetBundle[names.Length];
-		int num = 0;
-		foreach (string text2 in names)
+		int i = 0;
+		foreach (string strName in names)
 		{
-			this.names[num++] = text2.ToLowerInvariant();
+			this.names[i++] = strName.ToLowerInvariant();
 		}
 	}
 
@@ -114,8 +112,8 @@ public class WorldLoader : Manager<WorldLoader>
 		{
 			return;
 		}
-		int num = this.bundles.Length;
-		for (int i = 0; i < num; i++)
+		int iCount = this.bundles.Length;
+		for (int i = 0; i < iCount; i++)
 		{
 			if (this.bundles[i] != null)
 			{
@@ -123,7 +121,7 @@ public class WorldLoader : Manager<WorldLoader>
 				this.bundles[i] = null;
 			}
 		}
-		Array.Clear(this.bundles, 0, num);
+		Array.Clear(this.bundles, 0, iCount);
 		PlayerPrefs.SetInt("DownloadedVerSepron", -1);
 		PlayerPrefs.SetInt("DownloadedVerEpos", -1);
 		PlayerPrefs.Save();
