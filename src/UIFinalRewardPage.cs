@@ -31,7 +31,7 @@ public class UIFinalRewardPage : MonoBehaviour
 	{
 		float deltaTime = TimeManager.Instance.MasterSource.DeltaTime;
 		float totalTime = TimeManager.Instance.MasterSource.TotalTime;
-		if ((UnityEngine.Object)tfRestart != (UnityEngine.Object)null && textfieldAlpha < 1f)
+		if (tfRestart != null && textfieldAlpha < 1f)
 		{
 			textfieldAlpha += deltaTime * 0.5f;
 			textfieldAlpha = Mathf.Clamp01(textfieldAlpha);
@@ -40,12 +40,12 @@ public class UIFinalRewardPage : MonoBehaviour
 			tfRestart.ApplyParameters();
 		}
 		tapToPlayScale = DALTETEC.Math.DALTETECEasing.EaseInOutSine(totalTime - startTextScaleTime, 1f, 0.1f, 1.5f);
-		((Component)tfRestart).transform.localScale = Vector3.one * tapToPlayScale;
+		tfRestart.transform.localScale = Vector3.one * tapToPlayScale;
 	}
 
 	private void Awake()
 	{
-		tfRestart = ((Component)base.transform.Find("TopCenterAnchor/TfRestart")).GetComponent<UITextField>();
+		tfRestart = base.transform.Find("TopCenterAnchor/TfRestart").GetComponent<UITextField>();
 		Color color = tfRestart.color;
 		tfRestart.color = new Color(color.r, color.g, color.b, 0f);
 		cutscenesManager = CutscenesManager.Instance;

@@ -30,13 +30,13 @@ public class UIFinalRewardWeb : MonoBehaviour
 		tfPlayMobile.text = LocalizationsManager.GetLocaleString("web_end_game_play_mobile");
 		tfAreYouReady.text = LocalizationsManager.GetLocaleString("web_end_game_are_you_ready");
 		tfPrize.text = LocalizationsManager.GetLocaleString("web_end_game_prize");
-		((Component)base.transform.Find("BottomCenter/Badges/windowsPhone/disabled/comingsoon")).GetComponent<UITextField>().text = LocalizationsManager.GetLocaleString("coming_soon");
-		base.GetComponent<Animation>()[((UnityEngine.Object)base.GetComponent<Animation>().clip).name].time = 0f;
+		base.transform.Find("BottomCenter/Badges/windowsPhone/disabled/comingsoon").GetComponent<UITextField>().text = LocalizationsManager.GetLocaleString("coming_soon");
+		base.GetComponent<Animation>()[base.GetComponent<Animation>().clip.name].time = 0f;
 		base.GetComponent<Animation>().Sample();
 		base.GetComponent<Animation>().Play();
 		slideShowStarted = false;
-		slideShowAnim = ((Component)base.transform.Find("TopCenterScale/Images")).GetComponent<Animation>();
-		slideShowAnim[((UnityEngine.Object)slideShowAnim.clip).name].speed = 0f;
+		slideShowAnim = base.transform.Find("TopCenterScale/Images").GetComponent<Animation>();
+		slideShowAnim[slideShowAnim.clip.name].speed = 0f;
 		slideShowAnim.Play();
 	}
 
@@ -48,13 +48,13 @@ public class UIFinalRewardWeb : MonoBehaviour
 
 	private void Update()
 	{
-		if (base.GetComponent<Animation>()[((UnityEngine.Object)base.GetComponent<Animation>().clip).name].normalizedTime >= 0f && !slideShowStarted)
+		if (base.GetComponent<Animation>()[base.GetComponent<Animation>().clip.name].normalizedTime >= 0f && !slideShowStarted)
 		{
 			slideShowStarted = true;
-			slideShowAnim[((UnityEngine.Object)slideShowAnim.clip).name].speed = slideShowAnimSpeed;
+			slideShowAnim[slideShowAnim.clip.name].speed = slideShowAnimSpeed;
 			slideShowAnim.Play();
 		}
-		if (base.GetComponent<Animation>()[((UnityEngine.Object)base.GetComponent<Animation>().clip).name].normalizedTime >= 1f && Input.GetKeyDown(KeyCode.Space) && btPlayAgain.State != UIButton.StateType.Disabled && ((Component)btPlayAgain).gameObject.activeInHierarchy)
+		if (base.GetComponent<Animation>()[base.GetComponent<Animation>().clip.name].normalizedTime >= 1f && Input.GetKeyDown(KeyCode.Space) && btPlayAgain.State != UIButton.StateType.Disabled && btPlayAgain.gameObject.activeInHierarchy)
 		{
 			Signal_OnPlayAgainRelease(btPlayAgain);
 		}
