@@ -32,13 +32,13 @@ public class UIWarningPopup : MonoBehaviour
         GameAudioManager.Instance.PlaySound("Interface/click");
         FreeTargetsFromEvents();
 
-        UIManager uImanager = Manager<UIManager>.Get();
-        if (uImanager.IsPopupInStack("OptionsPopup"))
-            uImanager.RemovePopupFromStack("OptionsPopup");
+        UIManager uiManager = Manager<UIManager>.Get();
+        if (uiManager.IsPopupInStack("OptionsPopup"))
+            uiManager.RemovePopupFromStack("OptionsPopup");
         
-        if (uImanager.IsPopupInStack("PausePopup"))
-            uImanager.RemovePopupFromStack("PausePopup");
-        uImanager.PopPopup();
+        if (uiManager.IsPopupInStack("PausePopup"))
+            uiManager.RemovePopupFromStack("PausePopup");
+        uiManager.PopPopup();
         DataManager.Clear();
         WorldGame.Instance.BeastQuestDB.SaveToCloud();
     }
