@@ -71,10 +71,10 @@ public class UIHelpWebPopup : MonoBehaviour
 
 	private void OnBackButtonAction()
 	{
-		UIButton component = base.transform.Find("AnimatedObj/Menu/btClose").GetComponent<UIButton>();
-		if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.Normal)
+		UIButton closeButton = base.transform.Find("AnimatedObj/Menu/btClose").GetComponent<UIButton>();
+		if (closeButton != null && closeButton.gameObject.activeInHierarchy && closeButton.State == UIButton.StateType.Normal)
 		{
-			this.OnCloseClick(component);
+			this.OnCloseClick(closeButton);
 		}
 	}
 }

@@ -41,10 +41,10 @@ public class UIInAppFeedbackPopup : MonoBehaviour
 
     private void OnBackButtonAction()
     {
-        UIButton component = base.transform.Find("AnimatedObj/ConfirmButton").GetComponent<UIButton>();
-        if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.STATE_INACTIVE)
+        UIButton confirmButton = base.transform.Find("AnimatedObj/ConfirmButton").GetComponent<UIButton>();
+        if (confirmButton != null && confirmButton.gameObject.activeInHierarchy && confirmButton.State == UIButton.StateType.STATE_INACTIVE)
         {
-            this.OnConfirmClick(component);
+            this.OnConfirmClick(confirmButton);
         }
     }
 }

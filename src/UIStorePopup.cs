@@ -477,10 +477,10 @@ public class UIStorePopup : MonoBehaviour
 
     private void OnBackButtonAction()
     {
-        UIButton component = base.transform.Find("AnimatedObj/btClose").GetComponent<UIButton>();
-        if (component != null && component.gameObject.activeInHierarchy && component.State == UIButton.StateType.STATE_INACTIVE)
+        UIButton closeButton = base.transform.Find("AnimatedObj/btClose").GetComponent<UIButton>();
+        if (closeButton != null && closeButton.gameObject.activeInHierarchy && closeButton.State == UIButton.StateType.STATE_INACTIVE)
         {
-            this.Signal_OnBtCloseRelease(component);
+            this.Signal_OnBtCloseRelease(closeButton);
         }
     }
 }
