@@ -69,7 +69,7 @@ public class UIStorePopup : MonoBehaviour
     private void OnEnable()
     {
         this.BlackBg.SetActive(Manager<UIManager>.Get().ActivePageName.Equals("WorldMapPage"));
-        if (!(WorldGame.Instance != null) || !WorldGame.Instance.HUD.gameObject.activeSelf)
+        if (WorldGame.Instance == null || !WorldGame.Instance.HUD.gameObject.activeSelf)
         {
             return;
         }
@@ -78,7 +78,7 @@ public class UIStorePopup : MonoBehaviour
 
     private void OnDisable()
     {
-        if (!(WorldGame.Instance != null) || !WorldGame.Instance.HUD.gameObject.activeSelf)
+        if (WorldGame.Instance == null || !WorldGame.Instance.HUD.gameObject.activeSelf)
         {
             return;
         }
@@ -88,24 +88,24 @@ public class UIStorePopup : MonoBehaviour
     private void FillGemsSection()
     {
         this.GemsSection.SetActive(true);
-        string str = LocalizationsManager.Instance.GetCurrentLanguage();
-        if (str == "en")
+        string strLanguage = LocalizationsManager.Instance.GetCurrentLanguage();
+        if (strLanguage == "en")
         {
             this.FreeButtonSprite.sprite = this.free_en;
         }
-        else if (str == "it")
+        else if (strLanguage == "it")
         {
             this.FreeButtonSprite.sprite = this.free_it;
         }
-        else if (str == "es")
+        else if (strLanguage == "es")
         {
             this.FreeButtonSprite.sprite = this.free_es;
         }
-        else if (str == "fr")
+        else if (strLanguage == "fr")
         {
             this.FreeButtonSprite.sprite = this.free_fr;
         }
-        else if (str == "de")
+        else if (strLanguage == "de")
         {
             this.FreeButtonSprite.sprite = this.free_de;
         }
@@ -124,7 +124,7 @@ public class UIStorePopup : MonoBehaviour
             if (i == 4)
             {
                 component.tfQuantity.text = string.Concat("+", BeastQuest_CoinsServiceManager.Instance.NumGemsReward.ToString());
-                float single = 1f;
+                float fAlpha = 1f;
                 if (BeastQuest_CoinsServiceManager.Instance.IsFreeGemsVideoAvailable())
                 {
                     component.btBuy.State = UIButton.StateType.STATE_INACTIVE;
@@ -132,13 +132,13 @@ public class UIStorePopup : MonoBehaviour
                 else
                 {
                     component.btBuy.State = UIButton.StateType.STATE_DISABLED;
-                    single = 0.35f;
+                    fAlpha = 0.35f;
                 }
-                component.transform.Find("BG").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, single);
-                component.transform.Find("Icons/VideoIcon").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, single);
-                component.transform.Find("Icons/tfGems").gameObject.SetActive(single > 0.9f);
-                component.transform.Find("Icons/Glow").gameObject.SetActive(single > 0.9f);
-                if (single > 0.9f)
+                component.transform.Find("BG").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, fAlpha);
+                component.transform.Find("Icons/VideoIcon").GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, fAlpha);
+                component.transform.Find("Icons/tfGems").gameObject.SetActive(fAlpha > 0.9f);
+                component.transform.Find("Icons/Glow").gameObject.SetActive(fAlpha > 0.9f);
+                if (fAlpha > 0.9f)
                 {
                     component.transform.Find("Icons/Fx_Gem_Brightness_shop").GetComponent<ParticleSystem>().Play(true);
                 }
@@ -185,36 +185,36 @@ public class UIStorePopup : MonoBehaviour
         UIStoreSection.helperCurrencyType = new BeastQuestDataLoader.CurrencyType[4];
         for (int i = 0; i < 4; i++)
         {
-            UIStoreButton gameObject = GameUtils.FindChildRecursive(this.BoostsSection.transform, string.Concat("SectionButton", (i + 1))).gameObject.GetComponent<UIStoreButton>();
+            UIStoreButton storeButton = GameUtils.FindChildRecursive(this.BoostsSection.transform, string.Concat("SectionButton", (i + 1))).gameObject.GetComponent<UIStoreButton>();
             BeastQuestDataLoader.InappData inappDataForShopProductKey = BeastQuest_InAppManager.GetInappDataForShopProductKey(string.Concat("purchase_helper_", i));
             if (inappDataForShopProductKey.currencyType == BeastQuestDataLoader.CurrencyType.CASH)
             {
-                gameObject.tfPrice.alignment = TextAnchor.UpperCenter;
-                gameObject.tfPrice.transform.localPosition = new Vector3(0f, gameObject.tfPrice.transform.localPosition.y, gameObject.tfPrice.transform.localPosition.z);
-                gameObject.tfPrice.text = BeastQuest_InAppManager.Instance.GetPriceForPurchaseButton(UIStorePopup.StoreTypes.Helper, i);
-                gameObject.btBuy.transform.Find("Icon").gameObject.SetActive(false);
+                storeButton.tfPrice.alignment = TextAnchor.UpperCenter;
+                storeButton.tfPrice.transform.localPosition = new Vector3(0f, storeButton.tfPrice.transform.localPosition.y, storeButton.tfPrice.transform.localPosition.z);
+                storeButton.tfPrice.text = BeastQuest_InAppManager.Instance.GetPriceForPurchaseButton(UIStorePopup.StoreTypes.Helper, i);
+                storeButton.btBuy.transform.Find("Icon").gameObject.SetActive(false);
             }
             else
             {
-                gameObject.tfPrice.alignment = TextAnchor.UpperLeft;
-                gameObject.tfPrice.transform.localPosition = new Vector3(0.25f, gameObject.tfPrice.transform.localPosition.y, gameObject.tfPrice.transform.localPosition.z);
-                gameObject.tfPrice.text = string.Concat("x", inappDataForShopProductKey.price);
-                gameObject.btBuy.transform.Find("Icon").gameObject.SetActive(true);
+                storeButton.tfPrice.alignment = TextAnchor.UpperLeft;
+                storeButton.tfPrice.transform.localPosition = new Vector3(0.25f, storeButton.tfPrice.transform.localPosition.y, storeButton.tfPrice.transform.localPosition.z);
+                storeButton.tfPrice.text = string.Concat("x", inappDataForShopProductKey.price);
+                storeButton.btBuy.transform.Find("Icon").gameObject.SetActive(true);
             }
-            gameObject.tfTitle.text = LocalizationsManager.GetLocaleString(string.Concat(new object[] { "purchase_helper_", i, "_title" }));
-            gameObject.tfDescription.text = LocalizationsManager.GetLocaleString(string.Concat(new object[] { "purchase_helper_", i, "_descr" }));
-            if (gameObject.tfIconText != null)
+            storeButton.tfTitle.text = LocalizationsManager.GetLocaleString(string.Concat(new object[] { "purchase_helper_", i, "_title" }));
+            storeButton.tfDescription.text = LocalizationsManager.GetLocaleString(string.Concat(new object[] { "purchase_helper_", i, "_descr" }));
+            if (storeButton.tfIconText != null)
             {
-                int num = 0;
+                int iPerc = 0;
                 if (i == 0)
                 {
-                    num = (int)(BeastQuestDataLoader.Instance.GetConfigValue("Coins_Doubler_Perc") * 100f);
-                    gameObject.tfIconText.text = (num != 100 ? string.Concat("+", num, "%") : string.Empty);
+                    iPerc = (int)(BeastQuestDataLoader.Instance.GetConfigValue("Coins_Doubler_Perc") * 100f);
+                    storeButton.tfIconText.text = (iPerc != 100 ? string.Concat("+", iPerc, "%") : string.Empty);
                 }
                 else if (i == 3)
                 {
-                    num = (int)(BeastQuestDataLoader.Instance.GetConfigValue("Master_Collector_Perc_Shown") * 100f);
-                    gameObject.tfIconText.text = (num != 100 ? string.Concat("+", num, "%") : string.Empty);
+                    iPerc = (int)(BeastQuestDataLoader.Instance.GetConfigValue("Master_Collector_Perc_Shown") * 100f);
+                    storeButton.tfIconText.text = (iPerc != 100 ? string.Concat("+", iPerc, "%") : string.Empty);
                 }
             }
             UIStoreSection.helperCosts[i] = inappDataForShopProductKey.price;
@@ -222,37 +222,37 @@ public class UIStorePopup : MonoBehaviour
         }
         for (int j = 0; j < 4; j++)
         {
-            UIStoreButton uIStoreButton = GameUtils.FindChildRecursive(this.BoostsSection.transform, string.Concat("SectionButton", (j + 1))).gameObject.GetComponent<UIStoreButton>();
-            uIStoreButton.transform.localScale = new Vector3(0.85f, 0.85f, 1f);
-            float single = 0f;
-            float single1 = 0.6428051f;
+            UIStoreButton storeButton = GameUtils.FindChildRecursive(this.BoostsSection.transform, string.Concat("SectionButton", (j + 1))).gameObject.GetComponent<UIStoreButton>();
+            storeButton.transform.localScale = new Vector3(0.85f, 0.85f, 1f);
+            float fX = 0f;
+            float fY = 0.6428051f;
             switch (j)
             {
                 case 0:
                 {
-                    single = -1.799854f;
+                    fX = -1.799854f;
                     break;
                 }
 
                 case 1:
                 {
-                    single = 0.3898057f;
+                    fX = 0.3898057f;
                     break;
                 }
 
                 case 2:
                 {
-                    single = 4.757605f;
+                    fX = 4.757605f;
                     break;
                 }
 
                 case 3:
                 {
-                    single = 2.590993f;
+                    fX = 2.590993f;
                     break;
                 }
             }
-            uIStoreButton.transform.localPosition = new Vector3(single, single1, 1f);
+            storeButton.transform.localPosition = new Vector3(fX, fY, 1f);
         }
     }
 
