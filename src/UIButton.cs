@@ -4,7 +4,7 @@ using UnityEngine;
 // (Input.mousePosition space); UIManager presses it when the mouse goes down over it and releases it when the mouse goes up.
 public class UIButton : MonoBehaviour
 {
-	// The files name the same states under several names: one value each.
+	// The same states go by several names: one value each.
 	public enum StateType
 	{
 		Idle = 0,

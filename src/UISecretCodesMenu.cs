@@ -72,7 +72,7 @@ public class UISecretCodesMenu : UIPage
 		WorldGame.Instance.GenericHUD.CollectedArtifact(pArtifact.Type);
 	}
 
-	// The game's files do not hold which code opens which artifact: the scene gives them (Codes).
+	// Which code opens which artifact is given by the scene (Codes).
 	string GetCode(Artifact.ArtifactTypes eType)
 	{
 		for (int i = 0; i < Codes.Length; i++)
