@@ -22,10 +22,10 @@ public class UIEquipmentNotificationPopup : MonoBehaviour
 		popupTitle.text = LocalizationsManager.GetLocaleString("new_equipment");
 
 		// Reset icons.
-		Transform headQuestTransform = transform.Find("AnimatedObj/Menu/Icons");
-		foreach (Transform child in headQuestTransform)
+		Transform iconsTransform = transform.Find("AnimatedObj/Menu/Icons");
+		foreach (Transform child in iconsTransform)
 		{
-			if(child != headQuestTransform)
+			if(child != iconsTransform)
 				child.gameObject.SetActive(false);
 		}
 
@@ -33,12 +33,12 @@ public class UIEquipmentNotificationPopup : MonoBehaviour
 		if(Application.loadedLevelName.Contains("Sepron"))
 		{
 			popupLevel.text = LocalizationsManager.GetLocaleString("sepron_equipment");
-			headQuestTransform.Find("summer_icon").gameObject.SetActive(true);
+			iconsTransform.Find("summer_icon").gameObject.SetActive(true);
 		}
 		else if(Application.loadedLevelName.Contains("Epos"))
         {
 			popupLevel.text = LocalizationsManager.GetLocaleString("epos_equipment");
-			headQuestTransform.Find("flames_icon").gameObject.SetActive(true);
+			iconsTransform.Find("flames_icon").gameObject.SetActive(true);
 		}
 
 		okButtonText.text = LocalizationsManager.GetLocaleString("ok");
@@ -46,10 +46,10 @@ public class UIEquipmentNotificationPopup : MonoBehaviour
 
     void OnBackButtonAction()
     {
-        UIButton tfBtQuit = transform.Find("AnimatedObj/Menu/btOk").GetComponent<UIButton>();
-        if (tfBtQuit != null && tfBtQuit.gameObject.activeInHierarchy && tfBtQuit.State == UIButton.StateType.Idle)
+        UIButton okButton = transform.Find("AnimatedObj/Menu/btOk").GetComponent<UIButton>();
+        if (okButton != null && okButton.gameObject.activeInHierarchy && okButton.State == UIButton.StateType.Idle)
         {
-            Signals_BtCloseRelease(tfBtQuit);
+            Signals_BtCloseRelease(okButton);
         }
     }
 }
