@@ -260,8 +260,8 @@ public class UIStartPage : MonoBehaviour
 
         if (GameObject.FindGameObjectWithTag("TitleCutscene") != null)
         {
-            TitleCutscene titleCutscene22 = GameObject.FindGameObjectWithTag("TitleCutscene").GetComponent<TitleCutscene>();
-            Destroy(titleCutscene22.gameObject);
+            TitleCutscene taggedTitleCutscene = GameObject.FindGameObjectWithTag("TitleCutscene").GetComponent<TitleCutscene>();
+            Destroy(taggedTitleCutscene.gameObject);
         }
 
         Quest PrologueQuest = GameObject.Find("00_FollowNanookFootprints").GetComponent<Quest>();
